@@ -1,0 +1,37 @@
+/*
+ * Turns the executing assembly's version into a timestamp, using the .NET auto-version scheme of
+ * days and two-second steps after a fixed base.
+ */
+using System;
+using System.Reflection;
+using UnityEngine;
+
+[RequireComponent(typeof(UnityEngine.UI.Text))]
+public class BuildDate : MonoBehaviour
+{
+    [Tooltip("Date/time format.")]
+    public string format = "g";
+    void Start()
+    {
+
+    }
+    public static Version Version()
+    {
+        return Assembly.GetExecutingAssembly().GetName().Version;
+    }
+    public static DateTime Date()
+    {
+        
+        var v = Version();
+        var d = new DateTime(2000, 1, 1, 0, 0, 0);
+       
+        // For example, Build 3 with Revision 50 gives 3 days plus 100 seconds after the base.
+        var c = new TimeSpan(v.Build, 0, 0, v.Revision * 2);
+        return d.Add(c);
+
+    }
+    public static string ToString(string format = null)
+    {
+        return Date().ToString(format);
+    }
+}
