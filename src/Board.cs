@@ -248,7 +248,7 @@ public class Board : MonoBehaviour
         }
         TokenList.Clear();
         // Casual starts the IMP countdown at 2 moves, other difficulties at 1.
-        MovementsToGrowImp = (Main.main.player.SaveData.Difficulty == TipoDificuldade.Casual) ? MovementsToGrowImpCasual : MovementsToGrowImpExpert;
+        MovementsToGrowImp = (Main.main.player.SaveData.Difficulty == Difficulty.Casual) ? MovementsToGrowImpCasual : MovementsToGrowImpExpert;
     }
 
     /// <summary>
@@ -327,7 +327,7 @@ public class Board : MonoBehaviour
             if ((MovementsToGrowImp <= 0) && (ParadoTickCount >= 0.2f) && (ImpList.Count < (TotalTokensLivres * 0.7f)))
             {
                 // 0.7f representa o quanto do tab pode ser preenchido por imps antes que comecem a aparecer 'pouco visível'
-                MovementsToGrowImp = (Main.main.player.SaveData.Difficulty == TipoDificuldade.Casual) ? MovementsToGrowImpCasual : MovementsToGrowImpExpert;
+                MovementsToGrowImp = (Main.main.player.SaveData.Difficulty == Difficulty.Casual) ? MovementsToGrowImpCasual : MovementsToGrowImpExpert;
                 // Growth needs the countdown at 0 or below, 0.2 s of stillness and IMPs below 70%
                 // of free tokens. The countdown is reloaded before CresceImp, and CresceImp stops
                 // after the first IMP that grows, so one round grows at most one IMP.
@@ -1012,7 +1012,7 @@ public class Board : MonoBehaviour
             {
                 if (Tabs[i, j].Visible && !Tabs[i, j].TemAlgo() && !Tabs[i, j].Emptyatstart)
                 {
-                    Tabs[i, j].SpawnToken(false);
+                    Tabs[i, j].SpawnToken(false, TipoToken.Token);
                 }
             }
         }

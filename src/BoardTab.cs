@@ -537,7 +537,7 @@ public class BoardTab : MonoBehaviour
         {
             if (_objectiveTemp.ObjectiveType == ObjectiveType.LevelItem)
             {
-                ObjectiveItem _objectiveItem = _objectiveTemp.ObjectiveItem;
+                BoardLevelItem _objectiveItem = _objectiveTemp.ObjectiveItem;
                 if (_objectiveItem.QtdeCompleted < _objectiveItem.Qtde)
                 {
                     int LevelItemsOnBoardQtde = 0;
@@ -765,7 +765,7 @@ public class BoardTab : MonoBehaviour
 
         // A plain token first takes the saved type, then is set again: the saved type if fixed, or
         // "" if not, before TokenFixo is stored.
-        if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == Token.PresoPatternEnum.Not)
+        if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == TabObstacle.None)
         {
             SpawnToken(false, TipoToken.Token);
             Token.TrocaTipo(_save.Token);
@@ -783,7 +783,7 @@ public class BoardTab : MonoBehaviour
         // A trapped token (PresoPattern not Not) needs a token underneath, so one is created if no
         // earlier branch made one. It then gets the same fixed/unfixed handling plus the pattern
         // and an optional obstacle sprite.
-        if (_save.PresoPattern != Token.PresoPatternEnum.Not)
+        if (_save.PresoPattern != TabObstacle.None)
         {
             if (Token == null)
                 SpawnToken(false, TipoToken.Token);
@@ -1242,8 +1242,8 @@ public class BoardTab : MonoBehaviour
          
         Board.board.Objectives.GoldTile.QtdeCompleted++;
         Main.main.player.SaveData.GoldCollected.Add(Main.main.player.SaveData.Level + "_" + Coluna + "_" + Linha);
-        PoolManager.Pools["BoardItems"].Spawn("GoldTokenFound", transform.position, Quaternion.identity).GetComponent<GoldTokenFound>().Animate();
-        Main.main.player.SaveData.GetTrophySave((int) TrophyList.GoldGrabber).Value++;
+        PoolManager.Pools["BoardItems"].Spawn("GoldTokenFound", transform.position, Quaternion.identity).GetComponent<GoldTokenFound>().Animate(false);
+        Main.main.player.SaveData.GetTrophySave((int) TrophyIndex.GoldGrabber).Value++;
     }
 
     /// <summary>

@@ -3,7 +3,6 @@
  * explosion there. 0.25 seconds later it applies Mata to the tab's token when there is one and
  * PodeSerMorto allows it. The explosion object returns to the pool 3 seconds after that.
  */
-using Game;
 using PathologicalGames;
 using System;
 using System.Collections;

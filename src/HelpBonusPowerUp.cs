@@ -27,8 +27,8 @@ public class HelpBonusPowerUp : MonoBehaviour
     {
         foreach (Token token in Board.board.TokenList)
         {
-            // Any token kind at or after PowerUp1 in the Tokens enum counts as a power-up.
-            if (token.Info.TipoToken >= Tokens.PowerUp1)
+            // Only the on-board power-ups (TokenInfo.IsOnboardPowerUp) count.
+            if (token.Info.IsOnboardPowerUp())
             {
                 token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
 
@@ -51,7 +51,7 @@ public class HelpBonusPowerUp : MonoBehaviour
     {
         foreach (Token token in Board.board.TokenList)
         {
-            if (token.Info.TipoToken >= Tokens.PowerUp1)
+            if (token.Info.IsOnboardPowerUp())
             {
                 token.gameObject.layer = LayerMask.NameToLayer("Board");
 

@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using RDG;
 using DG.Tweening;
 using UnityEngine.Analytics;
 using TMPro;

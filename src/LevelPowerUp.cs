@@ -389,7 +389,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
                     // Only tokens whose PresoPattern is Nenhum are shrunk to zero. The others stay
                     // visible for Mata.
-                    if (token.PresoPattern == TabObstacle.Nenhum)
+                    if (token.PresoPattern == TabObstacle.None)
                         token.transform.DOScale(new Vector3(0, 0, 1), 1.5f);
                 
             });
@@ -468,9 +468,9 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                     // Hits repeat while the token started under an obstacle other than Nenhum or
                     // Chain and still has one, or while its TipoToken is Stone or later, or Rock.
                     // A token that started Chained and is not stone-like gets exactly one hit.
-                    FicaTentando = (oldPresoPattern != TabObstacle.Nenhum
+                    FicaTentando = (oldPresoPattern != TabObstacle.None
                                     && oldPresoPattern != TabObstacle.Chain
-                                    && kill.PresoPattern != TabObstacle.Nenhum)
+                                    && kill.PresoPattern != TabObstacle.None)
                                    || kill.Info.TipoToken >= TipoToken.Stone
                                    || kill.Info.TipoToken == TipoToken.Rock;
 

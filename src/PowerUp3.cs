@@ -46,7 +46,7 @@ public class PowerUp3 : MonoBehaviour
                     // Plain tokens not held by a pattern are blocked and fade to zero alpha over 1
                     // s before Extermina. Other tokens go through QuebraSeTiverAlgo(0), and Mata
                     // runs only if that call returns false.
-                    if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == FromPattern.nada)
+                    if (Token.Info.TipoToken == TipoToken.Token && Token.PresoPattern == TabObstacle.None)
                     {
                         Token.SetBlocked("PowerUp3");
                         DOTween.To(() => { return Token.Alpha; }, (x) => { Token.Alpha = x; }, 0, 1).OnComplete(() => Token.Extermina(true));

@@ -2002,7 +2002,7 @@ public class Token : MonoBehaviour {
 	}
 
 	//Checa se combina com o tokens
-	public bool CombinaCom(Token[] boardTokens)
+	public bool CombinaCom(params Token[] boardTokens)
 	{ 
 		//Caso algum token seja null, nao token da combinacao
 		foreach (Token __currenttoken in boardTokens)

@@ -173,7 +173,7 @@ public class Village : MonoBehaviour
 			if (!Main.main.player.SaveData.PlayerDialog.Dialogs.Contains("help_village_book"))
 			{
 				Main.main.player.SaveData.PlayerDialog.Dialogs.Add("help_village_book");
-				frameMessage.Show("help_village_book", null, FadeInMusicToRegularVolumeOnClose: false);
+				frameMessage.Show("help_village_book", null, autoClose: false);
 				frameMessage.ShowHelpMask(new Vector2(268f, 326f), new Vector2(300f, 300f));
 				frameMessage.ArrowBook.Show(1f);
 				return;
@@ -183,7 +183,7 @@ public class Village : MonoBehaviour
 				// Hides the book arrow left over from the previous hint.
 				frameMessage.ArrowBook.gameObject.SetActive(value: false);
 				Main.main.player.SaveData.PlayerDialog.Dialogs.Add("help_village_play");
-				frameMessage.Show("help_village_play", null, FadeInMusicToRegularVolumeOnClose: false);
+				frameMessage.Show("help_village_play", null, autoClose: false);
 				// The mask is centred on the play button's position shifted by (0, -100, 0)
 				// through GameUtils.Translate.
 				frameMessage.ShowHelpMask((Vector2)GameUtils.Translate(btPlay.transform.position, 0, -100, 0), new Vector2(400f, 300f));
@@ -196,7 +196,7 @@ public class Village : MonoBehaviour
 		if (Main.main.player.SaveData.Level == 2 && !Main.main.player.SaveData.PlayerDialog.Dialogs.Contains("help_first_building"))
 		{
 			Main.main.player.SaveData.PlayerDialog.Dialogs.Add("help_first_building");
-			frameMessage.Show("help_first_building", null, FadeInMusicToRegularVolumeOnClose: false);
+			frameMessage.Show("help_first_building", null, autoClose: false);
 			frameMessage.ShowHelpMask((Vector2)GameUtils.Translate(btFirstBuilding.transform.position, 0, -100, 0), new Vector2(400f, 300f));
 			frameMessage.ArrowFirstBuilding.Show(1f);
 			MasterAudio.PlaySound("sfx_building_available");
@@ -306,7 +306,7 @@ public class Village : MonoBehaviour
 			Main.main.player.SaveData.Level = 1;
 			frameMessage.ShowHelpMask(new Vector2(268f, 326f), new Vector2(300f, 300f));
 			frameMessage.ArrowBook.Show(1f);
-			frameMessage.Show("help_freeplay", null, FadeInMusicToRegularVolumeOnClose: false);
+			frameMessage.Show("help_freeplay", null, autoClose: false);
 		}
 	}
 

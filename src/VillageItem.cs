@@ -114,7 +114,7 @@ public class VillageItem : MonoBehaviour
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Unlocked = true;
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Qtde = 1;
 			DiamondBonus.SpawnVillage(button.transform.position, DiamondBonusValue);
-			Village.instance.frameMessage.Show("unlocked_sword", null, FadeInMusicToRegularVolumeOnClose: false, delegate
+			Village.instance.frameMessage.Show("unlocked_sword", null, autoClose: false, delegate
 			{
 				MasterAudio.PlaySound("sfx_achievementunlocked");
 			});
@@ -124,7 +124,7 @@ public class VillageItem : MonoBehaviour
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Unlocked = true;
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Qtde = 1;
 			DiamondBonus.SpawnVillage(button.transform.position, DiamondBonusValue);
-			Village.instance.frameMessage.Show("unlocked_club", null, FadeInMusicToRegularVolumeOnClose: false, delegate
+			Village.instance.frameMessage.Show("unlocked_club", null, autoClose: false, delegate
 			{
 				MasterAudio.PlaySound("sfx_achievementunlocked");
 			});
@@ -134,7 +134,7 @@ public class VillageItem : MonoBehaviour
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Unlocked = true;
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Qtde = 1;
 			DiamondBonus.SpawnVillage(button.transform.position, DiamondBonusValue);
-			Village.instance.frameMessage.Show("unlocked_whirlwind", null, FadeInMusicToRegularVolumeOnClose: false, delegate
+			Village.instance.frameMessage.Show("unlocked_whirlwind", null, autoClose: false, delegate
 			{
 				MasterAudio.PlaySound("sfx_achievementunlocked");
 			});
@@ -144,7 +144,7 @@ public class VillageItem : MonoBehaviour
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Unlocked = true;
 			Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Qtde = 1;
 			DiamondBonus.SpawnVillage(button.transform.position, DiamondBonusValue);
-			Village.instance.frameMessage.Show("unlocked_lightning", null, FadeInMusicToRegularVolumeOnClose: false, delegate
+			Village.instance.frameMessage.Show("unlocked_lightning", null, autoClose: false, delegate
 			{
 				MasterAudio.PlaySound("sfx_achievementunlocked");
 			});
@@ -160,7 +160,7 @@ public class VillageItem : MonoBehaviour
 			Village.instance.frameMessage.Show("unlocked_dailybonus", delegate
 			{
 				Village.instance.btDailyBonus.GetComponent<RectTransform>().SetSiblingIndex(oldindex);
-			}, FadeInMusicToRegularVolumeOnClose: false, delegate
+			}, autoClose: false, delegate
 			{
 				Village.instance.btDailyBonus.gameObject.SetActive(value: true);
 				Village.instance.ArrowDailyBonus.gameObject.SetActive(value: true);

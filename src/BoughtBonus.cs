@@ -1,0 +1,9 @@
+public enum BoughtBonus
+{
+	None,
+	PowerupSword,
+	PowerupClub,
+	PowerupWhirlwind,
+	PowerupLightning,
+	DailyBonus
+}

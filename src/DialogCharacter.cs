@@ -1,0 +1,5 @@
+public enum DialogCharacter
+{
+	Annabelle,
+	Erik
+}

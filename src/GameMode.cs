@@ -1,0 +1,6 @@
+public enum GameMode
+{
+	gmChallenge,
+	gmTimed,
+	gmRelaxed
+}

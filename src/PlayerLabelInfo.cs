@@ -1,0 +1,7 @@
+public enum PlayerLabelInfo
+{
+	Level,
+	LevelFormatted,
+	Score,
+	Gold
+}

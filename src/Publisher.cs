@@ -1,0 +1,12 @@
+public enum Publisher
+{
+	GarriTix,
+	BigFish,
+	GameHouse,
+	SAD,
+	IWIN,
+	Alawar,
+	Immanitas,
+	Wildtangent,
+	Intenium
+}

@@ -1,0 +1,6 @@
+public enum ShowDialogEffect
+{
+	None,
+	Fade,
+	Move
+}

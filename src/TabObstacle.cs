@@ -1,0 +1,7 @@
+public enum TabObstacle
+{
+	None = 0,
+	Chain,
+	Ice,
+	BigRock
+}

@@ -1,0 +1,6 @@
+public enum TokenPowerUpAnimationType
+{
+	Token,
+	Chest,
+	Key
+}

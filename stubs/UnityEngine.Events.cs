@@ -1,0 +1,67 @@
+// Stands in for UnityEngine.Events: UnityEvent and UnityEvent<T> with listeners added from code and the
+// persistent ones a scene wires in the inspector (host side: AddPersistentListener).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		// The persistent calls are delegates that Instantiate points at the clone's objects, as a scene's calls are.
+		[SerializeField] List<Delegate> persistentCalls = new List<Delegate>();
+
+		public int GetPersistentEventCount() => persistentCalls.Count;
+
+		internal void AddPersistent(Delegate call) => persistentCalls.Add(call);
+
+		// Persistent calls first (a destroyed target is skipped), then the runtime ones, as listed when Invoke starts.
+		internal List<T> Calls<T>(List<T> runtime) where T : Delegate
+		{
+			var list = new List<T>();
+			foreach (var call in persistentCalls)
+				if (!(call.Target is Object target) || target != null)
+					list.Add((T)call);
+			if (runtime != null)
+				list.AddRange(runtime);
+			return list;
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		[NonSerialized] List<UnityAction> calls;
+
+		public void AddListener(UnityAction call) => (calls ??= new List<UnityAction>()).Add(call);
+		public void RemoveListener(UnityAction call) => calls?.Remove(call);
+		public void RemoveAllListeners() => calls?.Clear();
+		public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+
+		public void Invoke()
+		{
+			foreach (var call in Calls(calls))
+				call();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		[NonSerialized] List<UnityAction<T0>> calls;
+
+		public void AddListener(UnityAction<T0> call) => (calls ??= new List<UnityAction<T0>>()).Add(call);
+		public void RemoveListener(UnityAction<T0> call) => calls?.Remove(call);
+		public void RemoveAllListeners() => calls?.Clear();
+		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (var call in Calls(calls))
+				call(arg0);
+		}
+	}
+}

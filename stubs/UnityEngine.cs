@@ -1,0 +1,1228 @@
+// Stand-in for the Unity engine core (UnityEngine): objects, components and transforms, the frame loop
+// with its messages and coroutines, scenes, resources, input, time and the other engine services
+// that src/ calls. Host (not Unity's) is the host side: it plays the engine's part for the example and
+// the tests. Nothing is drawn: renderers, cameras, animators and sounds keep their values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		[NonSerialized] internal bool destroyed;
+		[NonSerialized] string objectName;
+		static int nextId;
+		[NonSerialized] readonly int id = ++nextId;
+
+		public virtual string name { get => objectName ?? ""; set => objectName = value; }
+		public int GetInstanceID() => id;
+		public override string ToString() => name + " (" + GetType().Name + ")";
+		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+		public override int GetHashCode() => id;
+
+		static bool IsNull(Object o) => o is null || o.destroyed;
+		public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => !IsNull(o);
+
+		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
+		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null);
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position);
+		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+
+		public static void Destroy(Object obj) => Destroy(obj, 0f);
+		public static void Destroy(Object obj, float t)
+		{
+			if (obj == null) return;
+			Host.destroyQueue.Add((obj, Time.time + t));
+		}
+		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
+		public static void DontDestroyOnLoad(Object target)
+		{
+			var go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.keep = true;
+		}
+		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (var go in Host.SceneObjects())
+				if (go.activeInHierarchy)
+					found.AddRange(go.components.OfType<T>());
+			return found.ToArray();
+		}
+	}
+
+	public class GameObject : Object
+	{
+		[NonSerialized] internal readonly List<Component> components = new List<Component>();
+		[NonSerialized] internal bool prefab, keep;
+		[NonSerialized] internal bool active = true;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			var tr = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+			tr.gameObject = this;
+			this.components.Add(tr);
+			Host.roots.Add(this);
+			foreach (var t in components)
+				if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+		}
+
+		public Transform transform => (Transform)components[0];
+		public GameObject gameObject => this;
+		public bool activeSelf => active;
+		public bool activeInHierarchy => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		internal bool IsPrefab => transform.root.gameObject.prefab;
+		internal bool Live => activeInHierarchy && !IsPrefab;
+		public bool CompareTag(string t) => tag == t;
+		public Scene scene => SceneManager.GetActiveScene();
+
+		public void SetActive(bool value)
+		{
+			if (active == value) return;
+			bool was = Live;
+			active = value;
+			if (was && !Live) Host.Deactivated(this);
+			else if (!was && Live) Host.Activated(this);
+		}
+
+		public Component AddComponent(Type type)
+		{
+			if (type == typeof(RectTransform))
+			{
+				if (!(transform is RectTransform)) transform.BecomeRect();
+				return transform;
+			}
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.gameObject = this;
+			Cloner.Deserialize(c);
+			components.Add(c);
+			if (Live) Host.Wake(c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			var list = new List<T>();
+			Collect(transform, list, includeInactive);
+			return list.ToArray();
+		}
+		static void Collect<T>(Transform t, List<T> list, bool includeInactive)
+		{
+			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+			list.AddRange(t.gameObject.components.OfType<T>());
+			foreach (var child in t.children.ToList()) Collect(child, list, includeInactive);
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (var t = transform; t != null; t = t.parent)
+			{
+				var c = t.gameObject.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return default;
+		}
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			foreach (var c in components.OfType<MonoBehaviour>().ToList()) Host.Call(c, methodName, value);
+		}
+		public static GameObject Find(string name) => Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+	}
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject owner;
+		public GameObject gameObject { get => owner; internal set => owner = value; }
+		public Transform transform => owner.transform;
+		public override string name { get => owner.name; set => owner.name = value; }
+		public string tag { get => owner.tag; set => owner.tag = value; }
+		public bool CompareTag(string t) => owner.tag == t;
+		public T GetComponent<T>() => owner.GetComponent<T>();
+		public Component GetComponent(Type type) => owner.GetComponent(type);
+		public T[] GetComponents<T>() => owner.GetComponents<T>();
+		public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		public bool enabled
+		{
+			get => m_Enabled;
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				if (owner != null && owner.Live && this is MonoBehaviour mb)
+				{
+					if (value) Host.Wake(mb);
+					else if (mb.enabledSent) { mb.enabledSent = false; Host.Call(mb, "OnDisable"); }
+				}
+			}
+		}
+		public bool isActiveAndEnabled => enabled && owner != null && owner.activeInHierarchy;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool awoken, started, enabledSent;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) return null;
+			if (!gameObject.Live)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var co = new Coroutine(this, routine);
+			Host.coroutines.Add(co);
+			co.Step();
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			var m = Host.Find(GetType(), methodName);
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			var co = StartCoroutine(routine);
+			if (co != null) co.methodName = methodName;
+			return co;
+		}
+		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.Root == routine)) c.done = true; }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true; }
+		public void StopAllCoroutines() { foreach (var c in Host.coroutines.Where(c => c.owner == this)) c.done = true; }
+		public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
+		public void CancelInvoke() => Host.invokes.RemoveAll(i => i.target == this);
+		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+		public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.target == this && i.method == methodName);
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Host.Call(so, "Awake");
+			Host.Call(so, "OnEnable");
+			return so;
+		}
+	}
+
+	public class YieldInstruction { }
+	public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
+	public class WaitForEndOfFrame : YieldInstruction { }
+	public class WaitForFixedUpdate : YieldInstruction { }
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public void Reset() { }
+	}
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		readonly float until;
+		public WaitForSecondsRealtime(float time) => until = Time.realtimeSinceStartup + time;
+		public override bool keepWaiting => Time.realtimeSinceStartup < until;
+	}
+	public class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
+		public override bool keepWaiting => !predicate();
+	}
+	public class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
+		public override bool keepWaiting => predicate();
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal readonly MonoBehaviour owner;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal string methodName;
+		internal bool done;
+		object wait;
+		float waitUntil;
+		int waitFrame;
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
+		internal IEnumerator Root => stack.Last();
+		internal bool EndOfFrame => wait is WaitForEndOfFrame;
+
+		internal bool Ready()
+		{
+			switch (wait)
+			{
+				case null: return Time.frameCount > waitFrame;
+				case WaitForSeconds _: return Time.time >= waitUntil;
+				case Coroutine c: return c.done;
+				case AsyncOperation op: return op.isDone;
+				case CustomYieldInstruction y: return !y.keepWaiting;
+				default: return Time.frameCount > waitFrame;
+			}
+		}
+
+		internal void Step()
+		{
+			while (!done)
+			{
+				if (owner == null || !owner.gameObject.Live) { done = true; return; }
+				bool more;
+				try { more = stack.Peek().MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); done = true; return; }
+				if (!more)
+				{
+					stack.Pop();
+					if (stack.Count == 0) { done = true; return; }
+					continue;
+				}
+				var y = stack.Peek().Current;
+				wait = y;
+				waitFrame = Time.frameCount;
+				if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+				else if (y is IEnumerator e && !(y is CustomYieldInstruction)) { stack.Push(e); wait = null; continue; }
+				else if (y is CustomYieldInstruction c && !c.keepWaiting) continue;
+				return;
+			}
+		}
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal string scene;
+		internal int startFrame = Time.frameCount;
+		internal bool loaded;
+		public bool allowSceneActivation = true;
+		public bool isDone => loaded;
+		public float progress => loaded ? 1f : Time.frameCount > startFrame ? 0.9f : 0f;
+		internal void Tick()
+		{
+			if (!loaded && allowSceneActivation && Time.frameCount > startFrame)
+			{
+				loaded = true;
+				Host.LoadNow(scene);
+			}
+		}
+	}
+
+	public static class Host
+	{
+		internal static readonly List<GameObject> roots = new List<GameObject>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
+		internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
+		internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
+		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+		internal static string activeScene = "", pendingScene;
+		internal static int building;
+		internal static bool inFrame;
+		internal static readonly List<string> sceneNames = new List<string>();
+		static float fixedTime;
+		static Collider2D hovered;
+		internal static Vector3 lastMouse;
+		static string dataPath;
+
+		public static readonly List<string> Errors = new List<string>();
+		public static readonly List<string> Logs = new List<string>();
+		public static readonly List<string> OpenedUrls = new List<string>();
+		public static readonly List<string> Sounds = new List<string>();
+		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
+		public static bool QuitRequested;
+		public static Vector3 MousePosition;
+		public static bool PointerOverUI;
+
+		public static string DataPath
+		{
+			get => dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
+			set => dataPath = value;
+		}
+
+		public static void Press(KeyCode key) { pressed.Add(key); held.Add(key); }
+		public static void Release(KeyCode key) { released.Add(key); held.Remove(key); }
+		public static void MouseDown(int button) => Press(KeyCode.Mouse0 + button);
+		public static void MouseUp(int button) => Release(KeyCode.Mouse0 + button);
+
+		public static void AddScene(string name, Action build)
+		{
+			scenes[name] = build;
+			if (!sceneNames.Contains(name)) sceneNames.Add(name);
+		}
+		public static void AddResource(string path, Object obj)
+		{
+			if (obj is GameObject go) Prefab(go);
+			resources[path] = obj;
+		}
+		/// <summary>Takes a tree out of the scene: it gets no messages until it is instantiated.</summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			go.transform.SetParent(null);
+			go.prefab = true;
+			roots.Remove(go);
+			return go;
+		}
+
+		/// <summary>Builds objects as a scene file would: their fields are set before Awake runs.</summary>
+		public static void Build(Action build)
+		{
+			building++;
+			try { build(); }
+			finally { building--; }
+			if (building == 0)
+				foreach (var go in SceneObjects().ToList())
+					if (go.Live) foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) Wake(c);
+		}
+
+		public static void Reset()
+		{
+			foreach (var go in roots.ToList()) DestroyNow(go);
+			roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear();
+			scenes.Clear(); resources.Clear(); held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); released.Clear();
+			Errors.Clear(); Logs.Clear(); OpenedUrls.Clear(); Sounds.Clear(); AnalyticsEvents.Clear();
+			QuitRequested = false; PointerOverUI = false; MousePosition = lastMouse = Vector3.zero; hovered = null;
+			activeScene = ""; pendingScene = null; fixedTime = 0;
+			Time.Reset();
+			DG.Tweening.DOTween.Clear();
+		}
+
+		public static void Run(float seconds, float dt = 1f / 60f)
+		{
+			for (float t = 0; t < seconds - 1e-4f; t += dt) Frame(dt);
+		}
+
+		public static void Frame(float dt = 1f / 60f)
+		{
+			inFrame = true;
+			try { Tick(dt); }
+			finally { inFrame = false; }
+		}
+
+		static void Tick(float dt)
+		{
+			Time.frameCount++;
+			Time.unscaledDeltaTime = dt;
+			Time.realtimeSinceStartup += dt;
+			float scaled = dt * Time.timeScale;
+			down.Clear(); up.Clear();
+			down.UnionWith(pressed); up.UnionWith(released);
+			pressed.Clear(); released.Clear();
+
+			Starts();
+			fixedTime += scaled;
+			Time.deltaTime = Time.fixedDeltaTime;
+			while (fixedTime >= Time.fixedDeltaTime - 1e-6f)
+			{
+				fixedTime -= Time.fixedDeltaTime;
+				Time.fixedTime += Time.fixedDeltaTime;
+				Broadcast("FixedUpdate");
+			}
+			Time.deltaTime = scaled;
+			Time.time += scaled;
+			Mouse();
+			Starts();
+			Broadcast("Update");
+			foreach (var i in invokes.Where(i => i.time <= Time.time).ToList())
+			{
+				invokes.Remove(i);
+				if (i.target != null) Call(i.target, i.method);
+			}
+			RunCoroutines(false);
+			DG.Tweening.DOTween.Step(scaled);
+			Broadcast("LateUpdate");
+			RunCoroutines(true);
+			foreach (var op in loads.ToList()) op.Tick();
+			loads.RemoveAll(op => op.isDone);
+			foreach (var d in destroyQueue.Where(d => d.time <= Time.time).ToList())
+			{
+				destroyQueue.Remove(d);
+				DestroyNow(d.obj);
+			}
+			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadNow(s); }
+			lastMouse = MousePosition;
+		}
+
+		static void RunCoroutines(bool endOfFrame)
+		{
+			foreach (var c in coroutines.ToList())
+				if (!c.done && c.EndOfFrame == endOfFrame && (endOfFrame || c.Ready())) c.Step();
+			coroutines.RemoveAll(c => c.done);
+		}
+
+		static void Mouse()
+		{
+			var hit = Physics2D.Hit(MousePosition);
+			if (hit != hovered)
+			{
+				if (hovered != null) Send(hovered.gameObject, "OnMouseExit");
+				hovered = hit;
+				if (hit != null) Send(hit.gameObject, "OnMouseEnter");
+			}
+			if (hit != null)
+			{
+				if (Input.GetMouseButtonDown(0)) Send(hit.gameObject, "OnMouseDown");
+				if (hit != null) Send(hit.gameObject, "OnMouseOver");
+			}
+		}
+
+		static void Send(GameObject go, string message)
+		{
+			foreach (var c in go.components.OfType<MonoBehaviour>().ToList())
+				if (c.enabled) Call(c, message);
+		}
+
+		static void Starts()
+		{
+			foreach (var mb in Behaviours().Where(b => !b.started).ToList())
+			{
+				if (mb.started || !mb.isActiveAndEnabled) continue;
+				mb.started = true;
+				var r = Call(mb, "Start");
+				if (r is IEnumerator e) mb.StartCoroutine(e);
+			}
+		}
+
+		/// <summary>Sends a message to every active and enabled script of the scene, as the engine does.</summary>
+		public static void Broadcast(string message, object arg = null)
+		{
+			foreach (var mb in Behaviours().ToList())
+				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, message, arg);
+		}
+
+		internal static IEnumerable<GameObject> SceneObjects()
+		{
+			foreach (var r in roots.ToList())
+				foreach (var t in r.GetComponentsInChildren<Transform>(true))
+					yield return t.gameObject;
+		}
+
+		static IEnumerable<MonoBehaviour> Behaviours() => SceneObjects().Where(g => g.Live).SelectMany(g => g.components.OfType<MonoBehaviour>());
+
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		internal static MethodInfo Find(Type type, string name)
+		{
+			if (methods.TryGetValue((type, name), out var m)) return m;
+			for (var t = type; t != null && m == null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+			return methods[(type, name)] = m;
+		}
+
+		internal static object Call(object target, string name, object arg = null)
+		{
+			var m = Find(target.GetType(), name);
+			if (m == null) return null;
+			var ps = m.GetParameters();
+			if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
+			try { return m.Invoke(target, ps.Length == 1 ? new[] { arg } : null); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+		}
+
+		internal static void Wake(Component c)
+		{
+			if (building > 0 || !(c is MonoBehaviour mb) || mb.destroyed) return;
+			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
+			if (mb.enabled && !mb.enabledSent && mb.owner.Live) { mb.enabledSent = true; Call(mb, "OnEnable"); }
+		}
+
+		internal static void Activated(GameObject go)
+		{
+			if (building > 0) return;
+			foreach (var t in go.GetComponentsInChildren<Transform>())
+				foreach (var c in t.gameObject.components.OfType<MonoBehaviour>().ToList()) Wake(c);
+		}
+
+		internal static void Deactivated(GameObject go)
+		{
+			foreach (var t in go.GetComponentsInChildren<Transform>(true))
+				foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
+					Disable(mb);
+		}
+
+		static void Disable(MonoBehaviour mb)
+		{
+			foreach (var c in coroutines.Where(c => c.owner == mb)) c.done = true;
+			if (mb.enabledSent) { mb.enabledSent = false; Call(mb, "OnDisable"); }
+		}
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (obj == null) return;
+			if (obj is GameObject go)
+			{
+				foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+				foreach (var c in go.components.ToList()) DestroyComponent(c);
+				go.transform.SetParent(null);
+				roots.Remove(go);
+				go.destroyed = true;
+			}
+			else if (obj is Component c)
+			{
+				if (c is Transform) DestroyNow(c.gameObject);
+				else { DestroyComponent(c); c.gameObject.components.Remove(c); }
+			}
+			else obj.destroyed = true;
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			if (c is MonoBehaviour mb)
+			{
+				Disable(mb);
+				invokes.RemoveAll(i => i.target == mb);
+				if (mb.awoken) Call(mb, "OnDestroy");
+			}
+			c.destroyed = true;
+		}
+
+		internal static void LoadScene(string name)
+		{
+			if (inFrame) pendingScene = name;
+			else LoadNow(name);
+		}
+
+		internal static void LoadNow(string name)
+		{
+			foreach (var go in roots.ToList())
+				if (!go.keep) DestroyNow(go);
+			activeScene = name;
+			if (scenes.TryGetValue(name, out var build)) Build(build);
+			else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+		}
+	}
+
+	/// <summary>Instantiate: clones a tree with its components' serialized fields, pointing inner references at the clones.</summary>
+	static class Cloner
+	{
+		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original is ScriptableObject so)
+			{
+				var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
+				CopyFields(so, copy, new Dictionary<object, object>());
+				copy.name = so.name + "(Clone)";
+				return copy;
+			}
+			var source = original as GameObject ?? ((Component)original).gameObject;
+			var map = new Dictionary<object, object>();
+			Host.building++;
+			GameObject clone;
+			try
+			{
+				clone = CloneTree(source, map);
+				clone.name = source.name + "(Clone)";
+				if (parent != null) clone.transform.SetParent(parent, false);
+				if (position.HasValue) clone.transform.position = position.Value;
+				foreach (var pair in map.ToList())
+					if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
+			}
+			finally { Host.building--; }
+			if (Host.building == 0) Host.Activated(clone);
+			return (Object)map[original];
+		}
+
+		static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
+		{
+			var go = new GameObject(source.name);
+			map[source] = go;
+			go.layer = source.layer;
+			go.tag = source.tag;
+			go.active = source.active;
+			var st = source.transform;
+			if (st is RectTransform) go.transform.BecomeRect();
+			var tr = go.transform;
+			tr.CopyFrom(st);
+			map[st] = tr;
+			foreach (var c in source.components.Skip(1))
+			{
+				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				copy.gameObject = go;
+				go.components.Add(copy);
+				map[c] = copy;
+			}
+			foreach (var child in st.children)
+				CloneTree(child.gameObject, map).transform.SetParent(tr, false);
+			return go;
+		}
+
+		/// <summary>As the serializer does: a serialized field of a list, array or [Serializable] class is never null.</summary>
+		internal static void Deserialize(object o)
+		{
+			foreach (var f in Fields(o.GetType()))
+			{
+				var t = f.FieldType;
+				if (f.GetValue(o) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType || !Serializable(t) || t.Assembly == typeof(Object).Assembly) continue;
+				var v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+				f.SetValue(o, v);
+				if (!t.IsArray && !(v is IList)) Deserialize(v);
+			}
+		}
+
+		static IEnumerable<FieldInfo> Fields(Type type)
+		{
+			for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly == typeof(Object).Assembly))
+						yield return f;
+		}
+
+		static void CopyFields(object from, object to, Dictionary<object, object> map)
+		{
+			foreach (var f in Fields(from.GetType()))
+			{
+				if (f.DeclaringType.Assembly != typeof(Object).Assembly && !Serializable(f.FieldType)) continue;
+				f.SetValue(to, Value(f.GetValue(from), map));
+			}
+		}
+
+		static bool Serializable(Type t) =>
+			t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)
+			|| t.IsArray && Serializable(t.GetElementType())
+			|| t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])
+			|| t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && !t.Namespace.StartsWith("UnityEngine"));
+
+		static object Value(object v, Dictionary<object, object> map)
+		{
+			switch (v)
+			{
+				case null: return null;
+				case Object o: return map.TryGetValue(o, out var m) ? m : o;
+				case string _: return v;
+				case Delegate d:
+					if (d.GetInvocationList().Length == 1 && d.Target != null && map.TryGetValue(d.Target, out var target))
+						return Delegate.CreateDelegate(d.GetType(), target, d.Method);
+					return d;
+			}
+			var t = v.GetType();
+			if (t.IsValueType) return v;
+			if (map.TryGetValue(v, out var done)) return done;
+			if (v is Array a)
+			{
+				var copy = Array.CreateInstance(t.GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) copy.SetValue(Value(a.GetValue(i), map), i);
+				return copy;
+			}
+			if (v is IList list && t.IsGenericType)
+			{
+				var copy = (IList)Activator.CreateInstance(t);
+				foreach (var item in list) copy.Add(Value(item, map));
+				return copy;
+			}
+			if (!t.IsSerializable && t.Assembly != typeof(Object).Assembly) return v;
+			var clone = Activator.CreateInstance(t, true);
+			map[v] = clone;
+			CopyFields(v, clone, map);
+			return clone;
+		}
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		[NonSerialized] internal Transform parentT;
+		[NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+
+		internal void CopyFrom(Transform t) { localPosition = t.localPosition; localScale = t.localScale; localRotation = t.localRotation; }
+
+		internal void BecomeRect()
+		{
+			var rt = new RectTransform { owner = owner };
+			rt.CopyFrom(this);
+			owner.components[0] = rt;
+			rt.parentT = parentT;
+			if (parentT != null) parentT.children[parentT.children.IndexOf(this)] = rt;
+			foreach (var c in children) { c.parentT = rt; rt.children.Add(c); }
+		}
+
+		public Vector3 position
+		{
+			get => parentT == null ? localPosition : parentT.position + localPosition;
+			set => localPosition = parentT == null ? value : value - parentT.position;
+		}
+		public Quaternion rotation { get => localRotation; set => localRotation = value; }
+		public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+		public Transform parent { get => parentT; set => SetParent(value); }
+		public Transform root => parentT == null ? this : parentT.root;
+		public int childCount => children.Count;
+		public Transform GetChild(int index) => children[index];
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == parentT) return;
+			bool wasLive = owner.Live;
+			var world = position;
+			if (parentT != null) parentT.children.Remove(this);
+			else Host.roots.Remove(owner);
+			parentT = p;
+			if (p != null) p.children.Add(this);
+			else if (!owner.destroyed) Host.roots.Add(owner);
+			if (worldPositionStays) position = world;
+			if (wasLive && !owner.Live) Host.Deactivated(owner);
+			else if (!wasLive && owner.Live) Host.Activated(owner);
+		}
+		public Transform Find(string n)
+		{
+			var t = this;
+			foreach (var part in n.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => c.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string n) => Find(n);
+		public bool IsChildOf(Transform p) => this == p || parentT != null && parentT.IsChildOf(p);
+		public int GetSiblingIndex() => parentT == null ? Host.roots.IndexOf(owner) : parentT.children.IndexOf(this);
+		public void SetSiblingIndex(int index)
+		{
+			var list = parentT?.children;
+			if (list == null) return;
+			list.Remove(this);
+			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+		}
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
+		public void Translate(Vector3 translation) => position += translation;
+		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		public void Translate(Vector3 translation, Space relativeTo) => Translate(translation);
+		public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(eulers);
+		public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z));
+		public Vector3 TransformPoint(Vector3 p) => position + p;
+		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
+		public void LookAt(Vector3 worldPosition) { }
+		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+	}
+
+	public enum Space { World, Self }
+
+	public class RectTransform : Transform
+	{
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
+		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+	}
+
+	public static class RectTransformUtility
+	{
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			localPoint = (Vector2)rect.InverseTransformPoint(screenPoint);
+			return true;
+		}
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+		{
+			worldPoint = screenPoint;
+			return true;
+		}
+	}
+
+	public static class Time
+	{
+		public static float time, deltaTime, unscaledDeltaTime, fixedTime, realtimeSinceStartup;
+		public static float fixedDeltaTime = 0.02f;
+		public static float timeScale = 1f;
+		public static int frameCount;
+		public static float unscaledTime => realtimeSinceStartup;
+		public static float timeSinceLevelLoad => time;
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = fixedTime = realtimeSinceStartup = 0; fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0; }
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+	}
+
+	public static class Input
+	{
+		public static bool simulateMouseWithTouches;
+		public static Vector3 mousePosition => Host.MousePosition;
+		public static int touchCount => 0;
+		public static Touch GetTouch(int index) => new Touch();
+		public static bool GetKey(KeyCode key) => Host.held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => Host.down.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => Host.up.Contains(key);
+		public static bool GetKey(string name) => GetKey(Key(name));
+		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
+		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
+		static KeyCode Key(string name) => name.Length == 1 && char.IsLetterOrDigit(name[0])
+			? (char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : KeyCode.A + (char.ToLower(name[0]) - 'a'))
+			: (KeyCode)Enum.Parse(typeof(KeyCode), name.Replace(" ", ""), true);
+		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+		public static bool anyKey => Host.held.Count > 0;
+		public static bool anyKeyDown => Host.down.Count > 0;
+		public static float GetAxis(string axisName) => axisName == "Mouse X" ? Host.MousePosition.x - Host.lastMouse.x : axisName == "Mouse Y" ? Host.MousePosition.y - Host.lastMouse.y : 0f;
+	}
+
+	public struct Resolution { public int width, height, refreshRate; }
+
+	public static class Screen
+	{
+		public static int width = 1920, height = 1080;
+		public static bool fullScreen = true;
+		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+	}
+
+	public static class Cursor { public static bool visible = true; }
+
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+	public static class Application
+	{
+		public static bool isEditor => false;
+		public static bool isPlaying => true;
+		public static bool isMobilePlatform => false;
+		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		public static int targetFrameRate = -1;
+		public static bool runInBackground;
+		public static string productName = "Game";
+		public static string persistentDataPath => Host.DataPath;
+		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		public static string dataPath => AppContext.BaseDirectory;
+		public static void OpenURL(string url) => Host.OpenedUrls.Add(url);
+		public static void Quit()
+		{
+			Host.QuitRequested = true;
+			Host.Broadcast("OnApplicationQuit");
+		}
+		[Obsolete] public static AsyncOperation LoadLevelAsync(string name) => SceneManager.LoadSceneAsync(name);
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild => false;
+		public static void Log(object message) { Host.Logs.Add(message?.ToString()); }
+		public static void Log(object message, Object context) => Log(message);
+		public static void LogWarning(object message) => Log("Warning: " + message);
+		public static void LogWarning(object message, Object context) => LogWarning(message);
+		public static void LogError(object message)
+		{
+			Host.Logs.Add("Error: " + message);
+			Host.Errors.Add(message?.ToString());
+		}
+		public static void LogError(object message, Object context) => LogError(message);
+		public static void LogException(Exception exception) => LogError(exception?.ToString());
+	}
+
+	public static class LayerMask
+	{
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Board", "UIGlobal" };
+		public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (Host.resources.TryGetValue(path, out var obj)) return systemTypeInstance.IsInstanceOfType(obj) ? obj : null;
+			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+			foreach (var ext in new[] { ".txt", ".json" })
+			{
+				var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+				if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+			}
+			return null;
+		}
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { loaded = true };
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset(string text) => data = System.Text.Encoding.UTF8.GetBytes(text);
+		internal TextAsset(byte[] bytes) => data = bytes;
+		public string text => System.Text.Encoding.UTF8.GetString(data);
+		public byte[] bytes => data;
+	}
+
+	public class Texture : Object
+	{
+		public int width, height;
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 24) return false;
+			if (data[0] == 0x89 && data[1] == 'P')
+			{
+				width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+				height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+				return true;
+			}
+			return data[0] == 0xFF && data[1] == 0xD8;
+		}
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture;
+		public Rect rect;
+		public Vector2 pivot;
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+			=> new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+		public static int PropertyToID(string name) => name.GetHashCode();
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		public Shader shader;
+		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+		public void SetColor(string name, Color value) => colors[name] = value;
+		public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public Material material = new Material();
+		public Material sharedMaterial { get => material; set => material = value; }
+		public bool isVisible => enabled && gameObject.activeInHierarchy;
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class LineRenderer : Renderer { }
+
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+		public Vector3 GetPoint(float distance) => origin + direction * distance;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public bool orthographic = true;
+		public Color backgroundColor;
+		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>();
+		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1000f), new Vector3(0, 0, 1));
+		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+		public Vector3 WorldToScreenPoint(Vector3 position) => position;
+		public Vector3 ViewportToWorldPoint(Vector3 position) => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
+		public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
+	}
+
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public class Canvas : Behaviour
+	{
+		public Camera worldCamera;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public RenderMode renderMode;
+		public bool overrideSorting;
+	}
+
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public Vector2 offset;
+		public Vector2 size = new Vector2(1, 1);
+		public bool isTrigger;
+		public bool OverlapPoint(Vector2 point)
+		{
+			var c = (Vector2)transform.position + offset;
+			return Math.Abs(point.x - c.x) <= size.x / 2 && Math.Abs(point.y - c.y) <= size.y / 2;
+		}
+	}
+	public class BoxCollider2D : Collider2D { }
+	public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
+	public class PolygonCollider2D : Collider2D { }
+	public class Collider : Behaviour { public bool isTrigger; }
+	public class BoxCollider : Collider { }
+	public class Rigidbody2D : Component { public Vector2 velocity; public bool isKinematic; }
+	public class Rigidbody : Component { public Vector3 velocity; public bool isKinematic; }
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider;
+		public Vector2 point;
+		public Transform transform => collider != null ? collider.transform : null;
+		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+	}
+
+	public static class Physics2D
+	{
+		internal static Collider2D Hit(Vector2 point) => Object.FindObjectsOfType<Collider2D>()
+			.Where(c => c.enabled && c.OverlapPoint(point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+		public static RaycastHit2D GetRayIntersection(Ray ray) => GetRayIntersection(ray, float.PositiveInfinity);
+		public static RaycastHit2D GetRayIntersection(Ray ray, float distance) => new RaycastHit2D { collider = Hit(ray.origin), point = ray.origin };
+		public static RaycastHit2D GetRayIntersection(Ray ray, float distance, int layerMask) => GetRayIntersection(ray, distance);
+	}
+
+	public class ParticleSystem : Component
+	{
+		bool playing;
+		public bool isPlaying => playing;
+		public bool isStopped => !playing;
+		public int particleCount => playing ? 1 : 0;
+		public void Play() => playing = true;
+		public void Play(bool withChildren) => playing = true;
+		public void Stop() => playing = false;
+		public void Stop(bool withChildren) => playing = false;
+		public void Clear() { }
+		public bool IsAlive() => playing;
+		public bool IsAlive(bool withChildren) => playing;
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string state;
+		public float normalizedTime;
+		public bool IsName(string name) => state == name;
+	}
+
+	public class Animator : Behaviour
+	{
+		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		[NonSerialized] public readonly List<string> Triggers = new List<string>();
+		[NonSerialized] string state = "";
+		[NonSerialized] float stateTime;
+		public float speed = 1f;
+		public void SetTrigger(string name) => Triggers.Add(name);
+		public void ResetTrigger(string name) => Triggers.Remove(name);
+		public void SetBool(string name, bool value) => parameters[name] = value;
+		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
+		public void SetInteger(string name, int value) => parameters[name] = value;
+		public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
+		public void SetFloat(string name, float value) => parameters[name] = value;
+		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateTime = normalizedTime; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = stateTime };
+	}
+
+	public class Animation : Behaviour
+	{
+		public bool isPlaying;
+		public bool Play() => isPlaying = true;
+		public bool Play(string animation) => isPlaying = true;
+		public void CrossFade(string animation) => isPlaying = true;
+		public void CrossFade(string animation, float fadeLength) => isPlaying = true;
+		public void Stop() => isPlaying = false;
+	}
+
+	public class AudioClip : Object { }
+	public class AudioSource : Behaviour
+	{
+		public float volume = 1f;
+		public bool mute, loop, isPlaying;
+		public AudioClip clip;
+		public void Play() => isPlaying = true;
+		public void Stop() => isPlaying = false;
+		public void PlayOneShot(AudioClip clip) { }
+	}
+
+	/// <summary>A real HTTP GET (or file:// read) that finishes in the background.</summary>
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		readonly System.Threading.Tasks.Task<byte[]> task;
+		public readonly string url;
+		public WWW(string url)
+		{
+			this.url = url;
+			task = url.StartsWith("file://")
+				? System.Threading.Tasks.Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath))
+				: Fetch(url);
+		}
+		static async System.Threading.Tasks.Task<byte[]> Fetch(string url)
+		{
+			using var response = await http.GetAsync(url);
+			response.EnsureSuccessStatusCode();
+			return await response.Content.ReadAsByteArrayAsync();
+		}
+		public bool isDone => task.IsCompleted;
+		public override bool keepWaiting => !isDone;
+		public string error => task.IsFaulted ? task.Exception.InnerException.Message : null;
+		public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : new byte[0];
+		public string text => System.Text.Encoding.UTF8.GetString(bytes);
+		public Texture2D texture
+		{
+			get
+			{
+				var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+		public void Dispose() { }
+	}
+}

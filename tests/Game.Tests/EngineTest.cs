@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>Each test starts on a clean engine with a save folder of its own.</summary>
+public abstract class EngineTest : IDisposable
+{
+	protected EngineTest()
+	{
+		Restart();
+		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Host.DataPath);
+	}
+
+	/// <summary>A fresh engine, as after quitting and starting the game again; the save folder stays.</summary>
+	protected static void Restart()
+	{
+		Host.Reset();
+		Dialogs.Modals.Clear();
+	}
+
+	public void Dispose() => Host.Reset();
+}
