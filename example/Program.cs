@@ -97,15 +97,39 @@ public static class Scenes
 		menu.edWelcome = Add<TextMeshProUGUI>("Welcome", menu.transform);
 		menu.BuildVersion = Add<TextMeshProUGUI>("BuildVersion", menu.transform);
 		menu.Animator = menu.gameObject.AddComponent<Animator>();
-		menu.formError = Add<formError>("formError", canvas.transform);
-		menu.formCreatePlayer = Add<Dialog>("formCreatePlayer", canvas.transform);
-		menu.formCreatePlayer.Black = Add<Image>("Black", menu.formCreatePlayer.transform);
+		// A hidden dialog with its dark overlay.
+		Dialog Form(string name)
+		{
+			var dialog = Add<Dialog>(name, canvas.transform);
+			dialog.Black = Add<Image>("Black", dialog.transform);
+			dialog.gameObject.SetActive(false);
+			return dialog;
+		}
+		menu.formError = Form("formError").gameObject.AddComponent<formError>();
+		menu.formError.labelMessage = Add<TextMeshProUGUI>("Message", menu.formError.transform);
+		menu.formCreatePlayer = Form("formCreatePlayer");
 		var create = menu.formCreatePlayer.gameObject.AddComponent<interfaceCreatePlayer>();
 		create.edName = Add<TMP_InputField>("Name", create.transform);
 		create.btCancel = Add<Button>("btCancel", create.transform);
-		menu.formCreatePlayer.gameObject.SetActive(false);
-		menu.formPlayers = (RectTransform)Add<Dialog>("formPlayers", canvas.transform).transform;
-		menu.formPlayers.gameObject.SetActive(false);
+		var players = Form("formPlayers").gameObject.AddComponent<MainMenu_Players>();
+		menu.formPlayers = (RectTransform)players.transform;
+		players.ToggleGroup = players.gameObject.AddComponent<ToggleGroup>();
+		for (int i = 0; i < 5; i++)
+		{
+			var slot = Add<Toggle>("Player" + i, players.transform);
+			slot.group = players.ToggleGroup;
+			Add<TextMeshProUGUI>("ButtonLabel", slot.transform);
+			int index = i;
+			slot.onValueChanged.AddPersistentListener(on => players.SetSelectedIndex(index));
+			players.PlayersList.Add(slot);
+		}
+		players.btNew = Add<Button>("btNew", players.transform);
+		players.btDelete = Add<Button>("btDelete", players.transform);
+		players.dialogDeletePlayer = Form("dialogDeletePlayer");
+		players.deleteplayertext = Add<TextMeshProUGUI>("Text", players.dialogDeletePlayer.transform);
+		players.dialogDeletePlayer.OkButton = Add<Button>("btOk", players.dialogDeletePlayer.transform);
+		players.dialogDeletePlayer.OkButton.onClick.AddPersistentListener(players.dialogDeletePlayer.OkClick);
+		players.dialogDeletePlayer.OkButton.onClick.AddPersistentListener(players.dialogDeletePlayer.CloseDialog);
 		menu.btExtras = (RectTransform)Add<CanvasGroup>("btExtras", menu.transform).transform;
 		menu.btAchievements = Add<CanvasGroup>("btAchievements", menu.transform);
 		menu.btLevelEditor = Node("btLevelEditor", menu.transform);

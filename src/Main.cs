@@ -94,7 +94,7 @@ public class Main : MainBase
         var JsonFileContent = "";
 
         var JsonFileName = System.IO.Path.Combine(SaveFolder, "save.sav");
-        // The save file wins; the "GardenSave" PlayerPrefs key is read only when no file exists.
+        // The save file wins; the "GameSave" PlayerPrefs key is read only when no file exists.
         if (System.IO.File.Exists(JsonFileName))
         {
             var bytestream = System.IO.File.ReadAllBytes(JsonFileName);
@@ -102,7 +102,7 @@ public class Main : MainBase
         }
         else
         {
-            JsonFileContent = PlayerPrefs.GetString("GardenSave", "");
+            JsonFileContent = PlayerPrefs.GetString("GameSave", "");
         }
 
         // Empty content counts as no save at all, so the language is set up fresh.
@@ -114,10 +114,14 @@ public class Main : MainBase
             SetFullScreen(this.SaveData.FullScreen);
             SetMusicVolume(this.SaveData.MusicVolume);
             SetSFXVolume(this.SaveData.SfxVolume);
-            player.SaveData.GetTrophySave(3).Value = 0;
+            // A save whose ActivePlayerIndex points at no player has no player to reset; the menu
+            // picks one later.
+            if (player != null)
+                player.SaveData.GetTrophySave(3).Value = 0;
         }
         else
         {
+            StartUnlockedInfo();
             ConfiguraGameLanguage();
             Debug.Log("No Previous Game Found...");
         }

@@ -130,7 +130,17 @@ public class MainMenu_Players : MonoBehaviour
         // The localized text is used as a format string, and the selected profile's name fills its
         // {0} slot.
         deleteplayertext.text = string.Format(LocalizationManager.GetTranslation("areyousuredeleteplayer"), Main.main.SaveData.playerList[this.SelectedIndex].Name);
-        Dialogs.ShowDialog(dialogDeletePlayer);
+        dialogDeletePlayer.Show(DeletePlayer);
+    }
+
+    // Confirmed: removes the selected profile and keeps the active index on a remaining player.
+    void DeletePlayer()
+    {
+        Main.main.SaveData.playerList.RemoveAt(SelectedIndex);
+        if (Main.main.SaveData.ActivePlayerIndex > SelectedIndex || Main.main.SaveData.ActivePlayerIndex == Main.main.SaveData.playerList.Count)
+            Main.main.SaveData.ActivePlayerIndex--;
+        UpdatePlayerList();
+        Main.main.Save();
     }
 
     void FixedUpdate()

@@ -697,7 +697,7 @@ namespace UnityEngine
 		{
 			for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly == typeof(Object).Assembly))
+					if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly == typeof(Object).Assembly))
 						yield return f;
 		}
 
@@ -714,7 +714,7 @@ namespace UnityEngine
 			t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)
 			|| t.IsArray && Serializable(t.GetElementType())
 			|| t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])
-			|| t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && !t.Namespace.StartsWith("UnityEngine"));
+			|| t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && !t.Namespace.StartsWith("UnityEngine"));
 
 		static object Value(object v, Dictionary<object, object> map)
 		{
@@ -743,7 +743,7 @@ namespace UnityEngine
 				foreach (var item in list) copy.Add(Value(item, map));
 				return copy;
 			}
-			if (!t.IsSerializable && t.Assembly != typeof(Object).Assembly) return v;
+			if (!t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(Object).Assembly) return v;
 			var clone = Activator.CreateInstance(t, true);
 			map[v] = clone;
 			CopyFields(v, clone, map);
@@ -1202,15 +1202,17 @@ namespace UnityEngine
 				? System.Threading.Tasks.Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath))
 				: Fetch(url);
 		}
-		static async System.Threading.Tasks.Task<byte[]> Fetch(string url)
+		// An HTTP error status keeps its body, as in Unity; error then reads e.g. "404 Not Found".
+		string httpError;
+		async System.Threading.Tasks.Task<byte[]> Fetch(string url)
 		{
 			using var response = await http.GetAsync(url);
-			response.EnsureSuccessStatusCode();
+			if ((int)response.StatusCode >= 400) httpError = (int)response.StatusCode + " " + response.ReasonPhrase;
 			return await response.Content.ReadAsByteArrayAsync();
 		}
 		public bool isDone => task.IsCompleted;
 		public override bool keepWaiting => !isDone;
-		public string error => task.IsFaulted ? task.Exception.InnerException.Message : null;
+		public string error => task.IsFaulted ? task.Exception.InnerException.Message : isDone ? httpError : null;
 		public byte[] bytes => task.IsCompletedSuccessfully ? task.Result : new byte[0];
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 		public Texture2D texture
