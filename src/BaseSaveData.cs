@@ -2,7 +2,8 @@
  * Holds the saved settings and player list, plus a snapshot that is never serialized. Backup
  * copies the screen, audio and cursor settings, and the current player's game mode and difficulty,
  * into the snapshot. Restore copies them back and applies them through Main.main, so it needs a
- * Backup first or it restores default values. Both need Main.main and its player to be set.
+ * Backup first or it restores default values. Both need Main.main; the player's part is skipped when no
+ * player is active.
  */
 using System;
 using System.Collections.Generic;
@@ -38,14 +39,14 @@ public class BaseSaveData
         _MusicVolume = MusicVolume;
         _SfxVolume = SfxVolume;
         _CustomCursor = CustomCursor;
+        if (Main.main.player == null) return;
         _GameMode = Main.main.player.SaveData.GameMode;
         _Difficulty = Main.main.player.SaveData.Difficulty;
     }
 
     public virtual bool ChangedGameMode()
     {
-        // Compares only difficulty with the snapshot; a change of game mode alone gives false.
-        return _Difficulty != Main.main.player.SaveData.Difficulty;
+        return Main.main.player != null && (_GameMode != Main.main.player.SaveData.GameMode || _Difficulty != Main.main.player.SaveData.Difficulty);
     }
 
     public virtual void Restore()
@@ -54,8 +55,11 @@ public class BaseSaveData
         MusicVolume = _MusicVolume;
         SfxVolume = _SfxVolume;
         CustomCursor = _CustomCursor;
-        Main.main.player.SaveData.GameMode = _GameMode;
-        Main.main.player.SaveData.Difficulty = _Difficulty;
+        if (Main.main.player != null)
+        {
+            Main.main.player.SaveData.GameMode = _GameMode;
+            Main.main.player.SaveData.Difficulty = _Difficulty;
+        }
         // The restored values are applied at once as well as stored, so screen, audio and cursor
         // match the settings again.
         Main.main.SetFullScreen(FullScreen);

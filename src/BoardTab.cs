@@ -478,8 +478,9 @@ public class BoardTab : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns false only for a key token, or for a visible cell whose Locked group has had its
-    /// board key flag cleared. Every other case, including Locked 0, returns true.
+    /// Returns false for a key token, for a visible cell with Locked 0, and for a visible cell
+    /// whose Locked group has had its board key flag cleared; hidden cells and cells of a group
+    /// still locked return true.
     /// </summary>
     public bool IsInvisibleOrLocked()
     {
@@ -491,7 +492,7 @@ public class BoardTab : MonoBehaviour
             return false;
         if (!Visible)
             return true;
-        return true;
+        return Locked != 0;
     }
 
     /// <summary>

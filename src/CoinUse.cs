@@ -73,6 +73,6 @@ public class CoinUse : MonoBehaviour
             // partway.
             LevelInterface.instance.labelCoin.transform.DOKill(true);
         }
-        PoolManager.Pools["BoardItems"].Despawn(this.transform);
+        PoolManager.Pools[Village ? "Village" : "BoardItems"].Despawn(this.transform);
     }
 }

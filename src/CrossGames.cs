@@ -36,6 +36,7 @@ public class CrossPromotion : MonoBehaviour
         WWW www = new WWW(baseurl + moregamesfile);
         yield return www;
         transform.Translate(300,0,0);
+        if (www.error != null) yield break;
         string tempText = www.text;
         using (StringReader reader = new StringReader(tempText))
         {
@@ -62,14 +63,15 @@ public class CrossPromotion : MonoBehaviour
         if (CrossGames.Count > 0)
         {
             Ready = true;
+            ActiveGame--;
             NextGame();
             transform.DOLocalMoveX(-300, 1, false).SetRelative().SetEase(Ease.OutBack);
         }
     }
     public void NextGame()
     {
-        // The index wraps: with 3 games, 2 goes to 0. The first call comes from Start, so it moves
-        // from 0 to 1 and the second entry is shown first.
+        // The index wraps: with 3 games, 2 goes to 0. Start steps back one before its call, so the
+        // first entry is shown first.
         ActiveGame++;
         if (ActiveGame > CrossGames.Count - 1)
         {
@@ -91,6 +93,7 @@ public class CrossPromotion : MonoBehaviour
     }
     public void Click()
     {
+        if (!Ready) return;
         string link = CrossGames[ActiveGame].Link;
         if (IsWebLink(link))
         {

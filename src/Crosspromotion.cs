@@ -71,6 +71,12 @@ public class crosspromotion : MonoBehaviour
 
         WWW www = new WWW(UpdateUrl + "games.txt");
         yield return www;
+        // A failed download keeps the cached list.
+        if (www.error != null)
+        {
+            Debug.Log("CrossPromotion - Update Failed - " + www.error);
+            yield break;
+        }
         // Fills Games from the downloaded JSON and caches the raw bytes as games.txt.
         JsonUtility.FromJsonOverwrite(www.text, Games);
         File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "crosspromotion/games.txt"), www.bytes);

@@ -87,7 +87,7 @@ public class LevelButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             }
             else
             {
-                LoadingScreen.LoadLevel("level");
+                LoadingScreen.LoadLevel(Main.main.Config.Demo && Level > 20 ? "demo" : "level");
             }
         }
         

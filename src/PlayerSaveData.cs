@@ -233,8 +233,8 @@ public class PlayerSaveData
 	public bool HasGoalToUnlockOnPage2()
 	{
 		// Takes the number left after removing "goal" from the tag, e.g. "goal12" gives 12, which
-		// is 9 or more and counts. Each tag checked must parse as an integer after that removal.
-		return GoalSaveList.Any(goalSave => goalSave.NeedUnlockNow && (int.Parse(goalSave.Tag.Replace("goal", "")) >= 9));
+		// is 10 or more and counts. Each tag checked must parse as an integer after that removal.
+		return GoalSaveList.Any(goalSave => goalSave.NeedUnlockNow && (int.Parse(goalSave.Tag.Replace("goal", "")) >= 10));
 	}
 
 	/// <summary>

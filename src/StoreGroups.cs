@@ -58,6 +58,9 @@ public class StoreGroups : MonoBehaviour
         {
             StoreGroupsList[3].gameObject.SetActive(true);
         }
+        // The saved index follows the tier shown, so the groups do not replay the tier change.
+        int shown = StoreGroupsList.FindIndex(0, 4, g => !g.Completed());
+        if (shown >= 0) Main.main.player.SaveData.ActiveStoreGroup = shown;
     }
 
     private void Update()

@@ -55,7 +55,8 @@ public class frameNewTrophy : MonoBehaviour
 
     public void Show(Trophy Trophy)
     {
-        Main.main.Book.FirstTrophy = Trophy;
+        if (Trophy.Config.TrophyNumber == Main.main.player.SaveData.NeedShowTrophyHelp)
+            Main.main.Book.FirstTrophy = Trophy;
         gameObject.SetActive(true);
 
 		

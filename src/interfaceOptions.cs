@@ -73,20 +73,20 @@ public class interfaceOptions : MonoBehaviour
             cbFullScreen.isOn = Main.main.SaveData.FullScreen;
         }
 
-        // Help and hint toggles are only loaded when a player is active.
+        // Help, hint, mode and difficulty toggles are only loaded when a player is active.
         if (Main.main.player != null)
         {
             cbShowHelp.isOn = Main.main.player.SaveData.ShowHelp;
             cbShowHint.isOn = Main.main.player.SaveData.ShowHint;
-        }
 
-        // Each toggle is on only when the saved value matches it, so at most one mode toggle and
-        // at most one difficulty toggle start on.
-        cbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
-        cbTimed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmTimed;
-        cbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
-        cbExpert.isOn = Main.main.player.SaveData.Difficulty == Difficulty.Expert;
-        cbCasual.isOn = Main.main.player.SaveData.Difficulty == Difficulty.Casual;
+            // Each toggle is on only when the saved value matches it, so at most one mode toggle and
+            // at most one difficulty toggle start on.
+            cbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
+            cbTimed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmTimed;
+            cbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
+            cbExpert.isOn = Main.main.player.SaveData.Difficulty == Difficulty.Expert;
+            cbCasual.isOn = Main.main.player.SaveData.Difficulty == Difficulty.Casual;
+        }
 
         SFXVolume.value = Main.main.SaveData.SfxVolume;
         MusicVolume.value = Main.main.SaveData.MusicVolume;
@@ -203,27 +203,28 @@ public class interfaceOptions : MonoBehaviour
 
     /// <summary>
     /// The toggles are checked in order, so if several are on the last one wins: Relaxed over Timed
-    /// over Challenge, and Casual over Expert. If none is on, the saved value stays unchanged.
+    /// over Challenge, and Casual over Expert. If none is on, or no player is active, the saved
+    /// value stays unchanged.
     /// </summary>
     public void Ok()
     {
-        if (cbChallenge.isOn)
+        if (cbChallenge.isOn && Main.main.player != null)
         {
             Main.main.player.SaveData.GameMode = GameMode.gmChallenge;
         }
-        if (cbTimed.isOn)
+        if (cbTimed.isOn && Main.main.player != null)
         {
             Main.main.player.SaveData.GameMode = GameMode.gmTimed;
         }
-        if (cbRelaxed.isOn)
+        if (cbRelaxed.isOn && Main.main.player != null)
         {
             Main.main.player.SaveData.GameMode = GameMode.gmRelaxed;
         }
-        if (cbExpert.isOn)
+        if (cbExpert.isOn && Main.main.player != null)
         {
             Main.main.player.SaveData.Difficulty = Difficulty.Expert;
         }
-        if (cbCasual.isOn)
+        if (cbCasual.isOn && Main.main.player != null)
         {
             Main.main.player.SaveData.Difficulty = Difficulty.Casual;
         }

@@ -686,12 +686,16 @@ namespace UnityEngine
 			foreach (var f in Fields(o.GetType()))
 			{
 				var t = f.FieldType;
-				if (f.GetValue(o) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType || !Serializable(t) || t.Assembly == typeof(Object).Assembly) continue;
-				var v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+				if (f.GetValue(o) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType || !Serializable(t) || f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+				var v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
 				f.SetValue(o, v);
 				if (!t.IsArray && !(v is IList)) Deserialize(v);
 			}
 		}
+
+		// As the serializer: the default constructor when there is one, else an object left uninitialized.
+		static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
 		static IEnumerable<FieldInfo> Fields(Type type)
 		{
@@ -712,7 +716,7 @@ namespace UnityEngine
 
 		static bool Serializable(Type t) =>
 			t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)
-			|| t.IsArray && Serializable(t.GetElementType())
+			|| t.IsArray && t.GetArrayRank() == 1 && Serializable(t.GetElementType())
 			|| t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])
 			|| t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && !t.Namespace.StartsWith("UnityEngine"));
 
@@ -744,7 +748,7 @@ namespace UnityEngine
 				return copy;
 			}
 			if (!t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(Object).Assembly) return v;
-			var clone = Activator.CreateInstance(t, true);
+			var clone = New(t);
 			map[v] = clone;
 			CopyFields(v, clone, map);
 			return clone;

@@ -89,4 +89,23 @@ public static class CrossPromotionScene
 		BitConverter.GetBytes(IPAddress.HostToNetworkOrder(height)).CopyTo(data, 20);
 		return data;
 	}
+
+	public static crosspromotion Screen(string url)
+	{
+		var screen = Scenes.Add<crosspromotion>("CrossPromotion");
+		screen.UpdateUrl = url;
+		screen.CrossGroup = Scenes.Add<CanvasGroup>("Panel", screen.transform);
+		screen.Email = "team@studio.example";
+		screen.FacebookURL = "https://facebook.example/game";
+		screen.TwitterURL = "https://twitter.example/game";
+		return screen;
+	}
+
+	public static CrossPromotion Banner(string url)
+	{
+		var banner = Scenes.Add<CrossPromotion>("MoreGames");
+		banner.baseurl = url;
+		banner.CrossSprite = Scenes.Add<SpriteRenderer>("Art", banner.transform);
+		return banner;
+	}
 }
