@@ -22,6 +22,29 @@ public static class Scenes
 
 	public static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent, typeof(T)).GetComponent<T>();
 
+	/// <summary>A hidden dialog with its overlay, as the forms of the scenes are.</summary>
+	public static Dialog Form(string name, Transform parent)
+	{
+		var dialog = Add<Dialog>(name, parent);
+		dialog.Black = Add<Image>("Black", dialog.transform);
+		dialog.gameObject.AddComponent<CanvasGroup>();
+		dialog.gameObject.SetActive(false);
+		return dialog;
+	}
+
+	public static T Form<T>(string name, Transform parent) where T : Component => Form(name, parent).gameObject.AddComponent<T>();
+
+	/// <summary>Main's diamond counter, which the village and the level show.</summary>
+	public static void FrameDiamonds(Main main, Transform parent)
+	{
+		main.frameDiamonds = Add<frameDiamonds>("frameDiamonds", parent);
+		main.frameDiamonds.Animator = main.frameDiamonds.gameObject.AddComponent<Animator>();
+		main.frameDiamonds.labelDiamonds = Add<AnimatedValue>("Diamonds", main.frameDiamonds.transform);
+		main.frameDiamonds.labelDiamonds.ValueType = AnimatedValueEnum.Diamond;
+		main.frameDiamonds.labelDiamonds.label = Add<TextMeshProUGUI>("Label", main.frameDiamonds.labelDiamonds.transform);
+		main.frameDiamonds.gameObject.SetActive(false);
+	}
+
 	/// <summary>The first scene: the game controller with its canvases, and the publisher splash.</summary>
 	public static Main FirstScene()
 	{

@@ -482,7 +482,7 @@ public class Board : MonoBehaviour
     /// <summary>
     /// For each big-rock tab whose left, right, top and bottom neighbours exist, it checks that
     /// none holds its matching Bigrock piece (left 04, right 05, top 02, bottom 07, top-left 01,
-    /// bottom-right 08). When none does, the rock bounces, disappears, frees the tab, plays the
+    /// top-right 03). When none does, the rock bounces, disappears, frees the tab, plays the
     /// break effects, spawns a GoldNuggetFound with 200 and counts one EarthGoldNugget.
     /// </summary>
     public void UpdateBigRockBorders()
@@ -518,7 +518,7 @@ public class Board : MonoBehaviour
                                                     {
                                                         if (tab.TopRight)
                                                         {
-                                                            if (!tab.DownRight.Token || tab.DownRight.Token.Info.TipoToken != TipoToken.Bigrock_08)
+                                                            if (!tab.TopRight.Token || tab.TopRight.Token.Info.TipoToken != TipoToken.Bigrock_03)
                                                             {
                                                                 // Two yoyo loops of 0.3 s give a 0.6 s bounce up to
                                                                 // 1.1 scale and back before the rock is hidden.
@@ -1664,13 +1664,13 @@ public class Board : MonoBehaviour
                         ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
                     }
 
-                    // X-X
-                    // X-X
-                    // --X
+                    // -X-
+                    // -X-
+                    // -X-
                     if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1)
                         && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 1)))
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 2),
+                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 3)))
                     {
                         ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
                     }

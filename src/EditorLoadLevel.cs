@@ -59,6 +59,11 @@ public class EditorLoadLevel : MonoBehaviour
 			// the expert list.
 			bool expert = nome.Contains("e");
 			nome = nome.Replace("e", "");
+			// Skips any other text file, whose name is not a level number.
+			if (!int.TryParse(nome, out _))
+			{
+				continue;
+			}
 			GameObject button = (GameObject)Instantiate(Resources.Load("Prefabs/btLoadLevel"));
 			button.transform.SetParent(expert ? ButtonsExpert.transform : Buttons.transform);
 			button.GetComponent<RectTransform>().localScale = Vector3.one;

@@ -618,7 +618,6 @@ public class LevelInterface : MonoBehaviour {
                 if (Main.main.player.SaveData.Level == 10)
                 {
                     //portal
-                    ShowHelpMask(new Vector2(292, 300), new Vector2(300, 100));
                     if (CheckNeedShowHelp(new string[] { "help_portal" }, 0, 0, () => {
                         HideHelpMask();
                         HideArrowHelp();
@@ -633,6 +632,7 @@ public class LevelInterface : MonoBehaviour {
                         }
                     }))
                     {
+                        ShowHelpMask(new Vector2(292, 300), new Vector2(300, 100));
                         ShowArrowHelp(new Vector3(-180, -280, 0), new Vector2(0, 50), new Vector3(0, 0, 90));
 
                         // For every tab with PortalIN or PortalOUT above 0, both portal sprites
@@ -868,7 +868,7 @@ public class LevelInterface : MonoBehaviour {
     /// Checks Sword, Club, Whirlwind and Lightning in that order, matched to LevelPowerUpList slots
     /// 0 to 3. The first power-up that is unlocked and has a new tag gets its hint and returns
     /// true, so at most one fires per call. The tag is recorded and ShowUnlock runs even with help
-    /// off. The Qtde = 1 grant sits in the callback passed to formHelp.Show, which
+    /// off. The grant of at least one charge sits in the callback passed to formHelp.Show, which
     /// CheckNeedShowHelp calls only when ShowHelp is on.
     /// </summary>
     bool CheckUnlockedPowerups()
@@ -877,7 +877,7 @@ public class LevelInterface : MonoBehaviour {
         if (Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Unlocked && CheckNeedShowHelp(new string[] { "help_sword" }, 50, 0, () => {
             HideArrowHelp();
             HideHelpMask();
-            Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Qtde = 1;
+            Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Qtde = Math.Max(Main.main.player.GetPowerUpSave(LevelPowerUps.Sword).Qtde, 1);
         }))
         {
 
@@ -897,7 +897,7 @@ public class LevelInterface : MonoBehaviour {
         if (Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Unlocked && CheckNeedShowHelp(new string[] { "help_club" }, 50, 0, () => {
             HideArrowHelp();
             HideHelpMask();
-            Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Qtde = 1;
+            Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Qtde = Math.Max(Main.main.player.GetPowerUpSave(LevelPowerUps.Club).Qtde, 1);
         }))
         {
 
@@ -914,7 +914,7 @@ public class LevelInterface : MonoBehaviour {
         if (Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Unlocked && CheckNeedShowHelp(new string[] { "help_whirlwind" }, 50, 0, () => {
             HideArrowHelp();
             HideHelpMask();
-            Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Qtde = 1;
+            Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Qtde = Math.Max(Main.main.player.GetPowerUpSave(LevelPowerUps.Whirlwind).Qtde, 1);
         }))
         {
 
@@ -931,7 +931,7 @@ public class LevelInterface : MonoBehaviour {
         if (Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Unlocked && CheckNeedShowHelp(new string[] { "help_lightning" }, 50, 0, () => {
             HideArrowHelp();
             HideHelpMask();
-            Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Qtde = 1;
+            Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Qtde = Math.Max(Main.main.player.GetPowerUpSave(LevelPowerUps.Lightning).Qtde, 1);
         }))
         {
 

@@ -272,7 +272,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             LevelInterface.instance.formPowerUpUnlocked.Close();
         // An early return leaves Draging false, so OnEndDrag does nothing for these presses.
         if (PowerUp==LevelPowerUps.Whirlwind) return;
-        if (PowerUpSave.Qtde < 1) return;
+        if (PowerUpSave.Qtde < 1 || UsingPowerUp) return;
         // Marking this as active makes Update keep the icon enlarged while it is carried.
         LevelPowerUpBar.instance.ActivePowerUp = this;
         Draging = true;

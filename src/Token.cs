@@ -1539,6 +1539,8 @@ public class Token : MonoBehaviour {
         }
         if (_tipo == TipoToken.Token)
 			Board.board.TotalTokensLivres++;
+        if (_tipo == TipoToken.Imp)
+            Board.board.ImpList.Add(this);
         // Type values 6 to 13 draw one step above the default token order of 5.
         if ((int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 13)
             tokenSprite.sortingOrder = 6;

@@ -113,6 +113,7 @@ public class formLevelCompleted : MonoBehaviour
 
         // Fetched by CurrentLevel, before Level is incremented below.
         LevelInfo _LevelInfo = Main.main.player.SaveData.LevelInfo(CurrentLevel);
+        bool WasCompleted = _LevelInfo.Completed;
 
         LevelInterface.instance.NeedResetGold = false;
         
@@ -137,10 +138,10 @@ public class formLevelCompleted : MonoBehaviour
         }
         // Score is replaced by this run's score rather than compared with the old one.
         _LevelInfo.Score = Board.board.Statistics.Score;
-        // Bonuses apply only when no extra moves were bought. Challenge with 7 moves left adds 7 ×
+        // Bonuses apply only when no extra moves or time were bought. Challenge with 7 moves left adds 7 ×
         // 500 = 3500, and Timed with 40 seconds left adds 40 × 50 = 2000. The total is written
         // back to the board statistics so that the ranking and the counters use it.
-        if (Board.board.Statistics.BoughtExtraMoves == false)
+        if (Board.board.Statistics.BoughtExtraMoves == false && Board.board.Statistics.BoughtExtraTime == false)
         {
             if (Main.main.player.SaveData.GameMode == GameMode.gmChallenge)
             {
@@ -301,9 +302,9 @@ public class formLevelCompleted : MonoBehaviour
         // Turbo 1.4 that gives about 0.36, 0.57 and 0.79 s.
         float ObjectiveDelay = 0.5f / Turbo;
         int ObjectiveIndex = 0;
-        // A level marked Completed lists only its chest objective, if it has one; otherwise every
-        // level item is checked.
-        if (Main.main.player.SaveData.LevelInfo(CurrentLevel).Completed)
+        // A level completed before this clear lists only its chest objective, if it has one;
+        // otherwise every level item is checked.
+        if (WasCompleted)
         {
             if (LevelObjectives.instance.ChestObjective)
             {

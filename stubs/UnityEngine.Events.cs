@@ -37,8 +37,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> calls;
 
 		public void AddListener(UnityAction call) => (calls ??= new List<UnityAction>()).Add(call);
-		public void RemoveListener(UnityAction call) => calls?.Remove(call);
-		public void RemoveAllListeners() => calls?.Clear();
 		public void AddPersistentListener(UnityAction call) => AddPersistent(call);
 
 		public void Invoke()
@@ -54,8 +52,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction<T0>> calls;
 
 		public void AddListener(UnityAction<T0> call) => (calls ??= new List<UnityAction<T0>>()).Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls?.Remove(call);
-		public void RemoveAllListeners() => calls?.Clear();
 		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
 
 		public void Invoke(T0 arg0)

@@ -5,16 +5,12 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-		public bool isLoaded => true;
 	}
-
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() => new Scene { name = Host.activeScene, buildIndex = Host.sceneNames.IndexOf(Host.activeScene) };
 		public static void LoadScene(string sceneName) => Host.LoadScene(sceneName);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => Host.LoadScene(sceneName);
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			var op = new AsyncOperation { scene = sceneName };

@@ -359,11 +359,7 @@ namespace UnityEngine
 
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-		public static int GetInt(string key) => GetInt(key, 0);
-		public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Write(); }
 		public static void SetInt(string key, int value) { Prefs[key] = value; Write(); }
-		public static void DeleteAll() { Prefs.Clear(); Write(); }
 	}
 }

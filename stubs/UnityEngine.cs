@@ -219,12 +219,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.Root == routine)) c.done = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true; }
-		public void StopAllCoroutines() { foreach (var c in Host.coroutines.Where(c => c.owner == this)) c.done = true; }
 		public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
-		public void CancelInvoke() => Host.invokes.RemoveAll(i => i.target == this);
-		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.target == this && i.method == methodName);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class ScriptableObject : Object
@@ -242,31 +237,12 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
 	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current => null;
 		public bool MoveNext() => keepWaiting;
 		public void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) => until = Time.realtimeSinceStartup + time;
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-		public override bool keepWaiting => !predicate();
-	}
-	public class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-		public override bool keepWaiting => predicate();
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -813,8 +789,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string n) => Find(n);
-		public bool IsChildOf(Transform p) => this == p || parentT != null && parentT.IsChildOf(p);
 		public int GetSiblingIndex() => parentT == null ? Host.roots.IndexOf(owner) : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
@@ -824,22 +798,14 @@ namespace UnityEngine
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 		public void Translate(Vector3 translation) => position += translation;
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Translate(Vector3 translation, Space relativeTo) => Translate(translation);
 		public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(eulers);
-		public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z));
 		public Vector3 TransformPoint(Vector3 p) => position + p;
 		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-		public void LookAt(Vector3 worldPosition) { }
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
-
-	public enum Space { World, Self }
 
 	public class RectTransform : Transform
 	{
@@ -871,16 +837,13 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount;
-		public static float unscaledTime => realtimeSinceStartup;
-		public static float timeSinceLevelLoad => time;
 		internal static void Reset() { time = deltaTime = unscaledDeltaTime = fixedTime = realtimeSinceStartup = 0; fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
 	}
 
@@ -907,14 +870,14 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) => axisName == "Mouse X" ? Host.MousePosition.x - Host.lastMouse.x : axisName == "Mouse Y" ? Host.MousePosition.y - Host.lastMouse.y : 0f;
 	}
 
-	public struct Resolution { public int width, height, refreshRate; }
+	public struct Resolution { public int width, height; }
 
 	public static class Screen
 	{
 		public static int width = 1920, height = 1080;
 		public static bool fullScreen = true;
-		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
+		public static Resolution currentResolution => new Resolution { width = width, height = height };
 		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
 	}
 
@@ -933,7 +896,6 @@ namespace UnityEngine
 		public static string productName = "Game";
 		public static string persistentDataPath => Host.DataPath;
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath => AppContext.BaseDirectory;
 		public static void OpenURL(string url) => Host.OpenedUrls.Add(url);
 		public static void Quit()
 		{
@@ -963,7 +925,6 @@ namespace UnityEngine
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Board", "UIGlobal" };
 		public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
 	}
 
 	public static class Resources
@@ -1023,16 +984,9 @@ namespace UnityEngine
 			=> new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
-	}
-
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public Shader shader;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public void SetColor(string name, Color value) => colors[name] = value;
 		public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
@@ -1044,33 +998,24 @@ namespace UnityEngine
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
 		public Material material = new Material();
-		public Material sharedMaterial { get => material; set => material = value; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
-	public class LineRenderer : Renderer { }
 
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
-		public bool orthographic = true;
-		public Color backgroundColor;
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>();
 		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1000f), new Vector3(0, 0, 1));
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
@@ -1079,14 +1024,11 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public class Canvas : Behaviour
 	{
 		public Camera worldCamera;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public RenderMode renderMode;
-		public bool overrideSorting;
 	}
 
 	public class CanvasGroup : Behaviour
@@ -1099,7 +1041,6 @@ namespace UnityEngine
 	{
 		public Vector2 offset;
 		public Vector2 size = new Vector2(1, 1);
-		public bool isTrigger;
 		public bool OverlapPoint(Vector2 point)
 		{
 			var c = (Vector2)transform.position + offset;
@@ -1107,12 +1048,7 @@ namespace UnityEngine
 		}
 	}
 	public class BoxCollider2D : Collider2D { }
-	public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-	public class PolygonCollider2D : Collider2D { }
-	public class Collider : Behaviour { public bool isTrigger; }
-	public class BoxCollider : Collider { }
-	public class Rigidbody2D : Component { public Vector2 velocity; public bool isKinematic; }
-	public class Rigidbody : Component { public Vector3 velocity; public bool isKinematic; }
+	public class Collider : Behaviour { }
 
 	public struct RaycastHit2D
 	{
@@ -1135,7 +1071,6 @@ namespace UnityEngine
 	{
 		bool playing;
 		public bool isPlaying => playing;
-		public bool isStopped => !playing;
 		public int particleCount => playing ? 1 : 0;
 		public void Play() => playing = true;
 		public void Play(bool withChildren) => playing = true;
@@ -1161,13 +1096,9 @@ namespace UnityEngine
 		[NonSerialized] float stateTime;
 		public float speed = 1f;
 		public void SetTrigger(string name) => Triggers.Add(name);
-		public void ResetTrigger(string name) => Triggers.Remove(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateTime = normalizedTime; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = stateTime };
 	}
@@ -1182,15 +1113,10 @@ namespace UnityEngine
 		public void Stop() => isPlaying = false;
 	}
 
-	public class AudioClip : Object { }
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public bool mute, loop, isPlaying;
-		public AudioClip clip;
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
-		public void PlayOneShot(AudioClip clip) { }
+		public bool mute;
 	}
 
 	/// <summary>A real HTTP GET (or file:// read) that finishes in the background.</summary>

@@ -17,6 +17,7 @@ public abstract class EngineTest : IDisposable
 	{
 		Host.Reset();
 		Dialogs.Modals.Clear();
+		BoardEditor.Running = false;
 	}
 
 	public void Dispose() => Host.Reset();

@@ -20,17 +20,6 @@ public static class LevelEndScene
 		return s;
 	}
 
-	static Dialog Form(string name, Transform parent)
-	{
-		var dialog = Add<Dialog>(name, parent);
-		dialog.Black = Add<Image>("Black", dialog.transform);
-		dialog.gameObject.AddComponent<CanvasGroup>();
-		dialog.gameObject.SetActive(false);
-		return dialog;
-	}
-
-	static T Form<T>(string name, Transform parent) where T : Component => Form(name, parent).gameObject.AddComponent<T>();
-
 	static TextMeshProUGUI Label(string name, Transform parent) => Add<TextMeshProUGUI>(name, parent);
 
 	static void Build(LevelScene s)
@@ -38,12 +27,7 @@ public static class LevelEndScene
 		var li = s.Interface;
 		var t = s.Canvas.transform;
 		var main = Main.main;
-		main.frameDiamonds = Add<frameDiamonds>("frameDiamonds", t);
-		main.frameDiamonds.Animator = main.frameDiamonds.gameObject.AddComponent<Animator>();
-		main.frameDiamonds.labelDiamonds = Add<AnimatedValue>("Diamonds", main.frameDiamonds.transform);
-		main.frameDiamonds.labelDiamonds.ValueType = AnimatedValueEnum.Diamond;
-		main.frameDiamonds.labelDiamonds.label = Label("Label", main.frameDiamonds.labelDiamonds.transform);
-		main.frameDiamonds.gameObject.SetActive(false);
+		FrameDiamonds(main, t);
 
 		li.formMenu = Form("formMenu", t);
 		li.formQuitLevel = Form("formQuitLevel", t);

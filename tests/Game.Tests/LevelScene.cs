@@ -6,8 +6,10 @@
 //   LevelScene.Register(extra) registers "level" alone; Build() builds the objects inside a scene build;
 //     Build(boardOnly: true) only the pool, cameras and Board (the editor scene).
 //   Fields: Board, Level, Interface, Objectives, PowerUpBar, Pool, Canvas.
-//   Play helpers: Settle() runs until the board is still; Tab(c, r); Paint(rows) sets token ids
-//   ("12345" per row, '.' leaves a cell); Drag(a, b) swaps through mouse input; Tap(token).
+//   Play helpers: Settle([seconds, until]) runs until the intro is over and the board is still; Tab(c, r);
+//   Paint(rows) sets token ids ("12345" per row from row 1, '.' leaves a cell); Put(c, r, kind[, locked, preso])
+//   loads a cell as a level file does; Drag(a, b) swaps through mouse input; Tap(token). Shipped levels have
+//   9 x 9 grids whose playable cells are columns and rows 1..7, 80 units apart.
 using System;
 using System.Linq;
 using DarkTonic.MasterAudio;
@@ -235,14 +237,16 @@ public class LevelScene
 
 	public BoardTab Tab(int col, int row) => Board.Tabs[col, row];
 
-	/// <summary>Runs frames until, for a third of a second, the level intro is over, the input is free and no
-	/// token moves, appears, dies or is blocked (at most `seconds`).</summary>
-	public void Settle(float seconds = 8f)
+	/// <summary>Runs frames until, for a second (blasts land late), the level intro is over, the input is free and
+	/// no token moves, appears, dies or is blocked, or until `until` holds (at most `seconds`).</summary>
+	public void Settle(float seconds = 8f, Func<bool> until = null)
 	{
 		int still = 0;
-		for (float t = 0; t < seconds && still < 20; t += 1f / 60f)
+		for (float t = 0; t < seconds && still < 60; t += 1f / 60f)
 		{
 			Host.Frame();
+			if (until != null && until())
+				return;
 			bool idle = Interface.Playing && !Main.main.IsUiBlocked && Board.ParadoTickCount > 0.5f
 				&& Board.TokenList.All(k => !k.Morrendo && !k.Aparecendo && !k.AnimandoTween && !k.Blocked && k.EmMovimento == 0);
 			still = idle ? still + 1 : 0;
@@ -256,6 +260,13 @@ public class LevelScene
 			for (int c = 0; c < rows[r].Length; c++)
 				if (rows[r][c] != '.')
 					Tab(c + 1, r + 1).Token.TrocaTipo("token" + rows[r][c]);
+	}
+
+	/// <summary>Loads one cell as a level file's entry does (BoardTabSave.Load), e.g. an obstacle, a key or a lock.</summary>
+	public BoardTab Put(int col, int row, TipoToken kind, int locked = 0, TabObstacle preso = TabObstacle.None)
+	{
+		new BoardTabSave { Coluna = col, Linha = row, TipoToken = kind, Locked = locked, PresoPattern = preso }.Load(Tab(col, row));
+		return Tab(col, row);
 	}
 
 	/// <summary>Presses on a, drags to b and releases, as the player swaps with the mouse.</summary>

@@ -33,17 +33,6 @@ public static class VillageScene
 		return main;
 	}
 
-	static Dialog Form(string name, Transform parent)
-	{
-		var dialog = Add<Dialog>(name, parent);
-		dialog.Black = Add<Image>("Black", dialog.transform);
-		dialog.gameObject.AddComponent<CanvasGroup>();
-		dialog.gameObject.SetActive(false);
-		return dialog;
-	}
-
-	static T Form<T>(string name, Transform parent) where T : Component => Form(name, parent).gameObject.AddComponent<T>();
-
 	static T Labelled<T>(string name, Transform parent) where T : Component => Add<T>(name, Node(name + "Frame", parent).transform);
 
 	static TextMeshProUGUI Animated(string name, Transform parent)
@@ -64,12 +53,7 @@ public static class VillageScene
 	{
 		var canvas = main.Canvas.transform;
 		main.DiamondBonus = DiamondPrefab();
-		main.frameDiamonds = Add<frameDiamonds>("frameDiamonds", canvas);
-		main.frameDiamonds.Animator = main.frameDiamonds.gameObject.AddComponent<Animator>();
-		main.frameDiamonds.labelDiamonds = Labelled<AnimatedValue>("Diamonds", main.frameDiamonds.transform);
-		main.frameDiamonds.labelDiamonds.ValueType = AnimatedValueEnum.Diamond;
-		main.frameDiamonds.labelDiamonds.label = main.frameDiamonds.labelDiamonds.gameObject.AddComponent<TextMeshProUGUI>();
-		main.frameDiamonds.gameObject.SetActive(false);
+		FrameDiamonds(main, canvas);
 
 		var book = Form<Book>("Book", canvas);
 		main.Book = main.formBook = book;
