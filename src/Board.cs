@@ -482,7 +482,7 @@ public class Board : MonoBehaviour
     /// <summary>
     /// For each big-rock tab whose left, right, top and bottom neighbours exist, it checks that
     /// none holds its matching Bigrock piece (left 04, right 05, top 02, bottom 07, top-left 01,
-    /// top-right 03). When none does, the rock bounces, disappears, frees the tab, plays the
+    /// bottom-right 08). When none does, the rock bounces, disappears, frees the tab, plays the
     /// break effects, spawns a GoldNuggetFound with 200 and counts one EarthGoldNugget.
     /// </summary>
     public void UpdateBigRockBorders()
@@ -516,9 +516,9 @@ public class Board : MonoBehaviour
                                                 {
                                                     if (!tab.TopLeft.Token || tab.TopLeft.Token.Info.TipoToken != TipoToken.Bigrock_01)
                                                     {
-                                                        if (tab.TopRight)
+                                                        if (tab.DownRight)
                                                         {
-                                                            if (!tab.TopRight.Token || tab.TopRight.Token.Info.TipoToken != TipoToken.Bigrock_03)
+                                                            if (!tab.DownRight.Token || tab.DownRight.Token.Info.TipoToken != TipoToken.Bigrock_08)
                                                             {
                                                                 // Two yoyo loops of 0.3 s give a 0.6 s bounce up to
                                                                 // 1.1 scale and back before the rock is hidden.

@@ -71,7 +71,11 @@ public class LevelEndTests : EngineTest
 		Host.Run(2f);
 		s.Settle();
 		Assert.Equal(1, p.PowerUpSave.Qtde);
-		Assert.True((kind == LevelPowerUps.Club ? s.Board.Objectives.Box : s.Board.Objectives.Token1).QtdeCompleted >= hit.Length);
+		// A token objective counts up to its quantity only.
+		if (kind == LevelPowerUps.Club)
+			Assert.Equal(1, s.Board.Objectives.Box.QtdeCompleted);
+		else
+			Assert.True(s.Board.Objectives.Token1.QtdeCompleted >= Math.Min(hit.Length, s.Board.Objectives.Token1.Qtde));
 		Assert.Contains(sound, Host.Sounds);
 		Assert.Empty(Host.Errors);
 	}

@@ -153,14 +153,14 @@ public class LevelTests : EngineTest
 	{
 		var s = Play();
 		var rock = s.Put(4, 4, TipoToken.Token, preso: TabObstacle.BigRock).Token;
-		foreach (var (c, r) in new[] { (3, 3), (3, 4), (3, 5), (4, 5), (5, 5) })
+		foreach (var (c, r) in new[] { (3, 3), (3, 4), (3, 5), (4, 5), (5, 3) })
 			s.Tab(c, r).Token.Despawn();
-		// Rocks in place of the top piece and around the top-right one, so no match reaches that one.
-		foreach (var (c, r) in new[] { (4, 3), (6, 3), (5, 2) })
+		// Rocks in place of the top piece and around the bottom-right one, so no match reaches that one.
+		foreach (var (c, r) in new[] { (4, 3), (6, 5), (5, 6) })
 			s.Put(c, r, TipoToken.Rock);
 		s.Settle();
-		// Two hits take a piece away: the right one (the top-right one stays), then the top-right one.
-		foreach (var (c, r, left) in new[] { (5, 4, TabObstacle.BigRock), (5, 3, TabObstacle.None) })
+		// Two hits take a piece away: the right one (the bottom-right one stays), then the bottom-right one.
+		foreach (var (c, r, left) in new[] { (5, 4, TabObstacle.BigRock), (5, 5, TabObstacle.None) })
 		{
 			s.Tab(c, r).QuebraSeTiverAlgo();
 			Host.Run(1.2f);
