@@ -5,9 +5,6 @@ using UnityEngine;
 /// <summary>Each test starts on a clean engine with a save folder of its own.</summary>
 public abstract class EngineTest : IDisposable
 {
-	/// <summary>Boards are dealt by UnityEngine.Random: a fixed seed deals the same ones on every run.</summary>
-	public static int Seed = 1;
-
 	protected EngineTest()
 	{
 		Restart();
@@ -21,7 +18,8 @@ public abstract class EngineTest : IDisposable
 		Host.Reset();
 		Dialogs.Modals.Clear();
 		BoardEditor.Running = false;
-		UnityEngine.Random.InitState(Seed);
+		// Boards are dealt by UnityEngine.Random: a fixed seed deals the same ones on every run.
+		UnityEngine.Random.InitState(1);
 	}
 
 	public void Dispose() => Host.Reset();

@@ -5,11 +5,9 @@ using Xunit;
 
 public class LevelTests : EngineTest
 {
-	// A player on `level` with the in-level help off (its dialogs are another helper's); new tokens come in a
-	// fixed order.
+	// A player on `level` with the in-level help off.
 	static LevelScene Play(int level = 1, Difficulty difficulty = Difficulty.Casual)
 	{
-		UnityEngine.Random.InitState(1);
 		var s = LevelScene.Open(level, difficulty, p => p.SaveData.ShowHelp = false);
 		s.Settle();
 		return s;
