@@ -120,21 +120,13 @@ public static class Scenes
 		menu.edWelcome = Add<TextMeshProUGUI>("Welcome", menu.transform);
 		menu.BuildVersion = Add<TextMeshProUGUI>("BuildVersion", menu.transform);
 		menu.Animator = menu.gameObject.AddComponent<Animator>();
-		// A hidden dialog with its dark overlay.
-		Dialog Form(string name)
-		{
-			var dialog = Add<Dialog>(name, canvas.transform);
-			dialog.Black = Add<Image>("Black", dialog.transform);
-			dialog.gameObject.SetActive(false);
-			return dialog;
-		}
-		menu.formError = Form("formError").gameObject.AddComponent<formError>();
+		menu.formError = Form<formError>("formError", canvas.transform);
 		menu.formError.labelMessage = Add<TextMeshProUGUI>("Message", menu.formError.transform);
-		menu.formCreatePlayer = Form("formCreatePlayer");
+		menu.formCreatePlayer = Form("formCreatePlayer", canvas.transform);
 		var create = menu.formCreatePlayer.gameObject.AddComponent<interfaceCreatePlayer>();
 		create.edName = Add<TMP_InputField>("Name", create.transform);
 		create.btCancel = Add<Button>("btCancel", create.transform);
-		var players = Form("formPlayers").gameObject.AddComponent<MainMenu_Players>();
+		var players = Form<MainMenu_Players>("formPlayers", canvas.transform);
 		menu.formPlayers = (RectTransform)players.transform;
 		players.ToggleGroup = players.gameObject.AddComponent<ToggleGroup>();
 		for (int i = 0; i < 5; i++)
@@ -148,7 +140,7 @@ public static class Scenes
 		}
 		players.btNew = Add<Button>("btNew", players.transform);
 		players.btDelete = Add<Button>("btDelete", players.transform);
-		players.dialogDeletePlayer = Form("dialogDeletePlayer");
+		players.dialogDeletePlayer = Form("dialogDeletePlayer", canvas.transform);
 		players.deleteplayertext = Add<TextMeshProUGUI>("Text", players.dialogDeletePlayer.transform);
 		players.dialogDeletePlayer.OkButton = Add<Button>("btOk", players.dialogDeletePlayer.transform);
 		players.dialogDeletePlayer.OkButton.onClick.AddPersistentListener(players.dialogDeletePlayer.OkClick);

@@ -26,7 +26,6 @@ namespace UnityEngine
 		[NonSerialized] readonly int id = ++nextId;
 
 		public virtual string name { get => objectName ?? ""; set => objectName = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override int GetHashCode() => id;
@@ -817,7 +816,6 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
@@ -1089,24 +1087,21 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		internal string state;
 		public float normalizedTime;
-		public bool IsName(string name) => state == name;
 	}
 
 	public class Animator : Behaviour
 	{
 		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		[NonSerialized] public readonly List<string> Triggers = new List<string>();
-		[NonSerialized] string state = "";
 		[NonSerialized] float stateTime;
 		public float speed = 1f;
 		public void SetTrigger(string name) => Triggers.Add(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateTime = normalizedTime; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = stateTime };
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => stateTime = normalizedTime;
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = stateTime };
 	}
 
 	public class Animation : Behaviour
