@@ -96,7 +96,6 @@ namespace UnityEngine
 		internal bool IsPrefab => transform.root.gameObject.prefab;
 		internal bool Live => activeInHierarchy && !IsPrefab;
 		public bool CompareTag(string t) => tag == t;
-		public Scene scene => SceneManager.GetActiveScene();
 
 		public void SetActive(bool value)
 		{
@@ -148,14 +147,11 @@ namespace UnityEngine
 			}
 			return default;
 		}
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null)
 		{
 			foreach (var c in components.OfType<MonoBehaviour>().ToList()) Host.Call(c, methodName, value);
 		}
-		public static GameObject Find(string name) => Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Component : Object
 	{
@@ -171,7 +167,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
+		public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -1020,7 +1016,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>();
 		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1000f), new Vector3(0, 0, 1));
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
