@@ -126,9 +126,9 @@ namespace DG.Tweening
 				}
 				catch (Exception e)
 				{
-					// As DOTween's safe mode: a tween whose getter or setter fails is killed and the game goes on.
+					// A tween whose getter or setter throws is logged as an error and killed; the frame goes on.
 					t.active = false;
-					Debug.LogWarning("DOTween: tween killed after an error: " + e.Message);
+					Debug.LogException(e);
 				}
 			}
 			tweens.RemoveAll(t => !t.active);

@@ -433,13 +433,14 @@ namespace UnityEngine
 			Mouse();
 			Starts();
 			Broadcast("Update");
+			// Tweens advance in the Update phase (the plug-in ticks them from a script's Update), before coroutines resume.
+			DG.Tweening.DOTween.Step(scaled);
 			foreach (var i in invokes.Where(i => i.time <= Time.time).ToList())
 			{
 				invokes.Remove(i);
 				if (i.target != null) Call(i.target, i.method);
 			}
 			RunCoroutines(false);
-			DG.Tweening.DOTween.Step(scaled);
 			Broadcast("LateUpdate");
 			RunCoroutines(true);
 			foreach (var op in loads.ToList()) op.Tick();

@@ -86,6 +86,7 @@ public class EditorScene
 	static T Form<T>(string name, Transform canvas) where T : Component
 	{
 		var dialog = Add<Dialog>(name, canvas);
+		dialog.Black = Add<Image>("Black", dialog.transform);
 		dialog.gameObject.SetActive(false);
 		return dialog.gameObject.AddComponent<T>();
 	}
