@@ -487,11 +487,19 @@ namespace UnityEngine
 		{
 			foreach (var mb in Behaviours().Where(b => !b.started).ToList())
 			{
-				if (mb.started || !mb.isActiveAndEnabled) continue;
+				if (mb.started || !mb.isActiveAndEnabled || Doomed(mb)) continue;
 				mb.started = true;
 				var r = Call(mb, "Start");
 				if (r is IEnumerator e) mb.StartCoroutine(e);
 			}
+		}
+
+		// A script destroyed (itself, its object or a parent) before it starts, as a second Main in its Awake, gets no Start.
+		static bool Doomed(Component c)
+		{
+			for (var t = c.transform; t != null; t = t.parent)
+				if (destroyQueue.Exists(d => d.time <= Time.time && (ReferenceEquals(d.obj, c) || ReferenceEquals(d.obj, t.gameObject)))) return true;
+			return false;
 		}
 
 		/// <summary>Sends a message to every active and enabled script of the scene, as the engine does.</summary>
@@ -982,7 +990,7 @@ namespace UnityEngine
 		public Rect rect;
 		public Vector2 pivot;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-			=> new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
+			=> new Sprite { texture = texture, rect = rect, pivot = pivot };
 	}
 
 	public class Material : Object
@@ -1146,7 +1154,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+				var t = new Texture2D(2, 2);
 				t.LoadImage(bytes);
 				return t;
 			}

@@ -69,23 +69,24 @@ public class CrossPromotionTests : EngineTest, IDisposable
 	{
 		using var server = new TestServer();
 		server.Files["/mg/moregames.txt"] = Encoding.UTF8.GetBytes("a.png;http://a.example/\nb.png;https://b.example/\nc.png;file:///c\n");
-		foreach (var name in new[] { "a", "b", "c" })
-			server.Files["/mg/" + name + ".png"] = Png(300, 150);
+		// Each image has its own width, which tells which game is shown.
+		server.Files["/mg/a.png"] = Png(300, 150);
+		server.Files["/mg/b.png"] = Png(200, 150);
+		server.Files["/mg/c.png"] = Png(100, 150);
 		var banner = Open(() => Banner(server.Url + "mg/"));
 		RunUntil(() => banner.Ready);
-		Assert.Equal("a", banner.CrossSprite.sprite.name);
 		Assert.Equal(300, banner.CrossSprite.sprite.rect.width);
 		Host.Run(1f);
 		Assert.Equal(0, banner.transform.localPosition.x, 3);
 		banner.Click();
 		Host.Run(4.1f);
-		Assert.Equal("b", banner.CrossSprite.sprite.name);
+		Assert.Equal(200, banner.CrossSprite.sprite.rect.width);
 		banner.Click();
 		Host.Run(5f);
-		Assert.Equal("c", banner.CrossSprite.sprite.name);
+		Assert.Equal(100, banner.CrossSprite.sprite.rect.width);
 		banner.Click();
 		Host.Run(5f);
-		Assert.Equal("a", banner.CrossSprite.sprite.name);
+		Assert.Equal(300, banner.CrossSprite.sprite.rect.width);
 		Assert.Equal(new[] { "http://a.example/", "https://b.example/" }, Host.OpenedUrls);
 		Assert.Empty(Host.Errors);
 	}
