@@ -1,6 +1,5 @@
 // Stands in for I2 Localization (I2.Loc): sources of terms by language, read from tab-separated text
 // (a Key column, then one column a language), and the current language.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -13,7 +12,6 @@ namespace I2.Loc
 	public class LanguageData
 	{
 		public string Name;
-		public string Code;
 	}
 
 	public class TermData
@@ -27,7 +25,7 @@ namespace I2.Loc
 		public List<LanguageData> mLanguages = new List<LanguageData>();
 		public List<TermData> mTerms = new List<TermData>();
 
-		// Header: Key, then languages as "Name" or "Name [code]" (Type and Desc columns are skipped).
+		// Header: Key, then one language name a column.
 		public string Import_CSV(string Category, string CSVstring, eSpreadsheetUpdateMode UpdateMode, char Separator = ',')
 		{
 			var rows = LocalizationReader.ReadCSV(CSVstring, Separator);
@@ -35,25 +33,15 @@ namespace I2.Loc
 			mTerms.Clear();
 			if (rows.Count == 0)
 				return string.Empty;
-			var columns = new List<int>();
 			for (int c = 1; c < rows[0].Length; c++)
-			{
-				string h = rows[0][c].Trim();
-				if (h == "" || h == "Type" || h == "Desc")
-					continue;
-				int b = h.IndexOf('[');
-				mLanguages.Add(b > 0 && h.EndsWith("]")
-					? new LanguageData { Name = h.Substring(0, b).Trim(), Code = h.Substring(b + 1, h.Length - b - 2) }
-					: new LanguageData { Name = h, Code = "" });
-				columns.Add(c);
-			}
+				mLanguages.Add(new LanguageData { Name = rows[0][c] });
 			for (int r = 1; r < rows.Count; r++)
 			{
 				if (rows[r][0].Trim() == "")
 					continue;
-				var term = new TermData { Term = rows[r][0].Trim(), Languages = new string[columns.Count] };
-				for (int l = 0; l < columns.Count; l++)
-					term.Languages[l] = columns[l] < rows[r].Length ? rows[r][columns[l]] : "";
+				var term = new TermData { Term = rows[r][0].Trim(), Languages = new string[mLanguages.Count] };
+				for (int l = 0; l < mLanguages.Count; l++)
+					term.Languages[l] = l + 1 < rows[r].Length ? rows[r][l + 1] : "";
 				mTerms.RemoveAll(t => t.Term == term.Term);
 				mTerms.Add(term);
 			}
@@ -84,8 +72,8 @@ namespace I2.Loc
 				currentLanguage = source.mLanguages[0].Name;
 		}
 
-		// Setting a language that no source has keeps the current one, as I2 does; a name matches exactly,
-		// by its code, or without its region ("English" for "English (United States)" and back).
+		// A name matches a source's language exactly; one that no source holds (as a new save's empty
+		// language) keeps the current one.
 		public static string CurrentLanguage
 		{
 			get
@@ -96,31 +84,9 @@ namespace I2.Loc
 			set
 			{
 				InitializeIfNeeded();
-				string found = Supported(value, l => string.Equals(l.Name, value, StringComparison.OrdinalIgnoreCase))
-					?? Supported(value, l => l.Code != "" && string.Equals(l.Code, value, StringComparison.OrdinalIgnoreCase))
-					?? Supported(value, l => string.Equals(BaseName(l.Name), BaseName(value), StringComparison.OrdinalIgnoreCase));
-				if (found != null)
-					currentLanguage = found;
+				if (Sources.Exists(s => s.GetLanguageIndex(value) >= 0))
+					currentLanguage = value;
 			}
-		}
-
-		static string BaseName(string name)
-		{
-			int p = name.IndexOf(" (", StringComparison.Ordinal);
-			return p > 0 ? name.Substring(0, p) : name;
-		}
-
-		static string Supported(string value, Predicate<LanguageData> match)
-		{
-			if (string.IsNullOrEmpty(value))
-				return null;
-			foreach (var source in Sources)
-			{
-				var l = source.mLanguages.Find(match);
-				if (l != null)
-					return l.Name;
-			}
-			return null;
 		}
 
 		public static string GetTranslation(string Term, bool FixForRTL = true)

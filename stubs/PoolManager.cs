@@ -73,17 +73,9 @@ namespace PathologicalGames
 
 		public void Despawn(Transform instance, float seconds) => StartCoroutine(DespawnAfter(instance, seconds));
 
-		// As Pool Manager: an instance deactivated while waiting is left alone.
 		IEnumerator DespawnAfter(Transform instance, float seconds)
 		{
-			var go = instance.gameObject;
-			while (seconds > 0)
-			{
-				yield return null;
-				if (go == null || !go.activeInHierarchy)
-					yield break;
-				seconds -= Time.deltaTime;
-			}
+			yield return new WaitForSeconds(seconds);
 			Despawn(instance);
 		}
 

@@ -174,7 +174,7 @@ public class MenuTests : EngineTest
 		finally
 		{
 			LocalizationManager.Sources.Remove(german);
-			LocalizationManager.CurrentLanguage = "English";
+			LocalizationManager.CurrentLanguage = "English (United States)";
 		}
 
 		options.cbTimed.isOn = true;
