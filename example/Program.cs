@@ -1,6 +1,7 @@
 // The start: plays the host's part (what Unity does). It builds the first scene's objects the way the
 // scene file would, registers the prefabs and scenes that the start reaches, then runs the frame loop:
-// publisher splash, splash, loading screen, main menu. The game's own classes do the rest.
+// publisher splash, splash, loading screen, main menu, then the typed commands (Commands.cs). The game's
+// own classes do the rest.
 using System;
 using System.IO;
 using System.Linq;
@@ -126,6 +127,8 @@ public static class Scenes
 		var create = menu.formCreatePlayer.gameObject.AddComponent<interfaceCreatePlayer>();
 		create.edName = Add<TMP_InputField>("Name", create.transform);
 		create.btCancel = Add<Button>("btCancel", create.transform);
+		menu.formCreatePlayer.OkButton = Add<Button>("btOk", create.transform);
+		menu.formCreatePlayer.OkButton.onClick.AddPersistentListener(create.NewPlayerOk);
 		var players = Form<MainMenu_Players>("formPlayers", canvas.transform);
 		menu.formPlayers = (RectTransform)players.transform;
 		players.ToggleGroup = players.gameObject.AddComponent<ToggleGroup>();
@@ -164,6 +167,7 @@ public static class Program
 		for (int frame = 0; frame < 60 * 60 && SceneManager.GetActiveScene().name != "mainmenu"; frame++)
 			Host.Frame();
 		Host.Run(3f);
+		Commands.Run(Console.In);
 		foreach (var line in Host.Logs) Console.WriteLine(line);
 		Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
 		Console.WriteLine("Players: " + string.Join(", ", main.SaveData.playerList.Select(p => p.Name)));

@@ -1,6 +1,9 @@
-// Stands in for UnityEngine.EventSystems: the event system, its pointer input modules, pointer event
-// data and the handler interfaces. Whether the pointer is over UI is set by the host (Host.PointerOverUI).
+// Stands in for UnityEngine.EventSystems: the event system, its pointer input module (the mouse's left
+// button), pointer event data and the handler interfaces. The UI object under the pointer is set by the
+// host (Host.PointerOver).
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -26,15 +29,86 @@ namespace UnityEngine.EventSystems
 		public bool sendNavigationEvents = true;
 		public GameObject currentSelectedGameObject { get; internal set; }
 
-		public bool IsPointerOverGameObject() => Host.PointerOverUI;
+		public bool IsPointerOverGameObject() => Host.PointerOver != null;
 
 		void OnEnable() => systems.Add(this);
 		void OnDisable() => systems.Remove(this);
+
+		// Each frame the current event system lets its enabled input module deliver the input.
+		void Update()
+		{
+			var module = GetComponent<BaseInputModule>();
+			if (current == this && module != null && module.isActiveAndEnabled)
+				module.Process();
+		}
 	}
 
-	public abstract class BaseInputModule : UIBehaviour { }
+	public abstract class BaseInputModule : UIBehaviour
+	{
+		public abstract void Process();
+	}
+
 	public abstract class PointerInputModule : BaseInputModule { }
-	public class StandaloneInputModule : PointerInputModule { }
+
+	// The left mouse button on the UI: enter and exit, down, click when released over the pressed
+	// object, and begin drag, drag and end drag to the pressed object when the pointer moves while held.
+	public class StandaloneInputModule : PointerInputModule
+	{
+		GameObject entered, pressed;
+		bool dragging;
+		Vector2 last;
+
+		public override void Process()
+		{
+			var over = Host.PointerOver;
+			var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+			if (over != entered)
+			{
+				Execute<IPointerExitHandler>(entered, h => h.OnPointerExit(data));
+				entered = over;
+				Execute<IPointerEnterHandler>(over, h => h.OnPointerEnter(data));
+			}
+			if (Input.GetMouseButtonDown(0))
+			{
+				(pressed, dragging, last) = (over, false, data.position);
+				Execute<IPointerDownHandler>(over, h => h.OnPointerDown(data));
+			}
+			else if (pressed != null && Input.GetMouseButton(0) && data.position != last)
+			{
+				if (!dragging)
+					Execute<IBeginDragHandler>(pressed, h => h.OnBeginDrag(data));
+				(dragging, last) = (true, data.position);
+				Execute<IDragHandler>(pressed, h => h.OnDrag(data));
+			}
+			if (Input.GetMouseButtonUp(0) && pressed != null)
+			{
+				if (Target<IPointerClickHandler>(over) == Target<IPointerClickHandler>(pressed))
+					Execute<IPointerClickHandler>(over, h => h.OnPointerClick(data));
+				if (dragging)
+					Execute<IEndDragHandler>(pressed, h => h.OnEndDrag(data));
+				pressed = null;
+			}
+		}
+
+		// As ExecuteEvents.ExecuteHierarchy: the first object from the target up whose enabled scripts handle it.
+		static GameObject Target<T>(GameObject go)
+		{
+			for (var t = go != null ? go.transform : null; t != null; t = t.parent)
+				if (Handlers<T>(t.gameObject).Any())
+					return t.gameObject;
+			return null;
+		}
+
+		static IEnumerable<T> Handlers<T>(GameObject go) => go.GetComponents<T>().Where(h => h is Behaviour b && b.isActiveAndEnabled);
+
+		static void Execute<T>(GameObject go, Action<T> call)
+		{
+			var target = Target<T>(go);
+			if (target != null)
+				foreach (var handler in Handlers<T>(target).ToList())
+					call(handler);
+		}
+	}
 
 	public class BaseEventData
 	{

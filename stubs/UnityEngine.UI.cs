@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.UI: graphics that keep their values, buttons, toggles (with toggle groups),
-// sliders and scroll views, written from the game's callers.
+// Stands in for UnityEngine.UI: graphics that keep their values, buttons and toggles (with toggle groups)
+// that the event system clicks, sliders and scroll views, written from the game's callers.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -38,13 +38,19 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable
+	public class Button : Selectable, IPointerClickHandler
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && interactable)
+				onClick.Invoke();
+		}
 	}
 
-	public class Toggle : Selectable
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 
@@ -78,6 +84,12 @@ namespace UnityEngine.UI
 
 		void OnEnable() => enabledToggles.Add(this);
 		void OnDisable() => enabledToggles.Remove(this);
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && interactable)
+				isOn = !isOn;
+		}
 	}
 
 	public class ToggleGroup : UIBehaviour

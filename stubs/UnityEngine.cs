@@ -342,7 +342,8 @@ namespace UnityEngine
 		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 		public static bool QuitRequested;
 		public static Vector3 MousePosition;
-		public static bool PointerOverUI;
+		/// <summary>The UI object under the pointer, which the event system's raycast would find: no rects are laid out here.</summary>
+		public static GameObject PointerOver;
 
 		public static string DataPath
 		{
@@ -391,7 +392,7 @@ namespace UnityEngine
 			roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear();
 			scenes.Clear(); resources.Clear(); held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); released.Clear();
 			Errors.Clear(); Logs.Clear(); OpenedUrls.Clear(); Sounds.Clear(); AnalyticsEvents.Clear();
-			QuitRequested = false; PointerOverUI = false; MousePosition = lastMouse = Vector3.zero; hovered = null;
+			QuitRequested = false; PointerOver = null; MousePosition = lastMouse = Vector3.zero; hovered = null;
 			activeScene = ""; pendingScene = null; fixedTime = 0;
 			Time.Reset();
 			DG.Tweening.DOTween.Clear();

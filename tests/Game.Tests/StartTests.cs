@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -109,5 +110,17 @@ public class StartTests : EngineTest
 		Host.Press(KeyCode.G);
 		Host.Frame();
 		Assert.Equal(1000, main.player.SaveData.Gold);
+	}
+
+	[Fact]
+	public void TypedCommandsDriveTheGameFromTheStart()
+	{
+		var (stdin, stdout, output) = (Console.In, Console.Out, new StringWriter());
+		Console.SetIn(new StringReader(string.Join("\n", "type Name Ann", "click btOk", "look")));
+		Console.SetOut(output);
+		try { Assert.Equal(0, Program.Main(new[] { Host.DataPath })); }
+		finally { Console.SetIn(stdin); Console.SetOut(stdout); }
+		foreach (var line in new[] { "Dialogs: formGameMode(Clone)", "Label Welcome: Welcome, Ann!", "Active scene: mainmenu", "Players: Ann", "Errors logged: 0" })
+			Assert.Contains(line, output.ToString());
 	}
 }

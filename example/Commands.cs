@@ -1,0 +1,213 @@
+// The typed commands of the start, one a line: they stand in for the mouse, the keyboard and the screen.
+// click NAME, drag FROM TO, type NAME TEXT, key KEY[+KEY...], wait SECONDS, look (see README). NAME is an
+// active object's name, or the end of its path ("formOptions/btOk"); a board cell is "C,R". Between
+// commands the frames run until the game takes input again, and each error it logs is printed.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Commands
+{
+	// The board's characters by TipoToken value; a plain token shows its colour number (TokenID).
+	const string Kinds = "?RSVXMKKKKLLLLDBT########IEEEEEPPPPPP*";
+
+	public static void Run(TextReader input)
+	{
+		int errors = Host.Errors.Count;
+		for (string line; (line = input.ReadLine()) != null;)
+		{
+			var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			if (Console.IsInputRedirected)
+				Console.WriteLine("> " + line.Trim());
+			if (Do(words))
+				Settle();
+			for (; errors < Host.Errors.Count; errors++)
+				Console.WriteLine("Error: " + Host.Errors[errors]);
+		}
+	}
+
+	/// <summary>Runs a command; true when it gave input or time to the game.</summary>
+	static bool Do(string[] w)
+	{
+		int n = w.Length - 1;
+		GameObject from, to;
+		switch (w[0])
+		{
+			case "click" when n == 1:
+				return Find(w[1], out from) && Press(from, from);
+			case "drag" when n == 2:
+				return Find(w[1], out from) && Find(w[2], out to) && Press(from, to);
+			case "type" when n == 2:
+				return Find(w[1], out from) && Type(from, w[2]);
+			case "key" when n == 1:
+				return Key(w[1].Split('+'));
+			case "wait" when n == 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+				Host.Run(seconds);
+				return true;
+			case "look" when n == 0:
+				Look();
+				return false;
+			default:
+				Console.WriteLine("Unknown command: " + string.Join(" ", w));
+				return false;
+		}
+	}
+
+	/// <summary>The field focused and the text typed into it, as an interactable field takes it.</summary>
+	static bool Type(GameObject go, string text)
+	{
+		var field = go.GetComponent<TMP_InputField>();
+		if (field == null)
+			Console.WriteLine(go.name + " is no input field");
+		else if (field.interactable)
+		{
+			field.ActivateInputField();
+			field.text = text;
+			Host.Frame();
+		}
+		return field != null;
+	}
+
+	/// <summary>The keys held together for a frame, then released.</summary>
+	static bool Key(string[] names)
+	{
+		var unknown = names.FirstOrDefault(k => !Enum.GetNames(typeof(KeyCode)).Contains(k));
+		if (unknown != null)
+		{
+			Console.WriteLine("Unknown key: " + unknown);
+			return false;
+		}
+		var keys = names.Select(Enum.Parse<KeyCode>).ToList();
+		keys.ForEach(Host.Press);
+		Host.Frame();
+		keys.ForEach(Host.Release);
+		Host.Frame();
+		return true;
+	}
+
+	/// <summary>The active object named so or whose path ends so; "C,R" is the board's cell Tabs[C, R].</summary>
+	static bool Find(string name, out GameObject found)
+	{
+		var cell = name.Split(',');
+		var tabs = Board.board != null ? Board.board.Tabs : null;
+		if (tabs != null && cell.Length == 2 && int.TryParse(cell[0], out int c) && int.TryParse(cell[1], out int r)
+			&& c >= 0 && r >= 0 && c < tabs.GetLength(0) && r < tabs.GetLength(1))
+			found = tabs[c, r].gameObject;
+		else
+			found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name || Path(go).EndsWith("/" + name));
+		if (found == null)
+			Console.WriteLine("No active object named " + name);
+		return found != null;
+	}
+
+	static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+
+	/// <summary>The left button pressed on `from`, the pointer moved to `to` and rested there, then released.</summary>
+	static bool Press(GameObject from, GameObject to)
+	{
+		PointAt(from);
+		Host.MouseDown(0);
+		Host.Frame();
+		if (to != from)
+		{
+			PointAt(to);
+			Host.Run(0.1f);
+		}
+		Host.MouseUp(0);
+		Host.Frame();
+		return true;
+	}
+
+	/// <summary>The pointer on the object: on its collider for one the mouse hits in the world (board, village),
+	/// else over it as UI.</summary>
+	static void PointAt(GameObject go)
+	{
+		var collider = go.GetComponent<Collider2D>();
+		Host.MousePosition = go.transform.position + (collider != null ? (Vector3)collider.offset : Vector3.zero);
+		Host.PointerOver = collider != null ? null : go;
+	}
+
+	/// <summary>Runs frames until the game takes input again (at most half a minute): nothing blocks the UI and,
+	/// on a board in play, for a second no token has moved, appeared, died or been held.</summary>
+	static void Settle()
+	{
+		for (int frame = 0, still = 0; frame < 30 * 60; frame++)
+		{
+			var board = Board.board != null && Board.board.isActiveAndEnabled && !Board.board.EditorMode ? Board.board : null;
+			bool free = !Main.main.IsUiBlocked && UIDisableInput.Enabled;
+			if (free && board == null)
+				return;
+			bool idle = free && board != null && board.ParadoTickCount > 0.5f
+				&& board.TokenList.All(k => !k.Morrendo && !k.Aparecendo && !k.AnimandoTween && !k.Blocked && k.EmMovimento == 0);
+			still = idle ? still + 1 : 0;
+			if (still > 60)
+				return;
+			Host.Frame();
+		}
+	}
+
+	static void Look()
+	{
+		Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+		Console.WriteLine("Dialogs: " + (Dialogs.HasModals ? string.Join(", ", Dialogs.Modals.Select(d => d.name)) : "none"));
+		foreach (var label in Object.FindObjectsOfType<TMP_Text>().Where(l => l.enabled && l.text != "" && l.color.a > 0 && Shown(l.gameObject)))
+			Console.WriteLine("Label " + label.name + ": " + label.text.Substring(0, Math.Min(label.text.Length, label.maxVisibleCharacters)).Replace("\n", " / "));
+		var controls = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Shown(go) &&
+			(go.GetComponents<MonoBehaviour>().Any(c => c.enabled && (c is Selectable || c is IPointerDownHandler || c is IPointerClickHandler))
+			|| go.GetComponent<Collider2D>() != null && go.GetComponent<Token>() == null && go.GetComponent<BoardTab>() == null));
+		Console.WriteLine("Buttons: " + (controls.Any() ? string.Join(", ", controls.Select(Control)) : "none"));
+		var tabs = Board.board != null ? Board.board.Tabs : null;
+		if (tabs == null)
+			return;
+		var cells = tabs.Cast<BoardTab>().Where(t => t.Visible).ToList();
+		if (cells.Count == 0)
+			return;
+		int c0 = cells.Min(t => t.Coluna), c1 = cells.Max(t => t.Coluna), r0 = cells.Min(t => t.Linha), r1 = cells.Max(t => t.Linha);
+		Console.WriteLine($"Board (columns {c0}-{c1} across, rows {r0}-{r1} down):");
+		Console.WriteLine("   " + string.Concat(Enumerable.Range(c0, c1 - c0 + 1).Select(c => c % 10)));
+		for (int r = r0; r <= r1; r++)
+			Console.WriteLine($"{r,2} " + string.Concat(Enumerable.Range(c0, c1 - c0 + 1).Select(c => Cell(tabs[c, r]))));
+	}
+
+	/// <summary>No canvas group above it has faded it out.</summary>
+	static bool Shown(GameObject go)
+	{
+		for (var t = go.transform; t != null; t = t.parent)
+			if (t.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha <= 0)
+				return false;
+		return true;
+	}
+
+	static string Control(GameObject go)
+	{
+		var selectable = go.GetComponent<Selectable>();
+		var state = selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
+			: selectable is TMP_InputField field ? "\"" + field.text + "\""
+			: selectable != null && !selectable.interactable ? "disabled" : null;
+		return state == null ? go.name : go.name + " [" + state + "]";
+	}
+
+	/// <summary>One character a cell: ' ' off the board, '-' locked, '.' empty, a plain token's colour, else its kind.</summary>
+	static char Cell(BoardTab tab)
+	{
+		var token = tab.Token;
+		if (!tab.Visible)
+			return ' ';
+		if (tab.Locked != 0 && tab.IsInvisibleOrLocked())
+			return '-';
+		if (token == null)
+			return '.';
+		if (token.Info.TipoToken == TipoToken.Token)
+			return token.TokenID > 0 && token.TokenID < 10 ? (char)('0' + token.TokenID) : '?';
+		return Kinds[(int)token.Info.TipoToken];
+	}
+}
