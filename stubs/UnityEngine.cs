@@ -61,11 +61,7 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			var found = new List<T>();
-			foreach (var go in Host.SceneObjects())
-				if (go.activeInHierarchy)
-					found.AddRange(go.components.OfType<T>());
-			return found.ToArray();
+			return Host.roots.ToList().SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
 		}
 	}
 
@@ -507,7 +503,8 @@ namespace UnityEngine
 					yield return t.gameObject;
 		}
 
-		static IEnumerable<MonoBehaviour> Behaviours() => SceneObjects().Where(g => g.Live).SelectMany(g => g.components.OfType<MonoBehaviour>());
+		// The active scripts, walking only active objects (inactive forms hold many).
+		static IEnumerable<MonoBehaviour> Behaviours() => roots.ToList().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>());
 
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static MethodInfo Find(Type type, string name)
