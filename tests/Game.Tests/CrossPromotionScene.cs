@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 
 /// <summary>A web server on 127.0.0.1 that answers the files it holds and 404 for the rest.</summary>
@@ -58,15 +59,16 @@ public sealed class TestServer : IDisposable
 
 public static class CrossPromotionScene
 {
-	/// <summary>The game started from its first scene, then the scene that <paramref name="build"/> makes.</summary>
-	public static T Open<T>(Func<T> build)
+	/// <summary>The game started with a player, then the start's paywall screen: its cross promotion and banner
+	/// (their addresses are Scenes.CrossPromotionUrl and Scenes.MoreGamesUrl).</summary>
+	public static (crosspromotion screen, CrossPromotion banner) Paywall()
 	{
-		Scenes.FirstScene();
+		var main = Scenes.FirstScene();
+		main.SaveData.playerList.Add(new Player("Ann"));
+		main.SaveData.ActivePlayerIndex = 0;
 		Host.Frame();
-		T screen = default;
-		Host.AddScene("screen", () => screen = build());
-		SceneManager.LoadScene("screen");
-		return screen;
+		SceneManager.LoadScene("paywall");
+		return (Object.FindObjectOfType<crosspromotion>(), Object.FindObjectOfType<CrossPromotion>());
 	}
 
 	/// <summary>Runs frames until <paramref name="done"/> holds, giving downloads up to 10 s.</summary>
@@ -88,24 +90,5 @@ public static class CrossPromotionScene
 		BitConverter.GetBytes(IPAddress.HostToNetworkOrder(width)).CopyTo(data, 16);
 		BitConverter.GetBytes(IPAddress.HostToNetworkOrder(height)).CopyTo(data, 20);
 		return data;
-	}
-
-	public static crosspromotion Screen(string url)
-	{
-		var screen = Scenes.Add<crosspromotion>("CrossPromotion");
-		screen.UpdateUrl = url;
-		screen.CrossGroup = Scenes.Add<CanvasGroup>("Panel", screen.transform);
-		screen.Email = "team@studio.example";
-		screen.FacebookURL = "https://facebook.example/game";
-		screen.TwitterURL = "https://twitter.example/game";
-		return screen;
-	}
-
-	public static CrossPromotion Banner(string url)
-	{
-		var banner = Scenes.Add<CrossPromotion>("MoreGames");
-		banner.baseurl = url;
-		banner.CrossSprite = Scenes.Add<SpriteRenderer>("Art", banner.transform);
-		return banner;
 	}
 }

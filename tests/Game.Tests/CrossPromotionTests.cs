@@ -47,7 +47,8 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		server.Files["/cp/games.txt"] = list;
 		server.Files["/cp/avatar/a.png"] = Png(64, 64);
 		server.Files["/cp/avatar/b.png"] = Png(32, 32);
-		var screen = Open(() => Screen(server.Url + "cp/"));
+		Scenes.CrossPromotionUrl = server.Url + "cp/";
+		var screen = Paywall().screen;
 		RunUntil(() => Host.Logs.Contains("CrossPromotion - Update Completed"));
 		Assert.Equal(list, File.ReadAllBytes(Cached("games.txt")));
 		Assert.Equal(Png(64, 64), File.ReadAllBytes(Cached("avatar/a.png")));
@@ -71,7 +72,8 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		server.Files["/mg/moregames.txt"] = Encoding.UTF8.GetBytes("a.png;http://a.example/\nb.png;https://b.example/\nc.png;file:///c\n");
 		foreach (var name in new[] { "a", "b", "c" })
 			server.Files["/mg/" + name + ".png"] = Png(300, 150);
-		var banner = Open(() => Banner(server.Url + "mg/"));
+		Scenes.MoreGamesUrl = server.Url + "mg/";
+		var banner = Paywall().banner;
 		RunUntil(() => banner.Ready);
 		Assert.Equal("a", banner.CrossSprite.sprite.name);
 		Assert.Equal(300, banner.CrossSprite.sprite.rect.width);
@@ -93,13 +95,11 @@ public class CrossPromotionTests : EngineTest, IDisposable
 	[Fact]
 	public void MoreGamesGameOpensTheLinkOfThePublisherAndLanguage()
 	{
-		var game = Open(() =>
-		{
-			var g = Scenes.Add<MoreGamesGame>("MoreGamesGame");
-			g.LinkWindows = "https://store.example/game";
-			g.LinkWindowsDE = "https://store.example/de/game";
-			return g;
-		});
+		var main = Scenes.FirstScene();
+		main.Config.Publisher = Publisher.BigFish;
+		Host.Frame();
+		var game = main.formMoreGamesBigFish.GetComponentInChildren<MoreGamesGame>(true);
+		main.Config.Publisher = Publisher.GarriTix;
 		game.OpenGame();
 		Main.main.Config.Publisher = Publisher.GameHouse;
 		game.OpenGame();
@@ -138,12 +138,8 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		string url = serverUp ? server.Url : TestServer.FreeUrl();
 		Directory.CreateDirectory(Cached(""));
 		File.WriteAllText(Cached("games.txt"), "{\"Games\":[]}");
-		CrossPromotion banner = null;
-		var screen = Open(() =>
-		{
-			banner = Banner(url);
-			return Screen(url);
-		});
+		Scenes.CrossPromotionUrl = Scenes.MoreGamesUrl = url;
+		var (screen, banner) = Paywall();
 		RunUntil(() => banner.transform.localPosition.x > 0 && Host.Logs.Exists(l => l.StartsWith("CrossPromotion - Update")));
 		Host.Run(1f);
 		Assert.Equal(300, banner.transform.localPosition.x, 3);

@@ -10,6 +10,8 @@ public abstract class EngineTest : IDisposable
 		Restart();
 		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Host.DataPath);
+		// The cross promotion of the paywall and demo screens asks this machine, where nothing answers.
+		Scenes.CrossPromotionUrl = Scenes.MoreGamesUrl = TestServer.FreeUrl();
 	}
 
 	/// <summary>A fresh engine, as after quitting and starting the game again; the save folder stays.</summary>

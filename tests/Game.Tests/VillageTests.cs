@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -96,7 +97,7 @@ public class VillageTests : EngineTest
 		RunUntilScene("level");
 		main.formBook.Show();
 		Host.Run(1f);
-		VillageScene.LevelButtons[3].OnPointerClick(null);
+		VillageScene.LevelButton(21).OnPointerClick(null);
 		RunUntilScene("demo");
 		Assert.Empty(Host.Errors);
 	}
@@ -256,7 +257,7 @@ public class VillageTests : EngineTest
 		main.SaveData.GetLevelRanking(1, main.player.SaveData.GameMode).LevelRankingInfo[0] = new LevelRankingInfo { Name = "Ann", PlayerIndex = 0 };
 		Host.Run(2f);
 		main.formBook.Show();
-		var buttons = VillageScene.LevelButtons;
+		var buttons = new[] { 1, 2, 3 }.Select(VillageScene.LevelButton).ToArray();
 		Assert.True(buttons[0].Top.gameObject.activeSelf && buttons[1].Selected.gameObject.activeSelf && buttons[2].Locked.gameObject.activeSelf);
 		Assert.False(buttons[0].Locked.gameObject.activeSelf || buttons[1].Top.gameObject.activeSelf);
 		buttons[0].OnPointerEnter(null);
