@@ -109,6 +109,8 @@ public static class Scenes
 		Host.AddScene("splash", () => Add<Splash>("Splash").Logo = Add<SpriteRenderer>("Logo"));
 		Host.AddScene("loading", () => Add<LoadingScreen>("LoadingScreen"));
 		Host.AddScene("mainmenu", () => MainMenuScene());
+		LevelSceneBuilder.Register();
+		EditorSceneBuilder.Register();
 	}
 
 	/// <summary>The main menu with the objects and fields its scripts use.</summary>

@@ -71,4 +71,12 @@ public class BoardEditor : MonoBehaviour
 		foreach (Toggle toggle in AvailableTokenToggles)
 			toggle.isOn = Board.Info.AvailableTokens.Contains(toggle.name);
 	}
+
+	/// <summary>A palette toggle's handler: the level's tokens follow the toggle.</summary>
+	public void TokenToggled(Toggle toggle)
+	{
+		if (toggle.isOn == Board.Info.AvailableTokens.Contains(toggle.name)) return;
+		if (toggle.isOn) Board.Info.AvailableTokens.Add(toggle.name);
+		else Board.Info.AvailableTokens.Remove(toggle.name);
+	}
 }

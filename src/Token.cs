@@ -2232,8 +2232,8 @@ public class Token : MonoBehaviour {
 		{
 			Morrendo = true;
 			Blocked = false;
-			_lastanexasdoem.KillSpecialTokenIfPossible();
-			_lastanexasdoem.QuebraSeTiverAlgo();
+			AnexadoEm.KillSpecialTokenIfPossible();
+			AnexadoEm.QuebraSeTiverAlgo();
 		});
 	}
 

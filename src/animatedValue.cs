@@ -9,7 +9,8 @@ using DG.Tweening;
 public enum AnimatedValueEnum
 {
     Gold, 
-    Diamond
+    Diamond,
+    Score
 }
 
 public class AnimatedValue : MonoBehaviour

@@ -19,12 +19,12 @@ namespace UnityEngine.Events
 		internal void AddPersistent(Delegate call) => persistentCalls.Add(call);
 
 		// Persistent calls first (a destroyed target is skipped), then the runtime ones, as listed when Invoke starts.
-		internal List<T> Calls<T>(List<T> runtime) where T : Delegate
+		internal List<Delegate> Calls(IEnumerable<Delegate> runtime)
 		{
-			var list = new List<T>();
+			var list = new List<Delegate>();
 			foreach (var call in persistentCalls)
 				if (!(call.Target is Object target) || target != null)
-					list.Add((T)call);
+					list.Add(call);
 			if (runtime != null)
 				list.AddRange(runtime);
 			return list;
@@ -41,7 +41,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
-			foreach (var call in Calls(calls))
+			foreach (UnityAction call in Calls(calls))
 				call();
 		}
 	}
@@ -53,11 +53,14 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) => (calls ??= new List<UnityAction<T0>>()).Add(call);
 		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
+		// A scene's call to a method without a parameter: the value is not passed.
+		public void AddPersistentListener(UnityAction call) => AddPersistent(call);
 
 		public void Invoke(T0 arg0)
 		{
 			foreach (var call in Calls(calls))
-				call(arg0);
+				if (call is UnityAction<T0> withValue) withValue(arg0);
+				else ((UnityAction)call)();
 		}
 	}
 }

@@ -142,7 +142,6 @@ public class EditorTests : EngineTest
 	{
 		EditorScene.Open();
 		LevelFile("001");
-		LevelScene.Register();
 		SceneManager.LoadScene("level");
 		Host.Frame();
 		var level = UnityEngine.Object.FindObjectOfType<Level>();
