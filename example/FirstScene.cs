@@ -71,7 +71,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>Main's diamond counter, which the book and the level show.</summary>
-	public static void FrameDiamonds(Main main, Transform parent)
+	static void FrameDiamonds(Main main, Transform parent)
 	{
 		main.frameDiamonds = Add<frameDiamonds>("frameDiamonds", parent);
 		main.frameDiamonds.Animator = main.frameDiamonds.gameObject.AddComponent<Animator>();

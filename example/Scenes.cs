@@ -21,11 +21,12 @@ public static partial class Scenes
 
 	public static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent, typeof(T)).GetComponent<T>();
 
-	/// <summary>A button whose click calls <paramref name="click"/>, wired as a scene wires it.</summary>
-	public static Button Button(string name, Transform parent, UnityAction click)
+	/// <summary>A button whose click runs these calls, wired as a scene wires it.</summary>
+	public static Button Button(string name, Transform parent, params UnityAction[] calls)
 	{
 		var button = Add<Button>(name, parent);
-		button.onClick.AddPersistentListener(click);
+		foreach (var call in calls)
+			button.onClick.AddPersistentListener(call);
 		return button;
 	}
 
@@ -55,5 +56,7 @@ public static partial class Scenes
 		Host.AddScene("paywall", PaywallScene);
 		Host.AddScene("credits", CreditsScene);
 		Host.AddScene("village", () => VillageScene());
+		LevelSceneBuilder.Register();
+		EditorSceneBuilder.Register();
 	}
 }
