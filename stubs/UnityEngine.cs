@@ -183,7 +183,8 @@ namespace UnityEngine
 				}
 			}
 		}
-		public bool isActiveAndEnabled => enabled && owner != null && owner.activeInHierarchy;
+		// As in Unity, a script counts from its OnEnable on (not while its object's activation has yet to reach it).
+		public bool isActiveAndEnabled => enabled && owner != null && owner.activeInHierarchy && (!(this is MonoBehaviour mb) || mb.enabledSent);
 	}
 
 	public class MonoBehaviour : Behaviour
