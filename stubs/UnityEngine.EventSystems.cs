@@ -51,7 +51,8 @@ namespace UnityEngine.EventSystems
 	public abstract class PointerInputModule : BaseInputModule { }
 
 	// The left mouse button on the UI: enter and exit, down, click when released over the pressed
-	// object, and begin drag, drag and end drag to the pressed object when the pointer moves while held.
+	// object, and begin drag, drag and end drag to the pressed object when the pointer moves while held;
+	// the left and right arrow keys move the selected slider while navigation events are sent.
 	public class StandaloneInputModule : PointerInputModule
 	{
 		GameObject entered, pressed;
@@ -88,6 +89,9 @@ namespace UnityEngine.EventSystems
 					Execute<IEndDragHandler>(pressed, h => h.OnEndDrag(data));
 				pressed = null;
 			}
+			var selected = EventSystem.current.currentSelectedGameObject;
+			if (EventSystem.current.sendNavigationEvents && selected != null && selected.GetComponent<UI.Slider>() is UI.Slider slider && slider.IsActive() && slider.interactable)
+				slider.value += Input.GetKeyDown(KeyCode.RightArrow) ? 0.1f : Input.GetKeyDown(KeyCode.LeftArrow) ? -0.1f : 0f;
 		}
 
 		// As ExecuteEvents.ExecuteHierarchy: the first object from the target up whose enabled scripts handle it.

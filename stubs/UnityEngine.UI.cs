@@ -105,7 +105,9 @@ namespace UnityEngine.UI
 		internal bool AnyTogglesOn() => Toggles().Exists(t => t.isOn);
 	}
 
-	public class Slider : Selectable
+	// Its value stays in 0..1. A press selects it; while selected, the arrow keys step it a tenth of the range
+	// (the input module's move events).
+	public class Slider : Selectable, IPointerDownHandler
 	{
 		public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged = new SliderEvent();
@@ -116,12 +118,15 @@ namespace UnityEngine.UI
 			get => m_Value;
 			set
 			{
+				value = Mathf.Clamp01(value);
 				if (m_Value == value)
 					return;
 				m_Value = value;
 				onValueChanged.Invoke(value);
 			}
 		}
+
+		public virtual void OnPointerDown(PointerEventData eventData) => Select();
 	}
 
 	// The drag and scroll handlers move nothing here; they are virtual as in Unity.
