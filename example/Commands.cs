@@ -18,10 +18,12 @@ public static class Commands
 	// The board's characters by TipoToken value; a plain token shows its colour number (TokenID).
 	const string Kinds = "?RSVXMKKKKLLLLDBT########IEEEEEPPPPPP*";
 
+	/// <summary>Reads commands until the input ends or the game quits; prints each error the game logs and each
+	/// address it opens (in a browser, on a device).</summary>
 	public static void Run(TextReader input)
 	{
-		int errors = Host.Errors.Count;
-		for (string line; (line = input.ReadLine()) != null;)
+		int errors = Host.Errors.Count, urls = Host.OpenedUrls.Count;
+		for (string line; !Host.QuitRequested && (line = input.ReadLine()) != null;)
 		{
 			var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
@@ -32,7 +34,11 @@ public static class Commands
 				Settle();
 			for (; errors < Host.Errors.Count; errors++)
 				Console.WriteLine("Error: " + Host.Errors[errors]);
+			for (; urls < Host.OpenedUrls.Count; urls++)
+				Console.WriteLine("Opened " + Host.OpenedUrls[urls]);
 		}
+		if (Host.QuitRequested)
+			Console.WriteLine("The game quit.");
 	}
 
 	/// <summary>Runs a command; true when it gave input or time to the game.</summary>
@@ -103,11 +109,38 @@ public static class Commands
 			&& c >= 0 && r >= 0 && c < tabs.GetLength(0) && r < tabs.GetLength(1))
 			found = tabs[c, r].gameObject;
 		else
-			found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name || Path(go).EndsWith("/" + name));
+		{
+			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.name == name || Path(go).EndsWith("/" + name)).ToList();
+			found = named.FirstOrDefault(Reachable);
+			if (found == null && named.Count > 0)
+			{
+				Console.WriteLine(name + " is behind the dialog " + Overlay(named[0]).GetComponentInParent<Dialog>().name);
+				return false;
+			}
+		}
 		if (found == null)
 			Console.WriteLine("No active object named " + name);
 		return found != null;
 	}
+
+	/// <summary>What takes the pointer in front of `go`: the full-screen overlay of the topmost open dialog that
+	/// has one (it takes Unity's raycast), unless `go` is in that dialog or one above it.</summary>
+	static GameObject Overlay(GameObject go)
+	{
+		foreach (var dialog in Enumerable.Reverse(Dialogs.Modals).Where(d => d != null))
+		{
+			for (var t = go.transform; t != null; t = t.parent)
+				if (t == dialog.transform)
+					return null;
+			if (dialog.Black != null && dialog.Black.gameObject.activeInHierarchy)
+				return dialog.Black.gameObject;
+		}
+		return null;
+	}
+
+	/// <summary>UI behind a dialog's overlay cannot be pointed at; a 2D collider in the world can (Unity's mouse
+	/// events ignore the UI), with the UI pointer then over the overlay.</summary>
+	static bool Reachable(GameObject go) => go.GetComponent<Collider2D>() != null || Overlay(go) == null;
 
 	static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
 
@@ -128,12 +161,12 @@ public static class Commands
 	}
 
 	/// <summary>The pointer on the object: on its collider for one the mouse hits in the world (board, village),
-	/// else over it as UI.</summary>
+	/// the UI pointer then over what covers it; else over it as UI.</summary>
 	static void PointAt(GameObject go)
 	{
 		var collider = go.GetComponent<Collider2D>();
 		Host.MousePosition = go.transform.position + (collider != null ? (Vector3)collider.offset : Vector3.zero);
-		Host.PointerOver = collider != null ? null : go;
+		Host.PointerOver = collider != null ? Overlay(go) : go;
 	}
 
 	/// <summary>Runs frames until the game takes input again (at most half a minute): nothing blocks the UI and,
@@ -159,9 +192,12 @@ public static class Commands
 	{
 		Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
 		Console.WriteLine("Dialogs: " + (Dialogs.HasModals ? string.Join(", ", Dialogs.Modals.Select(d => d.name)) : "none"));
-		foreach (var label in Object.FindObjectsOfType<TMP_Text>().Where(l => l.enabled && l.text != "" && l.color.a > 0 && Shown(l.gameObject)))
-			Console.WriteLine("Label " + label.name + ": " + label.text.Substring(0, Math.Min(label.text.Length, label.maxVisibleCharacters)).Replace("\n", " / "));
-		var controls = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Shown(go) &&
+		foreach (var graphic in Object.FindObjectsOfType<Graphic>().Where(g => g.enabled && g.color.a > 0 && Shown(g.gameObject)))
+			if (graphic is TMP_Text label && label.maxVisibleCharacters > 0 && label.text != "")
+				Console.WriteLine("Label " + label.name + ": " + label.text.Substring(0, Math.Min(label.text.Length, label.maxVisibleCharacters)).Replace("\n", " / "));
+			else if (graphic is Image image && image.sprite != null)
+				Console.WriteLine("Image " + image.name + ": " + image.sprite.name);
+		var controls = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Shown(go) && Reachable(go) &&
 			(go.GetComponents<MonoBehaviour>().Any(c => c.enabled && (c is Selectable || c is IPointerDownHandler || c is IPointerClickHandler))
 			|| go.GetComponent<Collider2D>() != null && go.GetComponent<Token>() == null && go.GetComponent<BoardTab>() == null));
 		Console.WriteLine("Buttons: " + (controls.Any() ? string.Join(", ", controls.Select(Control)) : "none"));
@@ -192,6 +228,7 @@ public static class Commands
 		var selectable = go.GetComponent<Selectable>();
 		var state = selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
 			: selectable is TMP_InputField field ? "\"" + field.text + "\""
+			: selectable is Slider slider ? slider.value.ToString("0.0", CultureInfo.InvariantCulture)
 			: selectable != null && !selectable.interactable ? "disabled" : null;
 		return state == null ? go.name : go.name + " [" + state + "]";
 	}

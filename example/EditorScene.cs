@@ -22,7 +22,7 @@ public static class EditorSceneBuilder
 	}
 
 	/// <summary>The level's board in edit mode, the token palette, the load, save and objectives dialogs, the
-	/// level item palette and the buttons that open them.</summary>
+	/// level item palette and the buttons that open them, and the button that starts a new board.</summary>
 	static void Build()
 	{
 		var board = BoardParts();
@@ -73,6 +73,7 @@ public static class EditorSceneBuilder
 		items.Prefab = Host.Prefab(item.gameObject);
 		Button("btHide", items.transform, items.Hide);
 
+		Button("btNew", canvas, board.NewBoard);
 		Button("btLoad", canvas, () => Dialogs.ShowDialog(load.gameObject));
 		Button("btSave", canvas, () => Dialogs.ShowDialog(save.gameObject));
 		Button("btObjectives", canvas, () => Dialogs.ShowDialog(objectives.gameObject));

@@ -116,11 +116,12 @@ public class StartTests : EngineTest
 	public void TypedCommandsDriveTheGameFromTheStart()
 	{
 		var (stdin, stdout, output) = (Console.In, Console.Out, new StringWriter());
-		Console.SetIn(new StringReader(string.Join("\n", "type Name Ann", "click btOk", "look")));
+		Console.SetIn(new StringReader(string.Join("\n", "type Name Ann", "click btOk", "look", "click btOk", "click btPlay", "look", "click btSkip", "look")));
 		Console.SetOut(output);
 		try { Assert.Equal(0, Program.Main(new[] { Host.DataPath })); }
 		finally { Console.SetIn(stdin); Console.SetOut(stdout); }
-		foreach (var line in new[] { "Dialogs: formGameMode(Clone)", "Label Welcome: Welcome, Ann!", "Active scene: mainmenu", "Players: Ann", "Errors logged: 0" })
+		foreach (var line in new[] { "Scene: mainmenu", "Dialogs: formGameMode(Clone)", "Label Welcome: Welcome, Ann!", "Scene: intro", "Scene: village",
+			"Dialogs: DialogChar1", "Active scene: village", "Players: Ann", "Errors logged: 0" })
 			Assert.Contains(line, output.ToString());
 	}
 }
