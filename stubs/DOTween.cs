@@ -11,7 +11,7 @@ namespace DG.Tweening
 	public enum Ease { Linear, InSine, OutSine, InOutSine, OutQuad, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce, InOutCirc }
 	public enum LoopType { Restart, Yoyo, Incremental }
 	public enum RotateMode { Fast, FastBeyond360 }
-	public enum PathType { Linear, CatmullRom }
+	public enum PathType { CatmullRom }
 	public enum PathMode { Full3D }
 
 	public delegate void TweenCallback();
@@ -288,8 +288,6 @@ namespace DG.Tweening
 			return v;
 		}
 
-		static float Axis(Vector3 v, int axis) => axis == 0 ? v.x : v.y;
-
 		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
 			DOTween.Vector(target, () => target.position, v => target.position = v, endValue, duration);
 
@@ -335,8 +333,8 @@ namespace DG.Tweening
 			return a > 180 ? a - 360 : a < -180 ? a + 360 : a;
 		}
 
-		// A Catmull-Rom (or straight) path from the current position through the waypoints.
-		public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
+		// A Catmull-Rom path from the current position through the waypoints.
+		public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode = PathMode.Full3D, int resolution = 10)
 		{
 			var p = new List<Vector3>();
 			return DOTween.Add(target, duration, () => { p.Add(target.position); p.AddRange(path); }, e =>
@@ -347,11 +345,6 @@ namespace DG.Tweening
 				float f = e * n;
 				int i = (int)f;
 				float u = f - i;
-				if (pathType == PathType.Linear)
-				{
-					target.position = p[i] + (p[i + 1] - p[i]) * u;
-					return;
-				}
 				Vector3 a = p[Math.Max(i - 1, 0)], b = p[i], c = p[i + 1], d = p[Math.Min(i + 2, n)];
 				target.position = 0.5f * (2 * b + (c - a) * u + (2 * a - 5 * b + 4 * c - d) * (u * u) + (3 * b - a - 3 * c + d) * (u * u * u));
 			});
@@ -370,8 +363,8 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90, int vibrato = 10, float randomness = 90, bool fadeOut = true) =>
-			target.DOShakeRotation(duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
+		public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90, int vibrato = 10, float randomness = 90) =>
+			target.DOShakeRotation(duration, new Vector3(strength, strength, strength), vibrato, randomness);
 
 		public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true) =>
 			Shake(target, () => target.localEulerAngles, v => target.localEulerAngles = v, duration, strength, vibrato);

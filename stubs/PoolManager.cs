@@ -52,7 +52,7 @@ namespace PathologicalGames
 			}
 			inst.SetParent(parent != null ? parent : transform);
 			inst.position = pos;
-			inst.rotation = rot;
+			inst.localRotation = rot;
 			spawned.Add(inst);
 			inst.gameObject.SetActive(true);
 			inst.SendMessage("OnSpawned");

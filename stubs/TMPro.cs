@@ -55,8 +55,7 @@ namespace TMPro
 	public class TMP_InputField : Selectable
 	{
 		public string text = "";
-		public bool isFocused { get; private set; }
 
-		public void ActivateInputField() => isFocused = true;
+		public void ActivateInputField() { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Analytics: custom events are recorded in Host.AnalyticsEvents.
+// Stands in for UnityEngine.Analytics: custom events are accepted and sent nowhere.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -7,10 +7,6 @@ namespace UnityEngine.Analytics
 
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
-		{
-			Host.AnalyticsEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
-			return AnalyticsResult.Ok;
-		}
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) => AnalyticsResult.Ok;
 	}
 }

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Events: UnityEvent and UnityEvent<T> with listeners added from code and the
-// persistent ones a scene wires in the inspector (host side: AddPersistentListener).
+// Stands in for UnityEngine.Events: UnityEvent with listeners added from code and the persistent ones a
+// scene wires in the inspector (host side: AddPersistentListener); UnityEvent<T> with persistent ones.
 using System;
 using System.Collections.Generic;
 
@@ -49,16 +49,13 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		[NonSerialized] List<UnityAction<T0>> calls;
-
-		public void AddListener(UnityAction<T0> call) => (calls ??= new List<UnityAction<T0>>()).Add(call);
 		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
 		// A scene's call to a method without a parameter: the value is not passed.
 		public void AddPersistentListener(UnityAction call) => AddPersistent(call);
 
 		public void Invoke(T0 arg0)
 		{
-			foreach (var call in Calls(calls))
+			foreach (var call in Calls(null))
 				if (call is UnityAction<T0> withValue) withValue(arg0);
 				else ((UnityAction)call)();
 		}

@@ -26,7 +26,7 @@ namespace UnityEngine.U2D
 
 		static Sprite Clone(Sprite sprite)
 		{
-			return new Sprite { texture = sprite.texture, rect = sprite.rect, pivot = sprite.pivot, name = sprite.name + "(Clone)" };
+			return new Sprite { rect = sprite.rect, name = sprite.name + "(Clone)" };
 		}
 	}
 }

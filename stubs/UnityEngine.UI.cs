@@ -22,10 +22,7 @@ namespace UnityEngine.UI
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 	}
 
-	public class Text : MaskableGraphic
-	{
-		public string text;
-	}
+	public class Text : MaskableGraphic { }
 
 	public class Selectable : UIBehaviour
 	{

@@ -35,22 +35,15 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !IsNull(o);
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position);
+		public static Object Instantiate(Object original) => Cloner.Clone(original, null);
+		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (obj == null) return;
-			Host.destroyQueue.Add((obj, Time.time + t));
+			Host.destroyQueue.Add((obj, Time.time));
 		}
 		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
@@ -73,7 +66,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -91,7 +83,6 @@ namespace UnityEngine
 		public bool activeInHierarchy => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		internal bool IsPrefab => transform.root.gameObject.prefab;
 		internal bool Live => activeInHierarchy && !IsPrefab;
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -119,7 +110,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -143,10 +133,6 @@ namespace UnityEngine
 			}
 			return default;
 		}
-		public void SendMessage(string methodName, object value = null)
-		{
-			foreach (var c in components.OfType<MonoBehaviour>().ToList()) Host.Call(c, methodName, value);
-		}
 	}
 
 	public class Component : Object
@@ -155,15 +141,16 @@ namespace UnityEngine
 		public GameObject gameObject { get => owner; internal set => owner = value; }
 		public Transform transform => owner.transform;
 		public override string name { get => owner.name; set => owner.name = value; }
-		public string tag { get => owner.tag; set => owner.tag = value; }
 		public bool CompareTag(string t) => owner.tag == t;
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public T[] GetComponents<T>() => owner.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-		public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
+		public void SendMessage(string methodName)
+		{
+			foreach (var c in owner.components.OfType<MonoBehaviour>().ToList()) Host.Call(c, methodName);
+		}
 	}
 
 	public class Behaviour : Component
@@ -210,22 +197,18 @@ namespace UnityEngine
 			var m = Host.Find(GetType(), methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			var co = StartCoroutine(routine);
-			if (co != null) co.methodName = methodName;
-			return co;
+			return StartCoroutine(routine);
 		}
 		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.Root == routine)) c.done = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true; }
 		public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			var so = (T)Activator.CreateInstance(typeof(T), true);
 			Host.Call(so, "Awake");
 			Host.Call(so, "OnEnable");
 			return so;
@@ -247,7 +230,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal string methodName;
 		internal bool done;
 		object wait;
 		float waitUntil;
@@ -336,7 +318,6 @@ namespace UnityEngine
 		public static readonly List<string> Logs = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static readonly List<string> Sounds = new List<string>();
-		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 		public static bool QuitRequested;
 		public static Vector3 MousePosition;
 		/// <summary>The UI object under the pointer, which the event system's raycast would find: no rects are laid out here.</summary>
@@ -388,22 +369,22 @@ namespace UnityEngine
 			foreach (var go in roots.ToList()) DestroyNow(go);
 			roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear();
 			scenes.Clear(); resources.Clear(); held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); released.Clear();
-			Errors.Clear(); Logs.Clear(); OpenedUrls.Clear(); Sounds.Clear(); AnalyticsEvents.Clear();
+			Errors.Clear(); Logs.Clear(); OpenedUrls.Clear(); Sounds.Clear();
 			QuitRequested = false; PointerOver = null; MousePosition = lastMouse = Vector3.zero; hovered = null;
 			activeScene = ""; pendingScene = null; fixedTime = 0;
 			Time.Reset();
 			DG.Tweening.DOTween.Clear();
 		}
 
-		public static void Run(float seconds, float dt = 1f / 60f)
+		public static void Run(float seconds)
 		{
-			for (float t = 0; t < seconds - 1e-4f; t += dt) Frame(dt);
+			for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) Frame();
 		}
 
-		public static void Frame(float dt = 1f / 60f)
+		public static void Frame()
 		{
 			inFrame = true;
-			try { Tick(dt); }
+			try { Tick(1f / 60f); }
 			finally { inFrame = false; }
 		}
 
@@ -411,7 +392,6 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.unscaledDeltaTime = dt;
-			Time.realtimeSinceStartup += dt;
 			float scaled = dt * Time.timeScale;
 			down.Clear(); up.Clear();
 			down.UnionWith(pressed); up.UnionWith(released);
@@ -423,7 +403,6 @@ namespace UnityEngine
 			while (fixedTime >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedTime -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Broadcast("FixedUpdate");
 			}
 			Time.deltaTime = scaled;
@@ -501,10 +480,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends a message to every active and enabled script of the scene, as the engine does.</summary>
-		public static void Broadcast(string message, object arg = null)
+		internal static void Broadcast(string message)
 		{
 			foreach (var mb in Behaviours().ToList())
-				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, message, arg);
+				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, message);
 		}
 
 		internal static IEnumerable<GameObject> SceneObjects()
@@ -527,12 +506,12 @@ namespace UnityEngine
 			return methods[(type, name)] = m;
 		}
 
-		internal static object Call(object target, string name, object arg = null)
+		internal static object Call(object target, string name)
 		{
 			var m = Find(target.GetType(), name);
 			if (m == null) return null;
 			var ps = m.GetParameters();
-			if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
+			var arg = ps.Length == 1 && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null;
 			try { return m.Invoke(target, ps.Length == 1 ? new[] { arg } : null); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 		}
@@ -613,7 +592,7 @@ namespace UnityEngine
 	/// <summary>Instantiate: clones a tree with its components' serialized fields, pointing inner references at the clones.</summary>
 	static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position)
+		internal static Object Clone(Object original, Transform parent)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is ScriptableObject so)
@@ -632,7 +611,6 @@ namespace UnityEngine
 				clone = CloneTree(source, map);
 				clone.name = source.name + "(Clone)";
 				if (parent != null) clone.transform.SetParent(parent, false);
-				if (position.HasValue) clone.transform.position = position.Value;
 				foreach (var pair in map.ToList())
 					if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
 			}
@@ -765,7 +743,6 @@ namespace UnityEngine
 			get => parentT == null ? localPosition : parentT.position + localPosition;
 			set => localPosition = parentT == null ? value : value - parentT.position;
 		}
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
 		public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
@@ -807,29 +784,24 @@ namespace UnityEngine
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void Translate(Vector3 translation) => position += translation;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Translate(float x, float y, float z) => position += new Vector3(x, y, z);
+		public void Rotate(float x, float y, float z) => localEulerAngles += new Vector3(x, y, z);
 		public Vector3 TransformPoint(Vector3 p) => position + p;
-		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 	}
 
 	public static class RectTransformUtility
 	{
 		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
 		{
-			localPoint = (Vector2)rect.InverseTransformPoint(screenPoint);
+			localPoint = (Vector2)((Vector3)screenPoint - rect.position);
 			return true;
 		}
 		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
@@ -841,11 +813,11 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime, fixedTime, realtimeSinceStartup;
+		public static float time, deltaTime, unscaledDeltaTime;
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount;
-		internal static void Reset() { time = deltaTime = unscaledDeltaTime = fixedTime = realtimeSinceStartup = 0; fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = 0; fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0; }
 	}
 
 	public enum TouchPhase { Began, Moved }
@@ -863,16 +835,13 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => new Touch();
 		public static bool GetKey(KeyCode key) => Host.held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => Host.down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => Host.up.Contains(key);
-		public static bool GetKey(string name) => GetKey(Key(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
 		static KeyCode Key(string name) => name.Length == 1 && char.IsLetterOrDigit(name[0])
 			? (char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : KeyCode.A + (char.ToLower(name[0]) - 'a'))
 			: (KeyCode)Enum.Parse(typeof(KeyCode), name.Replace(" ", ""), true);
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonUp(int button) => Host.up.Contains(KeyCode.Mouse0 + button);
 		public static bool anyKey => Host.held.Count > 0;
 		public static bool anyKeyDown => Host.down.Count > 0;
 		public static float GetAxis(string axisName) => axisName == "Mouse X" ? Host.MousePosition.x - Host.lastMouse.x : axisName == "Mouse Y" ? Host.MousePosition.y - Host.lastMouse.y : 0f;
@@ -891,7 +860,7 @@ namespace UnityEngine
 
 	public static class Cursor { public static bool visible = true; }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -917,15 +886,12 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => false;
 		public static void Log(object message) { Host.Logs.Add(message?.ToString()); }
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Log("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message)
 		{
 			Host.Logs.Add("Error: " + message);
 			Host.Errors.Add(message?.ToString());
 		}
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) => LogError(exception?.ToString());
 	}
 
@@ -956,7 +922,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset(string text) => data = System.Text.Encoding.UTF8.GetBytes(text);
 		internal TextAsset(byte[] bytes) => data = bytes;
 		public string text => System.Text.Encoding.UTF8.GetString(data);
 		public byte[] bytes => data;
@@ -985,19 +950,15 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
 		public Rect rect;
-		public Vector2 pivot;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-			=> new Sprite { texture = texture, rect = rect, pivot = pivot };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite { rect = rect };
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+		public Color color { get => colors.TryGetValue("_Color", out var c) ? c : Color.white; set => SetColor("_Color", value); }
 		public void SetColor(string name, Color value) => colors[name] = value;
-		public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
 	}
 
 	public class Renderer : Component
@@ -1018,13 +979,12 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+		public Vector3 origin;
 	}
 
 	public class Camera : Behaviour
 	{
-		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1000f), new Vector3(0, 0, 1));
+		public Ray ScreenPointToRay(Vector3 position) => new Ray { origin = new Vector3(position.x, position.y, -1000f) };
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 		public Vector3 ViewportToWorldPoint(Vector3 position) => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
@@ -1034,14 +994,11 @@ namespace UnityEngine
 	public class Canvas : Behaviour
 	{
 		public Camera worldCamera;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 
 	public class Collider2D : Behaviour
@@ -1060,7 +1017,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
 		public Transform transform => collider != null ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
@@ -1069,22 +1025,16 @@ namespace UnityEngine
 	{
 		internal static Collider2D Hit(Vector2 point) => Object.FindObjectsOfType<Collider2D>()
 			.Where(c => c.enabled && c.OverlapPoint(point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
-		public static RaycastHit2D GetRayIntersection(Ray ray) => GetRayIntersection(ray, float.PositiveInfinity);
-		public static RaycastHit2D GetRayIntersection(Ray ray, float distance) => new RaycastHit2D { collider = Hit(ray.origin), point = ray.origin };
-		public static RaycastHit2D GetRayIntersection(Ray ray, float distance, int layerMask) => GetRayIntersection(ray, distance);
+		public static RaycastHit2D GetRayIntersection(Ray ray) => new RaycastHit2D { collider = Hit(ray.origin) };
 	}
 
 	public class ParticleSystem : Component
 	{
 		bool playing;
-		public bool isPlaying => playing;
 		public int particleCount => playing ? 1 : 0;
 		public void Play() => playing = true;
-		public void Play(bool withChildren) => playing = true;
 		public void Stop() => playing = false;
 		public void Stop(bool withChildren) => playing = false;
-		public void Clear() { }
-		public bool IsAlive() => playing;
 		public bool IsAlive(bool withChildren) => playing;
 	}
 
@@ -1098,7 +1048,6 @@ namespace UnityEngine
 		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		[NonSerialized] public readonly List<string> Triggers = new List<string>();
 		[NonSerialized] float stateTime;
-		public float speed = 1f;
 		public void SetTrigger(string name) => Triggers.Add(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
@@ -1109,12 +1058,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool isPlaying;
-		public bool Play() => isPlaying = true;
-		public bool Play(string animation) => isPlaying = true;
-		public void CrossFade(string animation) => isPlaying = true;
-		public void CrossFade(string animation, float fadeLength) => isPlaying = true;
-		public void Stop() => isPlaying = false;
+		public void CrossFade(string animation, float fadeLength) { }
 	}
 
 	public class AudioSource : Behaviour
@@ -1128,10 +1072,8 @@ namespace UnityEngine
 	{
 		static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly System.Threading.Tasks.Task<byte[]> task;
-		public readonly string url;
 		public WWW(string url)
 		{
-			this.url = url;
 			task = url.StartsWith("file://")
 				? System.Threading.Tasks.Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath))
 				: Fetch(url);
@@ -1170,8 +1112,6 @@ namespace UnityEngine
 		public static Vector2 zero => new Vector2(0, 0);
 		public static float Distance(Vector2 a, Vector2 b) { float dx = a.x - b.x, dy = a.y - b.y; return (float)Math.Sqrt(dx * dx + dy * dy); }
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static bool operator ==(Vector2 a, Vector2 b) { float dx = a.x - b.x, dy = a.y - b.y; return dx * dx + dy * dy < 9.99999944E-11f; }
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -1210,14 +1150,13 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
 		// Unity's order: z, then x, then y.
-		public static Quaternion Euler(float x, float y, float z)
+		public static Quaternion Euler(Vector3 e)
 		{
 			double h = Math.PI / 360;
-			double cx = Math.Cos(x * h), sx = Math.Sin(x * h), cy = Math.Cos(y * h), sy = Math.Sin(y * h), cz = Math.Cos(z * h), sz = Math.Sin(z * h);
+			double cx = Math.Cos(e.x * h), sx = Math.Sin(e.x * h), cy = Math.Cos(e.y * h), sy = Math.Sin(e.y * h), cz = Math.Cos(e.z * h), sz = Math.Sin(e.z * h);
 			return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz),
 				(float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
 		}
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
 		public Vector3 eulerAngles
 		{
@@ -1238,7 +1177,6 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color red => new Color(1, 0, 0, 1);
@@ -1269,8 +1207,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width;
+		public Rect(float x, float y, float width, float height) => this.width = width;
 	}
 
 	public static class Mathf
@@ -1281,7 +1219,6 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		// Math.Round rounds halves to even, as Unity does.
 		public static int RoundToInt(float f) => (int)Math.Round(f);
@@ -1299,14 +1236,14 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Escape = 27, Plus = 43, Minus = 45,
+		Return = 13, Escape = 27, Plus = 43, Minus = 45,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		KeypadMinus = 269, KeypadPlus = 270,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
 		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1, Mouse2,
+		Mouse0 = 323,
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
@@ -1332,22 +1269,13 @@ namespace UnityEngine
 		const int MaxDepth = 10;
 		static readonly Assembly Engine = typeof(JsonUtility).Assembly;
 
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
 			var ms = new MemoryStream();
-			using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+			using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
 				WriteObject(w, obj, 0);
 			return Encoding.UTF8.GetString(ms.ToArray());
-		}
-
-		public static T FromJson<T>(string json)
-		{
-			if (string.IsNullOrWhiteSpace(json)) return default;
-			object obj = Create(typeof(T));
-			FromJsonOverwrite(json, obj);
-			return (T)obj;
 		}
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -1506,7 +1434,6 @@ namespace UnityEngine
 			File.WriteAllBytes(FilePath, ms.ToArray());
 		}
 
-		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Write(); }
 		public static void SetInt(string key, int value) { Prefs[key] = value; Write(); }
