@@ -293,8 +293,8 @@ public class LevelInterface : MonoBehaviour {
         SoundGroudCreator.removeGroupsOnSceneChange = false;
         Board.board.FadeOut();
         // Reloading the level scene disables this component, so OnDisable's gold restore applies
-        // to a restart as well.
-        LoadingScreen.LoadLevel("level");
+        // to a restart as well. Past level 20 a demo build goes to the demo screen instead.
+        LoadingScreen.LoadLevel(Main.main.Config.Demo && Main.main.player.SaveData.Level > 20 ? "demo" : "level");
     }
 
     public void BackToMap()

@@ -244,7 +244,7 @@ public class interfaceOptions : MonoBehaviour
                 DOVirtual.DelayedCall(1f, () =>
                 {
                     Dialogs.CloseModals();
-                    LoadingScreen.LoadLevel("level");
+                    LoadingScreen.LoadLevel(Main.main.Config.Demo && Main.main.player.SaveData.Level > 20 ? "demo" : "level");
                 });
             }
         }

@@ -276,6 +276,19 @@ public class LevelEndTests : EngineTest
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void InTheDemoARestartAfterLevelTwentyGoesToTheDemoScreen()
+	{
+		var s = LevelEndScene.Open(20, GameMode.gmChallenge, d => d.ShowHelp = false);
+		s.Board.Skip();
+		for (int i = 0; i < 60 * 20 && Main.main.player.SaveData.Level == 20; i++)
+			Host.Frame();
+		Assert.Equal(21, Main.main.player.SaveData.Level);
+		s.Interface.RestartLevel();
+		Assert.Equal("demo", LoadingScreen.LevelToLoad);
+		Assert.Empty(Host.Errors);
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
