@@ -41,7 +41,7 @@ public class EditorTests : EngineTest
 	[Fact]
 	public void ABoardSavedToASlotLoadsBackEqual()
 	{
-		var s = OpenWith("001", "\"PortalIN\":-1", "\"PortalIN\":0", 1);
+		var s = OpenWith("001", "\"Linha\":1}", "\"Linha\":1,\"PortalIN\":0}", 1);
 		Assert.Equal(1, s.Board.Info.Level);
 		Assert.True(s.Editor.AvailableTokenToggles[4].isOn && !s.Editor.AvailableTokenToggles[5].isOn);
 
@@ -79,7 +79,7 @@ public class EditorTests : EngineTest
 	[Fact]
 	public void ObjectivesStepBy1ShiftBy10AltBy100AndAreCappedAtTheBoardsCount()
 	{
-		var s = OpenWith("003", "\"TipoToken\":0", "\"TipoToken\":4", 30);
+		var s = OpenWith("003", "\"Linha\":", "\"TipoToken\":4,\"Linha\":", 30);
 		Show(s.Objectives);
 		Assert.Equal(30, s.Board.Info.TotalBox);
 		var box = s.Objective(BoardObjectiveType.Box);

@@ -153,8 +153,8 @@ public class LevelTests : EngineTest
 		var rock = s.Put(4, 4, TipoToken.Token, preso: TabObstacle.BigRock).Token;
 		foreach (var (c, r) in new[] { (3, 3), (3, 4), (3, 5), (4, 5), (5, 3) })
 			s.Tab(c, r).Token.Despawn();
-		// Rocks in place of the top piece and around the bottom-right one, so no match reaches that one.
-		foreach (var (c, r) in new[] { (4, 3), (6, 5), (5, 6) })
+		// Rocks in place of the top and bottom pieces and around the bottom-right one, so no match reaches that one.
+		foreach (var (c, r) in new[] { (4, 3), (4, 5), (6, 5), (5, 6) })
 			s.Put(c, r, TipoToken.Rock);
 		s.Settle();
 		// Two hits take a piece away: the right one (the bottom-right one stays), then the bottom-right one.
