@@ -164,9 +164,8 @@ public static class Commands
 	/// the UI pointer then over what covers it; else over it as UI.</summary>
 	static void PointAt(GameObject go)
 	{
-		var collider = go.GetComponent<Collider2D>();
-		Host.MousePosition = go.transform.position + (collider != null ? (Vector3)collider.offset : Vector3.zero);
-		Host.PointerOver = collider != null ? Overlay(go) : go;
+		Host.MousePosition = go.transform.position;
+		Host.PointerOver = go.GetComponent<Collider2D>() != null ? Overlay(go) : go;
 	}
 
 	/// <summary>Runs frames until the game takes input again (at most half a minute): nothing blocks the UI and,

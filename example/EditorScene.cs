@@ -38,10 +38,10 @@ public static class EditorSceneBuilder
 		var canvas = Add<Canvas>("Canvas").transform;
 		var sprites = new[] { "base_blue", "base_yellow", "base_black" }.Select(n => new Sprite { name = n }).ToArray();
 		var load = Form<EditorLoadLevel>("formLoadLevel", canvas);
-		(load.Buttons, load.ButtonsExpert) = (List("Buttons", load.transform), List("ButtonsExpert", load.transform));
+		(load.Buttons, load.ButtonsExpert) = (Panel("Buttons", load.transform), Panel("ButtonsExpert", load.transform));
 		(load.base_blue, load.base_yellow, load.base_black) = (sprites[0], sprites[1], sprites[2]);
 		var save = Form<EditorSaveLevel>("formSaveLevel", canvas);
-		(save.Buttons, save.ButtonsExpert) = (List("Buttons", save.transform), List("ButtonsExpert", save.transform));
+		(save.Buttons, save.ButtonsExpert) = (Panel("Buttons", save.transform), Panel("ButtonsExpert", save.transform));
 		(save.base_blue, save.base_yellow, save.base_black) = (sprites[0], sprites[1], sprites[2]);
 		foreach (var dialog in new Component[] { load, save })
 			dialog.GetComponent<Dialog>().EscapeButton = Button("btClose", dialog.transform, dialog.GetComponent<Dialog>().CloseDialog);
@@ -60,7 +60,7 @@ public static class EditorSceneBuilder
 		objectives.GetComponent<Dialog>().EscapeButton = Button("btClose", objectives.transform, objectives.Close);
 
 		var items = Add<EditorLevelItems>("LevelItems", canvas);
-		items.Content = (RectTransform)Node("Content", items.transform).transform;
+		items.Content = Panel("Content", items.transform);
 		items.ToggleGroup = items.gameObject.AddComponent<ToggleGroup>();
 		items.Sprites.AddRange(new[] { "b1", "b2" }.Select(n => new Sprite { name = n }));
 		var item = Add<EditorLevelItem>("btLevelItem");
@@ -79,8 +79,6 @@ public static class EditorSceneBuilder
 		Button("btObjectives", canvas, () => Dialogs.ShowDialog(objectives.gameObject));
 		Button("btLevelItems", canvas, items.Show);
 	}
-
-	static RectTransform List(string name, Transform parent) => (RectTransform)Node(name, parent).transform;
 
 	static GameObject SlotButton(Func<ButtonSaveLoad, UnityAction> click)
 	{

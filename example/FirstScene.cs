@@ -81,7 +81,7 @@ public static partial class Scenes
 		main.frameDiamonds.gameObject.SetActive(false);
 	}
 
-	static RectTransform Panel(string name, Transform parent) => (RectTransform)Node(name, parent).transform;
+	public static RectTransform Panel(string name, Transform parent) => (RectTransform)Node(name, parent).transform;
 
 	/// <summary>A label under a frame of its own (the scripts show or move the frame).</summary>
 	static T Framed<T>(string name, Transform parent) where T : Component => Add<T>(name, Node(name + "Frame", parent).transform);

@@ -91,7 +91,7 @@ public static class LevelSceneBuilder
 		li.labelScore = Add<AnimatedValue>("labelScore", t);
 		li.labelScore.ValueType = AnimatedValueEnum.Score;
 		li.labelScore.label = li.labelScore.gameObject.AddComponent<TextMeshProUGUI>();
-		li.PanelMovements = (RectTransform)Node("PanelMovements", t).transform;
+		li.PanelMovements = Panel("PanelMovements", t);
 		li.MovementsLeftLabel = Label("MovementsLeft", li.PanelMovements);
 		li.MovementsLeftInfinity = Add<Image>("MovementsLeftInfinity", li.PanelMovements);
 		li.TimeLeftLabel = Label("TimeLeft", Node("PanelTime", t).transform);
@@ -155,9 +155,9 @@ public static class LevelSceneBuilder
 
 		var help = li.formHelp = Form<formHelp>("formHelp", t);
 		help.gameObject.AddComponent<Button>().onClick.AddPersistentListener(help.Close);
-		help.Panel = (RectTransform)Node("Panel", help.transform).transform;
+		help.Panel = Panel("Panel", help.transform);
 		help.labelMessage = Label("Message", help.Panel);
-		help.btYesNo = (RectTransform)Node("btYesNo", help.Panel).transform;
+		help.btYesNo = Panel("btYesNo", help.Panel);
 		Button("btYes", help.btYesNo, help.Close);
 		Button("btNo", help.btYesNo, help.No);
 		var bonus = li.formHelpBonusPowerup = Form("formHelpBonusPowerup", t);
@@ -177,21 +177,13 @@ public static class LevelSceneBuilder
 		li.formLevelCompleted = LevelCompleted(t);
 	}
 
-	static ArrowHelp Arrow(string name, Transform parent)
-	{
-		var arrow = Add<ArrowHelp>(name, parent);
-		arrow.gameObject.AddComponent<Image>();
-		arrow.gameObject.SetActive(false);
-		return arrow;
-	}
-
 	/// <summary>A form's buy button with its coin, and the shortfall message that it pops up.</summary>
 	static (RectTransform, RectTransform, RectTransform, TextMeshProUGUI) BuyParts(Transform form, UnityAction buy)
 	{
 		var bt = (RectTransform)Button("btBuy", form, buy).transform;
-		var need = (RectTransform)Node("NeedMoreCoins", form).transform;
+		var need = Panel("NeedMoreCoins", form);
 		need.gameObject.SetActive(false);
-		return (bt, (RectTransform)Node("Coin", bt).transform, need, Label("Label", need));
+		return (bt, Panel("Coin", bt), need, Label("Label", need));
 	}
 
 	/// <summary>The results with 6 ranking rows and 4 objective slots; Build wires its continue button.</summary>
@@ -222,7 +214,7 @@ public static class LevelSceneBuilder
 			row.labelScore = Label("Score", row.transform);
 			row.Name = row.labelName.gameObject.AddComponent<TextAnimation>();
 			row.Score = row.labelScore.gameObject.AddComponent<TextAnimation>();
-			row.RankingBase = (RectTransform)Node("Base", row.transform).transform;
+			row.RankingBase = Panel("Base", row.transform);
 			return row;
 		}).ToList();
 		f.LevelRankings = f.RankingPlayerList.ToList();
@@ -284,10 +276,6 @@ public static class LevelSceneBuilder
 		score.labelMultiplier.gameObject.AddComponent<MeshRenderer>();
 		var coin = Add<CoinBonus>("prefab_coinbonus");
 		coin.label = Add<TextMeshPro>("Label", coin.transform);
-		var coinUse = Add<CoinUse>("CoinUse");
-		coinUse.label = Add<TextMeshPro>("Label", coinUse.transform);
-		var diamond = Add<DiamondBonus>("DiamondBonus");
-		diamond.labelValue = Label("Label", diamond.transform);
 		var gold = Node("GoldTokenFound", null, typeof(SpriteRenderer), typeof(GoldTokenFound));
 		gold.GetComponent<GoldTokenFound>().Gold = new Sprite { name = "gold" };
 		gold.GetComponent<GoldTokenFound>().Metal = new Sprite { name = "metal" };
@@ -295,7 +283,7 @@ public static class LevelSceneBuilder
 		Add<ParticleSystem>("Particles", furacao.transform);
 		var plain = new[] { "Lightning", "Smoke", "CFX2_SparksHit", "BombParticleExplode", "BombExplosion", "earth_particle", "grass_break",
 			"rock_break", "rock_break_big", "chain_break", "ice_break", "box_break", "lavaparticle" }.Select(n => Node(n));
-		return new[] { TabPrefab(), TokenPrefab(), score.gameObject, coin.gameObject, coinUse.gameObject, diamond.gameObject, gold, furacao,
+		return new[] { TabPrefab(), TokenPrefab(), score.gameObject, coin.gameObject, CoinUsePrefab(), DiamondPrefab(), gold, furacao,
 			Node("BonusPowerUp", null, typeof(SpriteRenderer), typeof(BonusPowerUp)),
 			Node("BombParticle", null, typeof(ParticleSystem), typeof(BombParticle)),
 			Node("GoldNuggetFound", null, typeof(SpriteRenderer), typeof(GoldNuggetFound)),

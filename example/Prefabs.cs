@@ -27,10 +27,10 @@ public static partial class Scenes
 		return form;
 	}
 
-	/// <summary>A dialog prefab: LoadPrefab hides it once it is in the canvas.</summary>
-	static Dialog DialogPrefab(string name)
+	/// <summary>A dialog with its overlay; as a prefab, LoadPrefab hides it once it is in the canvas.</summary>
+	static Dialog DialogPrefab(string name, Transform parent = null)
 	{
-		var dialog = Add<Dialog>(name);
+		var dialog = Add<Dialog>(name, parent);
 		dialog.Black = Add<Image>("Black", dialog.transform);
 		dialog.gameObject.AddComponent<CanvasGroup>();
 		return dialog;

@@ -33,9 +33,7 @@ public static partial class Scenes
 	/// <summary>A hidden dialog with its overlay, as the forms of the scenes are.</summary>
 	public static Dialog Form(string name, Transform parent)
 	{
-		var dialog = Add<Dialog>(name, parent);
-		dialog.Black = Add<Image>("Black", dialog.transform);
-		dialog.gameObject.AddComponent<CanvasGroup>();
+		var dialog = DialogPrefab(name, parent);
 		dialog.gameObject.SetActive(false);
 		return dialog;
 	}

@@ -111,14 +111,20 @@ public static partial class Scenes
 
 		var pool = Add<SpawnPool>("Village");
 		pool.poolName = "Village";
-		var coin = Add<CoinUse>("CoinUse");
-		coin.label = Add<TextMeshPro>("Label", coin.transform);
-		pool.prefabs.Add(Host.Prefab(coin.gameObject).transform);
+		pool.prefabs.Add(CoinUsePrefab().transform);
 		pool.prefabs.Add(DiamondPrefab().transform);
 		return village;
 	}
 
-	static ArrowHelp Arrow(string name, Transform parent)
+	/// <summary>The floating "-N" coins (CoinUse) of the Village and BoardItems pools.</summary>
+	public static GameObject CoinUsePrefab()
+	{
+		var coin = Add<CoinUse>("CoinUse");
+		coin.label = Add<TextMeshPro>("Label", coin.transform);
+		return Host.Prefab(coin.gameObject);
+	}
+
+	public static ArrowHelp Arrow(string name, Transform parent)
 	{
 		var arrow = Node(name, parent, typeof(Image), typeof(ArrowHelp)).GetComponent<ArrowHelp>();
 		arrow.gameObject.SetActive(false);

@@ -1003,11 +1003,10 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		public Vector2 size = new Vector2(1, 1);
 		public bool OverlapPoint(Vector2 point)
 		{
-			var c = (Vector2)transform.position + offset;
+			var c = (Vector2)transform.position;
 			return Math.Abs(point.x - c.x) <= size.x / 2 && Math.Abs(point.y - c.y) <= size.y / 2;
 		}
 	}
