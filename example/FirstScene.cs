@@ -3,7 +3,6 @@
 using System.Linq;
 using Anima2D;
 using DarkTonic.MasterAudio;
-using I2.Loc;
 using I2.TextAnimation;
 using TMPro;
 using UnityEngine;
@@ -181,8 +180,7 @@ public static partial class Scenes
 		var goal = Add<Goal>(tag, parent);
 		goal.Tag = tag;
 		goal.gameObject.AddComponent<CanvasGroup>();
-		goal.labelText = Add<TextMeshProUGUI>("Text", goal.transform);
-		goal.labelText.text = LocalizationManager.GetTermTranslation(tag);
+		goal.labelText = Label("Text", goal.transform, tag);
 		goal.Check = Add<Image>("Check", goal.transform);
 		return goal;
 	}

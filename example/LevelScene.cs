@@ -2,7 +2,6 @@
 // Prefabs/LevelStartObjective, and the BoardItems pool's prefabs (Tab, Token, effects and particles).
 using System.Linq;
 using DarkTonic.MasterAudio;
-using I2.Loc;
 using I2.TextAnimation;
 using PathologicalGames;
 using TMPro;
@@ -39,14 +38,6 @@ public static class LevelSceneBuilder
 			Host.AddResource("Prefabs/LevelStartObjective", start.gameObject);
 		});
 		Host.AddScene("level", Build);
-	}
-
-	/// <summary>A label with the text of a term, as a Localize component sets it.</summary>
-	static TextMeshProUGUI Label(string name, Transform parent, string term = null)
-	{
-		var label = Add<TextMeshProUGUI>(name, parent);
-		if (term != null) label.text = LocalizationManager.GetTranslation(term);
-		return label;
 	}
 
 	/// <summary>The BoardItems pool, the cameras and the Board with its atlas (the level and the editor share them).</summary>

@@ -2,6 +2,8 @@
 // them, the settings the start reads, and the list of scenes the start registers (each built in its own file).
 using System;
 using System.Linq;
+using I2.Loc;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -20,6 +22,19 @@ public static partial class Scenes
 	}
 
 	public static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent, typeof(T)).GetComponent<T>();
+
+	/// <summary>A label; one given a term shows the term's text in the current language, as a scene's Localize component does.</summary>
+	public static TextMeshProUGUI Label(string name, Transform parent, string term = null)
+	{
+		var label = Add<TextMeshProUGUI>(name, parent);
+		if (term != null)
+		{
+			var localize = label.gameObject.AddComponent<Localize>();
+			localize.Term = term;
+			localize.OnLocalize();
+		}
+		return label;
+	}
 
 	/// <summary>A button whose click runs these calls, wired as a scene wires it.</summary>
 	public static Button Button(string name, Transform parent, params UnityAction[] calls)

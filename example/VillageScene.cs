@@ -81,14 +81,15 @@ public static partial class Scenes
 		buy.Bonus1 = Framed<TextMeshProUGUI>("Bonus1", buy.transform);
 		buy.Bonus2 = Framed<TextMeshProUGUI>("Bonus2", buy.transform);
 		buy.Bonus3 = Panel("Bonus3", Node("Bonus3Frame", buy.transform).transform);
+		Label("Label", buy.Bonus3, "dailybonus");
 		buy.GetComponent<Dialog>().OkButton = buy.btBuy;
 		CloseButton(buy.GetComponent<Dialog>());
 
 		// The reward of the daily bonus button: three chests.
 		var chests = Form<DailyBonusList>("frameReward", t);
 		village.frameReward = chests.GetComponent<Dialog>();
-		chests.labelClaim = Add<TextMeshProUGUI>("Claim", chests.transform);
-		chests.labelClaimBackTomorrow = Add<TextMeshProUGUI>("BackTomorrow", chests.transform);
+		chests.labelClaim = Label("Claim", chests.transform, "claim");
+		chests.labelClaimBackTomorrow = Label("BackTomorrow", chests.transform, "backtomorrow");
 		chests.DailyBonusBonusList = new List<DailyBonusBonus> { DailyBonusBonus.Diamonds32, DailyBonusBonus.Diamonds14, DailyBonusBonus.Sword2,
 			DailyBonusBonus.Club2, DailyBonusBonus.Whirlwind2, DailyBonusBonus.Lightning2 };
 		var atlas = new SpriteAtlas { Sprites = new[] { "powerup_sword", "powerup_club", "powerup_whirlwind", "powerup_lightning" }.Select(n => new Sprite { name = n }).ToList() };
@@ -136,7 +137,7 @@ public static partial class Scenes
 		var dialog = Form<formDialog>(name, parent);
 		dialog.CanvasGroup = dialog.GetComponent<CanvasGroup>();
 		dialog.labelText = Add<TextMeshProUGUI>("Text", dialog.transform);
-		dialog.labelClickToContinue = Add<TextMeshProUGUI>("ClickToContinue", dialog.transform);
+		dialog.labelClickToContinue = Label("ClickToContinue", dialog.transform, "clicktocontinue");
 		dialog.SpriteMeshInstance = Add<SpriteMeshInstance>("Character", dialog.transform);
 		var eyes = dialog.SpriteMeshInstance.gameObject.AddComponent<Eyes>();
 		(eyes.SpriteMeshInstance, eyes.EyesObject) = (dialog.SpriteMeshInstance, Node("Eyes", eyes.transform));

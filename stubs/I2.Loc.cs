@@ -1,8 +1,11 @@
 // Stands in for I2 Localization (I2.Loc): sources of terms by language, read from tab-separated text
-// (a Key column, then one column a language), and the current language.
+// (a Key column, then one column a language), the current language, and the Localize component that gives
+// a label the text of its term in the current language.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using TMPro;
 using UnityEngine;
 
 namespace I2.Loc
@@ -84,8 +87,10 @@ namespace I2.Loc
 			set
 			{
 				InitializeIfNeeded();
-				if (Sources.Exists(s => s.GetLanguageIndex(value) >= 0))
-					currentLanguage = value;
+				if (value == currentLanguage || !Sources.Exists(s => s.GetLanguageIndex(value) >= 0))
+					return;
+				currentLanguage = value;
+				LocalizeAll(true);
 			}
 		}
 
@@ -105,7 +110,27 @@ namespace I2.Loc
 
 		public static string GetTermTranslation(string Term, bool FixForRTL = true) => GetTranslation(Term, FixForRTL);
 
-		public static void LocalizeAll(bool Force = false) => InitializeIfNeeded();
+		/// <summary>Every Localize component of the loaded scenes, shown or hidden, takes its term's text.</summary>
+		public static void LocalizeAll(bool Force = false)
+		{
+			InitializeIfNeeded();
+			foreach (var root in Host.roots.ToList())
+				foreach (var localize in root.GetComponentsInChildren<Localize>(true))
+					localize.OnLocalize(Force);
+		}
+	}
+
+	/// <summary>A label's term, as a scene file sets it: the label shows the term's text in the current language.</summary>
+	public class Localize : MonoBehaviour
+	{
+		public string Term;
+
+		public void OnLocalize(bool Force = false)
+		{
+			var text = LocalizationManager.GetTranslation(Term);
+			if (text != null && GetComponent<TMP_Text>() is TMP_Text label)
+				label.text = text;
+		}
 	}
 
 	public static class LocalizationReader
