@@ -14,9 +14,13 @@ public static class Program
 	{
 		if (args.Length > 0) Host.DataPath = Path.GetFullPath(args[0]);
 		var main = Scenes.FirstScene();
-		// Settings (README): what the build's inspector switches on, and the cross-promotion addresses.
+		// Settings (README): what the build's inspector sets, and the cross-promotion addresses.
 		main.Config.LevelEditor = Environment.GetEnvironmentVariable("GAME_LEVEL_EDITOR") == "1";
 		main.Config.CheatMode = Environment.GetEnvironmentVariable("GAME_CHEAT_MODE") == "1";
+		main.Config.LogLevelsInfo = Environment.GetEnvironmentVariable("GAME_LOG_LEVELS_INFO") == "1";
+		main.Config.ExternalTranslation = Environment.GetEnvironmentVariable("GAME_EXTERNAL_TRANSLATION") == "1";
+		if (Enum.TryParse(Environment.GetEnvironmentVariable("GAME_LANGUAGE"), out GameLanguage language))
+			main.Config.GameLanguage = language;
 		Scenes.CrossPromotionUrl = Environment.GetEnvironmentVariable("GAME_CROSSPROMOTION_URL");
 		Scenes.MoreGamesUrl = Environment.GetEnvironmentVariable("GAME_MOREGAMES_URL");
 		for (int frame = 0; frame < 60 * 60 && SceneManager.GetActiveScene().name != "mainmenu"; frame++)

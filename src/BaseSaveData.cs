@@ -1,7 +1,7 @@
 /*
  * Holds the saved settings and player list, plus a snapshot that is never serialized. Backup
- * copies the screen, audio and cursor settings, and the current player's game mode and difficulty,
- * into the snapshot. Restore copies them back and applies them through Main.main, so it needs a
+ * copies the screen, audio, cursor and language settings, and the current player's game mode and
+ * difficulty, into the snapshot. Restore copies them back and applies them through Main.main, so it needs a
  * Backup first or it restores default values. Both need Main.main; the player's part is skipped when no
  * player is active.
  */
@@ -21,6 +21,7 @@ public class BaseSaveData
     [NonSerialized] private bool _FullScreen;
     [NonSerialized] private float _SfxVolume;
     [NonSerialized] private float _MusicVolume;
+    [NonSerialized] private string _GameLanguage;
     [NonSerialized] private GameMode _GameMode;
     [NonSerialized] private Difficulty _Difficulty;
 
@@ -39,6 +40,7 @@ public class BaseSaveData
         _MusicVolume = MusicVolume;
         _SfxVolume = SfxVolume;
         _CustomCursor = CustomCursor;
+        _GameLanguage = GameLanguage;
         if (Main.main.player == null) return;
         _GameMode = Main.main.player.SaveData.GameMode;
         _Difficulty = Main.main.player.SaveData.Difficulty;
@@ -55,13 +57,15 @@ public class BaseSaveData
         MusicVolume = _MusicVolume;
         SfxVolume = _SfxVolume;
         CustomCursor = _CustomCursor;
+        GameLanguage = _GameLanguage;
         if (Main.main.player != null)
         {
             Main.main.player.SaveData.GameMode = _GameMode;
             Main.main.player.SaveData.Difficulty = _Difficulty;
         }
-        // The restored values are applied at once as well as stored, so screen, audio and cursor
-        // match the settings again.
+        // The restored values are applied at once as well as stored, so screen, audio, cursor and
+        // language match the settings again.
+        I2.Loc.LocalizationManager.CurrentLanguage = GameLanguage;
         Main.main.SetFullScreen(FullScreen);
         Main.main.SetMusicVolume(MusicVolume);
         Main.main.SetSFXVolume(SfxVolume);

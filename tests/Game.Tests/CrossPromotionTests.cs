@@ -116,10 +116,11 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		LocalizationManager.Sources[0] = new LanguageSourceData();
 		Directory.CreateDirectory(Application.streamingAssetsPath);
 		var file = Path.Combine(Application.streamingAssetsPath, GameUtils.AsLanguageCode(GameLanguage.French) + ".txt");
-		File.WriteAllText(file, Sheet("English", "French") + "loading\tLoading\tChargement\n");
+		File.WriteAllText(file, Sheet("English", "French") + "loading\tLoading\tChargement\ngoal1\tGoal 1\tObjectif 1\n");
+		Main main;
 		try
 		{
-			var main = Scenes.FirstScene();
+			main = Scenes.FirstScene();
 			main.Config.ExternalTranslation = true;
 			main.Config.GameLanguage = GameLanguage.French;
 			Host.Frame();
@@ -127,6 +128,7 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		finally { File.Delete(file); }
 		Assert.Equal("French", LocalizationManager.CurrentLanguage);
 		Assert.Equal("Chargement", LocalizationManager.GetTranslation("loading"));
+		Assert.Equal("Objectif 1", main.Book.Pages[1].Goals[0].labelText.text);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -20,6 +20,8 @@ public abstract class EngineTest : IDisposable
 		Host.Reset();
 		Dialogs.Modals.Clear();
 		BoardEditor.Running = false;
+		// A new start begins in the first language of the game's terms, until the save sets one.
+		I2.Loc.LocalizationManager.CurrentLanguage = "English (United States)";
 		// Boards are dealt by UnityEngine.Random: a fixed seed deals the same ones on every run.
 		UnityEngine.Random.InitState(1);
 	}

@@ -139,7 +139,7 @@ public class MenuTests : EngineTest
 	}
 
 	[Fact]
-	public void OptionsSetVolumeScreenCursorHelpAndLanguageAndSaveTheModeOnOk()
+	public void OptionsSetVolumeScreenCursorAndHelpAndSaveTheModeOnOk()
 	{
 		var main = MenuScene.Start("Ann");
 		var menu = MenuScene.Menu();
@@ -159,24 +159,6 @@ public class MenuTests : EngineTest
 		Assert.False(main.GameCursor.gameObject.activeSelf);
 		Assert.False(main.player.SaveData.ShowHint);
 
-		var german = new LanguageSourceData();
-		german.Import_CSV("", "Key\tEnglish\tGerman\nwelcome\tWelcome, {0}!\tWillkommen, {0}!", eSpreadsheetUpdateMode.Replace, '\t');
-		LocalizationManager.Sources.Insert(0, german);
-		try
-		{
-			options.Language();
-			options.LanguageToggles[2].isOn = true;
-			Host.Frame();
-			Assert.Equal("German", LocalizationManager.CurrentLanguage);
-			Assert.Equal("Germany", options.btFlag.sprite.name);
-			Assert.Equal("Willkommen, Ann!", menu.edWelcome.text);
-		}
-		finally
-		{
-			LocalizationManager.Sources.Remove(german);
-			LocalizationManager.CurrentLanguage = "English (United States)";
-		}
-
 		options.cbTimed.isOn = true;
 		options.cbExpert.isOn = true;
 		options.Ok();
@@ -184,6 +166,27 @@ public class MenuTests : EngineTest
 		Assert.Contains("\"SfxVolume\":0.3", MenuScene.SaveFile);
 		Host.Run(1f);
 		Assert.False(main.formOptions.gameObject.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ALanguageChosenInTheOptionsShowsItsTextsAndStaysAfterARestart()
+	{
+		var main = MenuScene.Start("Ann");
+		var menu = MenuScene.Menu();
+		menu.Options();
+		var options = main.formOptions.GetComponent<interfaceOptions>();
+		options.Language();
+		options.LanguageToggles[2].isOn = true;
+		options.Ok();
+		Host.Frame();
+		Assert.Equal("Germany", options.btFlag.sprite.name);
+		Assert.Equal("Willkommen, Ann!", menu.edWelcome.text);
+		Assert.Equal("Ziel 1", main.Book.Pages[1].Goals[0].labelText.text);
+
+		Restart();
+		MenuScene.Start();
+		Assert.Equal("Willkommen, Ann!", MenuScene.Menu().edWelcome.text);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -197,9 +200,14 @@ public class MenuTests : EngineTest
 		options.cbFullScreen.isOn = false;
 		options.cbCustomCursor.isOn = false;
 		options.cbRelaxed.isOn = true;
+		options.LanguageToggles[10].isOn = true;
 		Host.Frame();
+		Assert.Equal("Spanish", LocalizationManager.CurrentLanguage);
 		options.Cancel();
 		Host.Frame();
+		Assert.Equal("English (United States)", LocalizationManager.CurrentLanguage);
+		Assert.Equal("English (United States)", main.SaveData.GameLanguage);
+		Assert.Equal("Goal 1", main.Book.Pages[1].Goals[0].labelText.text);
 		Assert.Equal(0.7f, main.SaveData.SfxVolume);
 		Assert.Equal((1920, true), (Screen.width, Screen.fullScreen));
 		Assert.True(main.GameCursor.gameObject.activeSelf);
