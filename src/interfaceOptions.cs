@@ -93,9 +93,9 @@ public class interfaceOptions : MonoBehaviour
 
         UpdateFlagSprite();
 
-        // The backup is taken after the controls are loaded, each time the screen opens. Cancel
-        // restores it, undoing changes written to SaveData while the screen was open, such as
-        // GameLanguage.
+        // The backup is taken after the controls are loaded, each time the screen opens and when
+        // the game-mode dialog opened from it closes with Ok. Cancel restores it, undoing changes
+        // written to SaveData since then, such as GameLanguage.
         Main.main.SaveData.Backup();
     }
     /// <summary>
@@ -247,6 +247,14 @@ public class interfaceOptions : MonoBehaviour
                     LoadingScreen.LoadLevel(Main.main.Config.Demo && Main.main.player.SaveData.Level > 20 ? "demo" : "level");
                 });
             }
+        }
+
+        // The options dialog that opened this game-mode dialog reloads its controls and backup, so
+        // it shows, saves and keeps on Cancel the mode saved here.
+        Dialog options = Dialogs.Modals.Find(modal => modal.GetComponent<interfaceOptions>());
+        if (options)
+        {
+            options.GetComponent<interfaceOptions>().OnEnable();
         }
     }
     /// <summary>

@@ -2,6 +2,7 @@ using System.Linq;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : EngineTest
@@ -221,6 +222,23 @@ public class MenuTests : EngineTest
 		Host.Run(1.1f);
 		Assert.True(LoadingScreen.LoadingNow);
 		Assert.Equal("level", LoadingScreen.LevelToLoad);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheModeChosenInTheGameModeDialogIsWhatTheOptionsShowAndSave()
+	{
+		var main = MenuScene.Start("Ann");
+		MenuScene.Menu().Options();
+		var options = main.formOptions.GetComponent<interfaceOptions>();
+		main.formOptions.GetComponentsInChildren<Button>().First(b => b.name == "btGameMode").onClick.Invoke();
+		main.formGameMode.GetComponent<interfaceOptions>().cbRelaxed.isOn = true;
+		main.formGameMode.OkButton.onClick.Invoke();
+		Host.Run(1f);
+		Assert.True(options.cbRelaxed.isOn && !options.cbChallenge.isOn);
+		main.formOptions.OkButton.onClick.Invoke();
+		Assert.Equal(GameMode.gmRelaxed, main.player.SaveData.GameMode);
+		Assert.Contains("\"GameMode\":2", MenuScene.SaveFile);
 		Assert.Empty(Host.Errors);
 	}
 
