@@ -22,7 +22,7 @@ public static class EditorSceneBuilder
 	}
 
 	/// <summary>The level's board in edit mode, the token palette, the load, save and objectives dialogs, the
-	/// level item palette and the buttons that open them, and the button that starts a new board.</summary>
+	/// level item palette and the buttons that open them, the button that starts a new board and the one back to the main menu.</summary>
 	static void Build()
 	{
 		var board = BoardParts();
@@ -78,6 +78,7 @@ public static class EditorSceneBuilder
 		Button("btSave", canvas, () => Dialogs.ShowDialog(save.gameObject));
 		Button("btObjectives", canvas, () => Dialogs.ShowDialog(objectives.gameObject));
 		Button("btLevelItems", canvas, items.Show);
+		Button("btMainMenu", canvas, editor.MainMenu);
 	}
 
 	static GameObject SlotButton(Func<ButtonSaveLoad, UnityAction> click)

@@ -1,5 +1,5 @@
 // Controller of the "editor" scene: the board being edited, the active tool, saving the board to a
-// level file, the objective caps counted from the board and the token palette.
+// level file, the objective caps counted from the board, the token palette and the way out.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +24,20 @@ public class BoardEditor : MonoBehaviour
 	{
 		instance = this;
 		Running = true;
+	}
+
+	/// <summary>A cell clicked while a palette level item is selected gets that item, as a level file's item cell loads it.</summary>
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0) && ActiveOperation == EditorOperation.LevelItem && ActiveLevelItem && BoardTab.TabFocused
+			&& !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+			BoardTab.TabFocused.SpawnToken(false, TipoToken.LevelItem, ActiveLevelItem);
+	}
+
+	/// <summary>The editor's way out, back to the main menu whose btLevelEditor leads in.</summary>
+	public void MainMenu()
+	{
+		LoadingScreen.LoadLevel("mainmenu");
 	}
 
 	/// <summary>Writes the board to levels/NNN[e].txt for the Level and Expert set in its Info.</summary>

@@ -138,6 +138,41 @@ public class EditorTests : EngineTest
 	}
 
 	[Fact]
+	public void ALevelItemSelectedInThePaletteIsPlacedOnTheClickedCellsAndSavedWithTheLevel()
+	{
+		var s = OpenWith("001");
+		s.Item("b1").GetComponent<Toggle>().isOn = true;
+		foreach (var tab in new[] { s.Board.Tabs[2, 2], s.Board.Tabs[4, 5] })
+		{
+			Host.MousePosition = tab.transform.position;
+			Host.MouseDown(0);
+			Host.Frame();
+			Host.MouseUp(0);
+			Host.Frame();
+		}
+		Host.Run(0.1f);
+		Assert.Equal("2", s.Item("b1").labelLevel.text);
+
+		Show(s.Save);
+		EditorScene.Click(s.Save.Buttons, "5");
+		Show(s.Load);
+		EditorScene.Click(s.Load.Buttons, "005");
+		Assert.Equal(new[] { "2,2,b1", "4,5,b1" }, s.Board.LevelItemsList.Select(t => $"{t.Anexasdoem.Coluna},{t.Anexasdoem.Linha},{t.ItemSprite.sprite.name}"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheEditorLeadsBackToTheMainMenuWithTheLevelLastLoadedToPlay()
+	{
+		OpenWith("003");
+		UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "btMainMenu").onClick.Invoke();
+		MenuScene.RunUntil("mainmenu");
+		Assert.Equal("mainmenu", SceneManager.GetActiveScene().name);
+		Assert.Equal(3, Main.main.player.SaveData.Level);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ALevelPlayedWhileTheEditorRunsGoesBackToIt()
 	{
 		EditorScene.Open();
