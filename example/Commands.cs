@@ -3,6 +3,7 @@
 // active object's name, or the end of its path ("formOptions/btOk"); a board cell is "C,R". Between
 // commands the frames run until the game takes input again, and each error it logs is printed.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -110,7 +111,7 @@ public static class Commands
 			found = tabs[c, r].gameObject;
 		else
 		{
-			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.name == name || Path(go).EndsWith("/" + name)).ToList();
+			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => (go.name == name || Path(go).EndsWith("/" + name)) && Shown(go, false)).ToList();
 			found = named.FirstOrDefault(Reachable);
 			if (found == null && named.Count > 0)
 			{
@@ -211,13 +212,36 @@ public static class Commands
 		Console.WriteLine("   " + string.Concat(Enumerable.Range(c0, c1 - c0 + 1).Select(c => c % 10)));
 		for (int r = r0; r <= r1; r++)
 			Console.WriteLine($"{r,2} " + string.Concat(Enumerable.Range(c0, c1 - c0 + 1).Select(c => Cell(tabs[c, r]))));
+		// What the cells show beside their tokens, and the hint arrow (the swap it points at, bobbing up to 50 units that way).
+		Cells("Golden tiles", cells, t => t.SpriteTokenGold.gameObject.activeInHierarchy ? "" : null);
+		Cells("Chains", cells, t => t.Token != null && t.Token.Obstacle.gameObject.activeInHierarchy && t.Token.PresoPattern == TabObstacle.Chain ? "" : null);
+		Cells("Portals", cells, t => t.PortalINSprite.gameObject.activeInHierarchy
+			? ">" + string.Concat(cells.Where(o => o.PortalOUT == t.PortalIN && o.PortalOUTSprite.gameObject.activeInHierarchy).Take(1).Select(Name)) : null);
+		var hint = HintArrow.instance;
+		if (hint != null && hint.gameObject.activeInHierarchy && hint.Arrow.color.a > 0)
+		{
+			var d = hint.Direction;
+			var at = hint.transform.position - new Vector3(d == HintArrowDirection.Left ? -25 : d == HintArrowDirection.Right ? 25 : 0, d == HintArrowDirection.Up ? 25 : d == HintArrowDirection.Down ? -25 : 0, 0);
+			Console.WriteLine("Hint: " + Name(cells.OrderBy(t => Vector2.Distance(t.transform.position, at)).First()) + " " + d);
+		}
 	}
 
-	/// <summary>No canvas group above it has faded it out.</summary>
-	static bool Shown(GameObject go)
+	static string Name(BoardTab tab) => tab.Coluna + "," + tab.Linha;
+
+	/// <summary>One line naming the cells that show this kind (`shows` gives what follows the cell's name, null for none).</summary>
+	static void Cells(string kind, List<BoardTab> cells, Func<BoardTab, string> shows)
+	{
+		var shown = cells.Where(t => shows(t) != null).Select(t => Name(t) + shows(t)).ToList();
+		if (shown.Count > 0)
+			Console.WriteLine(kind + ": " + string.Join(" ", shown));
+	}
+
+	/// <summary>Neither it nor a parent is scaled to zero (nothing there is drawn or takes a click) or, when `faded` counts,
+	/// faded out by a canvas group.</summary>
+	static bool Shown(GameObject go, bool faded = true)
 	{
 		for (var t = go.transform; t != null; t = t.parent)
-			if (t.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha <= 0)
+			if (t.localScale.x == 0 || t.localScale.y == 0 || faded && t.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha <= 0)
 				return false;
 		return true;
 	}
@@ -228,7 +252,8 @@ public static class Commands
 		var state = selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
 			: selectable is TMP_InputField field ? "\"" + field.text + "\""
 			: selectable is Slider slider ? slider.value.ToString("0.0", CultureInfo.InvariantCulture)
-			: selectable != null && !selectable.interactable ? "disabled" : null;
+			: selectable != null && !selectable.interactable ? "disabled"
+			: go.GetComponent<LevelPowerUp>() is LevelPowerUp power && power.Locked.gameObject.activeInHierarchy ? "locked" : null;
 		return state == null ? go.name : go.name + " [" + state + "]";
 	}
 

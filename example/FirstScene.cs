@@ -73,7 +73,7 @@ public static partial class Scenes
 	static void FrameDiamonds(Main main, Transform parent)
 	{
 		main.frameDiamonds = Add<frameDiamonds>("frameDiamonds", parent);
-		main.frameDiamonds.Animator = main.frameDiamonds.gameObject.AddComponent<Animator>();
+		main.frameDiamonds.Animator = ShowHide(main.frameDiamonds.gameObject.AddComponent<Animator>());
 		main.frameDiamonds.labelDiamonds = Add<AnimatedValue>("Diamonds", main.frameDiamonds.transform);
 		main.frameDiamonds.labelDiamonds.ValueType = AnimatedValueEnum.Diamond;
 		main.frameDiamonds.labelDiamonds.label = Add<TextMeshProUGUI>("Label", main.frameDiamonds.labelDiamonds.transform);

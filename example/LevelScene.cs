@@ -85,6 +85,7 @@ public static class LevelSceneBuilder
 		li.PanelMovements = Panel("PanelMovements", t);
 		li.MovementsLeftLabel = Label("MovementsLeft", li.PanelMovements);
 		li.MovementsLeftInfinity = Add<Image>("MovementsLeftInfinity", li.PanelMovements);
+		li.MovementsLeftInfinity.sprite = new Sprite { name = "∞" };
 		li.TimeLeftLabel = Label("TimeLeft", Node("PanelTime", t).transform);
 		li.MovesInterface = li.PanelMovements.gameObject;
 		li.LevelStartCanvasGroup = Add<CanvasGroup>("LevelStart", t);
@@ -99,7 +100,7 @@ public static class LevelSceneBuilder
 		li.HintArrow.Arrow = Add<SpriteRenderer>("Arrow", li.HintArrow.transform);
 		li.HintArrow.Glow = Add<SpriteRenderer>("Glow", li.HintArrow.transform);
 		li.HintArrow.gameObject.SetActive(false);
-		li.HintArrowPowerUp = Add<Animator>("HintArrowPowerUp", t);
+		li.HintArrowPowerUp = ShowHide(Add<Animator>("HintArrowPowerUp", t));
 		li.HintArrowPowerUp.gameObject.SetActive(false);
 		li.SoundGroudCreator = Add<DynamicSoundGroupCreator>("SoundGroups", t);
 		Button("btMenu", t, li.Menu);

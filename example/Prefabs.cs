@@ -21,13 +21,16 @@ public static partial class Scenes
 		Host.AddResource("Prefabs/Cursor", cursor.gameObject);
 	}
 
+	/// <summary>A dialog prefab, saved with its root inactive (as LoadPrefab keeps it): instantiating it wakes
+	/// nothing until it is shown.</summary>
 	static Dialog Prefab(Dialog form)
 	{
+		form.gameObject.SetActive(false);
 		Host.AddResource("Prefabs/" + form.name, form.gameObject);
 		return form;
 	}
 
-	/// <summary>A dialog with its overlay; as a prefab, LoadPrefab hides it once it is in the canvas.</summary>
+	/// <summary>A dialog with its overlay.</summary>
 	static Dialog DialogPrefab(string name, Transform parent = null)
 	{
 		var dialog = Add<Dialog>(name, parent);

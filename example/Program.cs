@@ -1,7 +1,7 @@
 // The start: plays the host's part (what Unity does). It builds the first scene's objects the way the
 // scene file would, registers the prefabs and scenes that the game loads (the builders beside this file),
 // then runs the frame loop: publisher splash, splash, loading screen, main menu, then the typed commands
-// (Commands.cs). The game's own classes do the rest.
+// (Commands.cs), and quits at their end. The game's own classes do the rest.
 using System;
 using System.IO;
 using System.Linq;
@@ -23,6 +23,8 @@ public static class Program
 			Host.Frame();
 		Host.Run(3f);
 		Commands.Run(Console.In);
+		// The end of the input closes the game's window: it quits as after Application.Quit.
+		Host.Quit();
 		foreach (var line in Host.Logs) Console.WriteLine(line);
 		Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
 		Console.WriteLine("Players: " + string.Join(", ", main.SaveData.playerList.Select(p => p.Name)));

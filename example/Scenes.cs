@@ -36,6 +36,14 @@ public static partial class Scenes
 		return label;
 	}
 
+	/// <summary>An animator whose Show and Hide clips scale its object to full size and to nothing.</summary>
+	public static Animator ShowHide(Animator animator)
+	{
+		animator.Scales["Show"] = Vector3.one;
+		animator.Scales["Hide"] = Vector3.zero;
+		return animator;
+	}
+
 	/// <summary>A button whose click runs these calls, wired as a scene wires it.</summary>
 	public static Button Button(string name, Transform parent, params UnityAction[] calls)
 	{

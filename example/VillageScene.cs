@@ -35,9 +35,9 @@ public static partial class Scenes
 		Button("btBook", village.BottomInterface, village.ShowBook);
 		village.btPlay = (RectTransform)Button("btPlay", village.BottomInterface, village.Play).transform;
 		village.btFirstBuilding = Panel("btFirstBuilding", village.BottomInterface);
-		village.StoreButtonArrow = Framed<Animator>("StoreArrow", t);
+		village.StoreButtonArrow = ShowHide(Framed<Animator>("StoreArrow", t));
 		village.StoreButtonArrow.transform.parent.gameObject.SetActive(false);
-		village.btDailyBonus = Add<Animator>("btDailyBonus", t);
+		village.btDailyBonus = ShowHide(Add<Animator>("btDailyBonus", t));
 		village.btDailyBonus.gameObject.AddComponent<Button>().onClick.AddPersistentListener(village.ShowReward);
 		village.btDailyBonus.gameObject.SetActive(false);
 		village.ArrowDailyBonus = Arrow("ArrowDailyBonus", t);
@@ -98,7 +98,7 @@ public static partial class Scenes
 			var chest = Node("Chest" + i, chests.transform, typeof(Button), typeof(Animator), typeof(DailyBonus)).GetComponent<DailyBonus>();
 			chest.GetComponent<Button>().onClick.AddPersistentListener(chest.Click);
 			chest.SpriteAtlas = atlas;
-			chest.Animator = chest.GetComponent<Animator>();
+			chest.Animator = ShowHide(chest.GetComponent<Animator>());
 			chest.Image = Add<Image>("Image", chest.transform);
 			chest.Diamond14 = Add<Image>("Diamond14", chest.transform);
 			chest.Diamond32 = Add<Image>("Diamond32", chest.transform);

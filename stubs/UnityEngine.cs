@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine core (UnityEngine): objects, components and transforms, the frame loop
 // with its messages and coroutines, scenes, resources, input, time and the other engine services
 // that src/ calls. Host (not Unity's) is the host side: it plays the engine's part for the example and
-// the tests. Nothing is drawn: renderers, cameras, animators and sounds keep their values.
+// the tests. Nothing is drawn: renderers, cameras and sounds keep their values; an animator's triggers scale
+// its object as the host's clips say.
 // Also Unity's value types and math, the inspector attributes, JsonUtility and PlayerPrefs.
 using System;
 using System.Collections;
@@ -308,6 +309,7 @@ namespace UnityEngine
 		internal static string activeScene = "", pendingScene;
 		internal static int building;
 		internal static bool inFrame;
+		static bool quit;
 		internal static readonly List<string> sceneNames = new List<string>();
 		static float fixedTime;
 		static Collider2D hovered;
@@ -370,10 +372,21 @@ namespace UnityEngine
 			roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear();
 			scenes.Clear(); resources.Clear(); held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); released.Clear();
 			Errors.Clear(); Logs.Clear(); OpenedUrls.Clear(); Sounds.Clear();
-			QuitRequested = false; PointerOver = null; MousePosition = lastMouse = Vector3.zero; hovered = null;
+			QuitRequested = quit = false; PointerOver = null; MousePosition = lastMouse = Vector3.zero; hovered = null;
 			activeScene = ""; pendingScene = null; fixedTime = 0;
 			Time.Reset();
 			DG.Tweening.DOTween.Clear();
+		}
+
+		/// <summary>The game quits (Application.Quit, or the window closed), at the end of the frame when called in one:
+		/// OnApplicationQuit, then every object is destroyed (OnDisable, OnDestroy).</summary>
+		public static void Quit()
+		{
+			QuitRequested = true;
+			if (inFrame || quit) return;
+			quit = true;
+			Broadcast("OnApplicationQuit");
+			foreach (var go in roots.ToList()) DestroyNow(go);
 		}
 
 		public static void Run(float seconds)
@@ -386,6 +399,7 @@ namespace UnityEngine
 			inFrame = true;
 			try { Tick(1f / 60f); }
 			finally { inFrame = false; }
+			if (QuitRequested) Quit();
 		}
 
 		static void Tick(float dt)
@@ -874,11 +888,7 @@ namespace UnityEngine
 		public static string persistentDataPath => Host.DataPath;
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static void OpenURL(string url) => Host.OpenedUrls.Add(url);
-		public static void Quit()
-		{
-			Host.QuitRequested = true;
-			Host.Broadcast("OnApplicationQuit");
-		}
+		public static void Quit() => Host.Quit();
 		[Obsolete] public static AsyncOperation LoadLevelAsync(string name) => SceneManager.LoadSceneAsync(name);
 	}
 
@@ -1047,7 +1057,13 @@ namespace UnityEngine
 		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		[NonSerialized] public readonly List<string> Triggers = new List<string>();
 		[NonSerialized] float stateTime;
-		public void SetTrigger(string name) => Triggers.Add(name);
+		/// <summary>Host side, the controller's clips: the local scale that the state a trigger leads to gives the object.</summary>
+		[NonSerialized] public readonly Dictionary<string, Vector3> Scales = new Dictionary<string, Vector3>();
+		public void SetTrigger(string name)
+		{
+			Triggers.Add(name);
+			if (Scales.TryGetValue(name, out var scale)) transform.localScale = scale;
+		}
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
 		public void SetInteger(string name, int value) => parameters[name] = value;

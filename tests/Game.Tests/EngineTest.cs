@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Each test starts on a clean engine with a save folder of its own.</summary>
 public abstract class EngineTest : IDisposable
@@ -22,6 +23,17 @@ public abstract class EngineTest : IDisposable
 		BoardEditor.Running = false;
 		// Boards are dealt by UnityEngine.Random: a fixed seed deals the same ones on every run.
 		UnityEngine.Random.InitState(1);
+	}
+
+	/// <summary>The start run on the save folder with these typed commands, ending with no error logged; what it printed.</summary>
+	protected static string Play(params string[] commands)
+	{
+		var (stdin, stdout, output) = (Console.In, Console.Out, new StringWriter());
+		Console.SetIn(new StringReader(string.Join("\n", commands)));
+		Console.SetOut(output);
+		try { Assert.Equal(0, Program.Main(new[] { Host.DataPath })); }
+		finally { Console.SetIn(stdin); Console.SetOut(stdout); }
+		return output.ToString();
 	}
 
 	public void Dispose() => Host.Reset();

@@ -24,6 +24,16 @@ public class StartTests : EngineTest
 	}
 
 	[Fact]
+	public void ASaveWithTheCustomCursorOffStartsWithNoError()
+	{
+		File.WriteAllText(Path.Combine(Host.DataPath, "save.sav"), "{\"CustomCursor\":false}");
+		var main = Scenes.FirstScene();
+		Host.Run(1f);
+		Assert.False(main.GameCursor.gameObject.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ASaveWithNoActivePlayerStillStarts()
 	{
 		File.WriteAllText(Path.Combine(Host.DataPath, "save.sav"), "{\"ActivePlayerIndex\":-1,\"playerList\":[{\"Name\":\"Ann\"}]}");
@@ -115,13 +125,9 @@ public class StartTests : EngineTest
 	[Fact]
 	public void TypedCommandsDriveTheGameFromTheStart()
 	{
-		var (stdin, stdout, output) = (Console.In, Console.Out, new StringWriter());
-		Console.SetIn(new StringReader(string.Join("\n", "type Name Ann", "click btOk", "look", "click btOk", "click btPlay", "look", "click btSkip", "look")));
-		Console.SetOut(output);
-		try { Assert.Equal(0, Program.Main(new[] { Host.DataPath })); }
-		finally { Console.SetIn(stdin); Console.SetOut(stdout); }
+		var output = Play("type Name Ann", "click btOk", "look", "click btOk", "click btPlay", "look", "click btSkip", "look");
 		foreach (var line in new[] { "Scene: mainmenu", "Dialogs: formGameMode(Clone)", "Label Welcome: Welcome, Ann!", "Scene: intro", "Scene: village",
 			"Dialogs: DialogChar1", "Active scene: village", "Players: Ann", "Errors logged: 0" })
-			Assert.Contains(line, output.ToString());
+			Assert.Contains(line, output);
 	}
 }

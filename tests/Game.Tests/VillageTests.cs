@@ -204,6 +204,15 @@ public class VillageTests : EngineTest
 	}
 
 	[Fact]
+	public void AClaimedDailyBonusCannotBeClickedAgain()
+	{
+		File.WriteAllText(Path.Combine(Host.DataPath, "save.sav"), "{\"ActivePlayerIndex\":0,\"playerList\":[{\"Name\":\"Ann\",\"SaveData\":{\"Level\":4,"
+			+ "\"NeedShowIntro\":false,\"BoughtItems\":[\"stonemine\"],\"LastDailyBonusReference\":" + JsonUtility.ToJson(new GameDate(DateTime.Now.AddDays(-1))) + "}}]}");
+		var output = Play("click btPlay", "wait 3", "click btDailyBonus", "wait 1", "click Chest1", "wait 12", "click btDailyBonus");
+		Assert.Single(output.Split('\n'), line => line == "No active object named btDailyBonus");
+	}
+
+	[Fact]
 	public void BookShowsGoalsAndUnlocksPendingOnes()
 	{
 		var main = VillageScene.Start(d =>
@@ -247,6 +256,23 @@ public class VillageTests : EngineTest
 		Host.Run(1f);
 		main.formBook.Show();
 		Assert.False(trophy.btClaim.gameObject.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AClaimJustBeforeQuittingIsSaved()
+	{
+		var main = VillageScene.Start(d => (d.Level, d.ActiveBookPageIndex, d.GetTrophySave(1).Value, d.GetTrophySave(1).Level1ShowedDialog) = (4, 2, 3, 2));
+		Host.Run(2f);
+		main.formBook.Show();
+		main.frameNewTrophy.Trophies[0].btClaim.onClick.Invoke();
+		Host.Run(5f);
+		Village.instance.QuitGame();
+		main.formQuitGame.OkButton.onClick.Invoke();
+		var saved = new SaveData();
+		JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(main.SaveFolder, "save.sav")), saved);
+		Assert.Equal(5, saved.playerList[0].SaveData.Diamonds);
+		Assert.True(saved.playerList[0].SaveData.GetTrophySave(1).Level1Claimed);
 		Assert.Empty(Host.Errors);
 	}
 
