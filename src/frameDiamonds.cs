@@ -48,7 +48,7 @@ public class frameDiamonds : MonoBehaviour
     public void Hide(float delay = 1)
     {
         // An inactive frame is left as it is, so no Hide trigger is queued.
-        if (gameObject.activeInHierarchy == false)
+        if (gameObject.activeSelf == false)
             return;
 
         GameUtils.DelayedEvent(this, delay, () =>

@@ -379,14 +379,16 @@ namespace UnityEngine
 		}
 
 		/// <summary>The game quits (Application.Quit, or the window closed), at the end of the frame when called in one:
-		/// OnApplicationQuit, then every object is destroyed (OnDisable, OnDestroy).</summary>
+		/// OnApplicationQuit, then OnDisable for every script, then every object is destroyed (OnDestroy).</summary>
 		public static void Quit()
 		{
 			QuitRequested = true;
 			if (inFrame || quit) return;
 			quit = true;
 			Broadcast("OnApplicationQuit");
-			foreach (var go in roots.ToList()) DestroyNow(go);
+			var all = roots.ToList();
+			all.ForEach(Deactivated);
+			all.ForEach(DestroyNow);
 		}
 
 		public static void Run(float seconds)
