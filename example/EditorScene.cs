@@ -62,7 +62,7 @@ public static class EditorSceneBuilder
 		var items = Add<EditorLevelItems>("LevelItems", canvas);
 		items.Content = Panel("Content", items.transform);
 		items.ToggleGroup = items.gameObject.AddComponent<ToggleGroup>();
-		items.Sprites.AddRange(new[] { "b1", "b2" }.Select(n => new Sprite { name = n }));
+		items.Sprites.AddRange(new[] { "chest_closed", "bag_gold" }.Select(n => new Sprite { name = n }));
 		var item = Add<EditorLevelItem>("btLevelItem");
 		item.Image = Add<Image>("Image", item.transform);
 		item.labelLevel = Add<TextMeshProUGUI>("labelLevel", item.transform);

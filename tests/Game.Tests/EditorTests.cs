@@ -54,7 +54,7 @@ public class EditorTests : EngineTest
 		Host.Release(KeyCode.Alpha2);
 		Host.Frame();
 		Assert.Equal((2, true, 1), (tab.Locked, tab.Token.TokenFixo, tab.PortalIN));
-		s.Item("b1").Plus();
+		s.Item("chest_closed").Plus();
 		Show(s.Objectives);
 		s.Objective(BoardObjectiveType.Token1).Plus();
 		var cells = Cells(s.Board);
@@ -72,7 +72,7 @@ public class EditorTests : EngineTest
 		Assert.Equal((5, true), (s.Board.Info.Level, s.Board.Info.Expert));
 		Assert.Equal(cells, Cells(s.Board));
 		Assert.Equal(13, s.Board.Objectives.Token1.Qtde);
-		Assert.Equal(1, s.Board.LevelItems.GetItem("b1").Qtde);
+		Assert.Equal(1, s.Board.LevelItems.GetItem("chest_closed").Qtde);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -141,7 +141,7 @@ public class EditorTests : EngineTest
 	public void ALevelItemSelectedInThePaletteIsPlacedOnTheClickedCellsAndSavedWithTheLevel()
 	{
 		var s = OpenWith("001");
-		s.Item("b1").GetComponent<Toggle>().isOn = true;
+		s.Item("chest_closed").GetComponent<Toggle>().isOn = true;
 		foreach (var tab in new[] { s.Board.Tabs[2, 2], s.Board.Tabs[4, 5] })
 		{
 			Host.MousePosition = tab.transform.position;
@@ -151,13 +151,13 @@ public class EditorTests : EngineTest
 			Host.Frame();
 		}
 		Host.Run(0.1f);
-		Assert.Equal("2", s.Item("b1").labelLevel.text);
+		Assert.Equal("2", s.Item("chest_closed").labelLevel.text);
 
 		Show(s.Save);
 		EditorScene.Click(s.Save.Buttons, "5");
 		Show(s.Load);
 		EditorScene.Click(s.Load.Buttons, "005");
-		Assert.Equal(new[] { "2,2,b1", "4,5,b1" }, s.Board.LevelItemsList.Select(t => $"{t.Anexasdoem.Coluna},{t.Anexasdoem.Linha},{t.ItemSprite.sprite.name}"));
+		Assert.Equal(new[] { "2,2,chest_closed", "4,5,chest_closed" }, s.Board.LevelItemsList.Select(t => $"{t.Anexasdoem.Coluna},{t.Anexasdoem.Linha},{t.ItemSprite.sprite.name}"));
 		Assert.Empty(Host.Errors);
 	}
 
