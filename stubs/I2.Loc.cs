@@ -116,7 +116,7 @@ namespace I2.Loc
 			InitializeIfNeeded();
 			foreach (var root in Host.roots.ToList())
 				foreach (var localize in root.GetComponentsInChildren<Localize>(true))
-					localize.OnLocalize(Force);
+					localize.OnLocalize();
 		}
 	}
 
@@ -125,7 +125,7 @@ namespace I2.Loc
 	{
 		public string Term;
 
-		public void OnLocalize(bool Force = false)
+		public void OnLocalize()
 		{
 			var text = LocalizationManager.GetTranslation(Term);
 			if (text != null && GetComponent<TMP_Text>() is TMP_Text label)
