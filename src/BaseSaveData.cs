@@ -57,15 +57,17 @@ public class BaseSaveData
         MusicVolume = _MusicVolume;
         SfxVolume = _SfxVolume;
         CustomCursor = _CustomCursor;
+        // The language is applied only when another one comes back, so an external translation
+        // in use stays.
+        if (GameLanguage != _GameLanguage) I2.Loc.LocalizationManager.CurrentLanguage = _GameLanguage;
         GameLanguage = _GameLanguage;
         if (Main.main.player != null)
         {
             Main.main.player.SaveData.GameMode = _GameMode;
             Main.main.player.SaveData.Difficulty = _Difficulty;
         }
-        // The restored values are applied at once as well as stored, so screen, audio, cursor and
-        // language match the settings again.
-        I2.Loc.LocalizationManager.CurrentLanguage = GameLanguage;
+        // The restored values are applied at once as well as stored, so screen, audio and cursor
+        // match the settings again.
         Main.main.SetFullScreen(FullScreen);
         Main.main.SetMusicVolume(MusicVolume);
         Main.main.SetSFXVolume(SfxVolume);

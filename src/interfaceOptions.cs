@@ -93,10 +93,19 @@ public class interfaceOptions : MonoBehaviour
 
         UpdateFlagSprite();
 
-        // The backup is taken after the controls are loaded, each time the screen opens and when
-        // the game-mode dialog opened from it closes with Ok. Cancel restores it, undoing changes
-        // written to SaveData since then, such as GameLanguage.
-        Main.main.SaveData.Backup();
+        // The backup is taken after the controls are loaded, each time the screen opens. Cancel
+        // restores it, undoing changes written to SaveData while the screen was open, such as
+        // GameLanguage.
+        if (!OverOptions) Main.main.SaveData.Backup();
+    }
+
+    /// <summary>
+    /// True for a dialog opened from the options (the game-mode dialog): it keeps the options'
+    /// backup, so their Cancel undoes everything changed since they opened.
+    /// </summary>
+    bool OverOptions
+    {
+        get { return Dialogs.Modals.Exists(modal => modal && modal != GetComponent<Dialog>() && modal.GetComponent<interfaceOptions>()); }
     }
     /// <summary>
     /// Matches by substring, and the first match wins. For example, "Portuguese (Brazil)" contains
@@ -249,20 +258,24 @@ public class interfaceOptions : MonoBehaviour
             }
         }
 
-        // The options dialog that opened this game-mode dialog reloads its controls and backup, so
-        // it shows, saves and keeps on Cancel the mode saved here.
+        // The options dialog that opened this game-mode dialog shows the mode saved here, so its Ok
+        // saves it.
         Dialog options = Dialogs.Modals.Find(modal => modal.GetComponent<interfaceOptions>());
-        if (options)
+        if (options && Main.main.player != null)
         {
-            options.GetComponent<interfaceOptions>().OnEnable();
+            interfaceOptions underneath = options.GetComponent<interfaceOptions>();
+            underneath.cbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
+            underneath.cbTimed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmTimed;
+            underneath.cbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
         }
     }
     /// <summary>
-    /// Discards changes by restoring the backup taken in OnEnable, then closes without saving.
+    /// Discards changes by restoring the backup taken in OnEnable, then closes without saving. The
+    /// game-mode dialog has nothing to restore, as it writes only in Ok.
     /// </summary>
     public void Cancel()
     {
-        Main.main.SaveData.Restore();
+        if (!OverOptions) Main.main.SaveData.Restore();
         Dialogs.CloseDialog(GetComponent<Dialog>());
     }
 

@@ -116,7 +116,7 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		LocalizationManager.Sources[0] = new LanguageSourceData();
 		Directory.CreateDirectory(Application.streamingAssetsPath);
 		var file = Path.Combine(Application.streamingAssetsPath, GameUtils.AsLanguageCode(GameLanguage.French) + ".txt");
-		File.WriteAllText(file, Sheet("English", "French") + "loading\tLoading\tChargement\ngoal1\tGoal 1\tObjectif 1\n");
+		File.WriteAllText(file, Sheet("English (United States)", "French") + "loading\tLoading\tChargement\ngoal1\tGoal 1\tObjectif 1\n");
 		Main main;
 		try
 		{
@@ -128,6 +128,10 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		finally { File.Delete(file); }
 		Assert.Equal("French", LocalizationManager.CurrentLanguage);
 		Assert.Equal("Chargement", LocalizationManager.GetTranslation("loading"));
+		Assert.Equal("Objectif 1", main.Book.Pages[1].Goals[0].labelText.text);
+		main.SaveData.GameLanguage = "English (United States)"; // as a save made before holds it
+		Dialogs.ShowDialog(main.formOptions);
+		main.formOptions.EscapeButton.onClick.Invoke();
 		Assert.Equal("Objectif 1", main.Book.Pages[1].Goals[0].labelText.text);
 		Assert.Empty(Host.Errors);
 	}

@@ -234,18 +234,30 @@ public class MenuTests : EngineTest
 	}
 
 	[Fact]
-	public void TheModeChosenInTheGameModeDialogIsWhatTheOptionsShowAndSave()
+	public void TheModeChosenInTheGameModeDialogIsWhatTheOptionsShowSaveAndUndoOnCancel()
 	{
 		var main = MenuScene.Start("Ann");
 		MenuScene.Menu().Options();
 		var options = main.formOptions.GetComponent<interfaceOptions>();
-		main.formOptions.GetComponentsInChildren<Button>().First(b => b.name == "btGameMode").onClick.Invoke();
-		main.formGameMode.GetComponent<interfaceOptions>().cbRelaxed.isOn = true;
-		main.formGameMode.OkButton.onClick.Invoke();
+		void Relaxed()
+		{
+			main.formOptions.GetComponentsInChildren<Button>().First(b => b.name == "btGameMode").onClick.Invoke();
+			main.formGameMode.GetComponent<interfaceOptions>().cbRelaxed.isOn = true;
+			main.formGameMode.OkButton.onClick.Invoke();
+			Host.Run(1f);
+		}
+		options.MusicVolume.value = 0.4f;
+		Relaxed();
+		main.formOptions.EscapeButton.onClick.Invoke();
+		Assert.Equal((0.7f, GameMode.gmChallenge), (main.SaveData.MusicVolume, main.player.SaveData.GameMode));
+
 		Host.Run(1f);
-		Assert.True(options.cbRelaxed.isOn && !options.cbChallenge.isOn);
+		MenuScene.Menu().Options();
+		options.cbExpert.isOn = true;
+		Relaxed();
+		Assert.True(options.cbRelaxed.isOn && !options.cbChallenge.isOn && options.cbExpert.isOn);
 		main.formOptions.OkButton.onClick.Invoke();
-		Assert.Equal(GameMode.gmRelaxed, main.player.SaveData.GameMode);
+		Assert.Equal((GameMode.gmRelaxed, Difficulty.Expert), (main.player.SaveData.GameMode, main.player.SaveData.Difficulty));
 		Assert.Contains("\"GameMode\":2", MenuScene.SaveFile);
 		Assert.Empty(Host.Errors);
 	}
