@@ -1,6 +1,6 @@
 // The typed commands of the start, one a line: they stand in for the mouse, the keyboard and the screen.
 // click NAME, drag FROM TO, type NAME TEXT, key KEY[+KEY...], wait SECONDS, look (see README). NAME is an
-// active object's name, or the end of its path ("formOptions/btOk"); a board cell is "C,R". Between
+// active object's name, or the end of its path ("formOptions/btOk"), with "#N" the Nth of that name; a board cell is "C,R". Between
 // commands the frames run until the game takes input again, and each error it logs is printed.
 using System;
 using System.Collections.Generic;
@@ -101,14 +101,18 @@ public static class Commands
 		return true;
 	}
 
-	/// <summary>The active object named so or whose path ends so; "C,R" is the board's cell Tabs[C, R].</summary>
+	/// <summary>The active object named so or whose path ends so; "C,R" is the board's cell Tabs[C, R]; "NAME#N" the
+	/// Nth control of that name that look lists.</summary>
 	static bool Find(string name, out GameObject found)
 	{
 		var cell = name.Split(',');
 		var tabs = Board.board != null ? Board.board.Tabs : null;
+		var place = name.Split('#');
 		if (tabs != null && cell.Length == 2 && int.TryParse(cell[0], out int c) && int.TryParse(cell[1], out int r)
 			&& c >= 0 && r >= 0 && c < tabs.GetLength(0) && r < tabs.GetLength(1))
 			found = tabs[c, r].gameObject;
+		else if (place.Length == 2 && int.TryParse(place[1], out int n))
+			found = Controls().Where(go => go.name == place[0] || Path(go).EndsWith("/" + place[0])).ElementAtOrDefault(n - 1);
 		else
 		{
 			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => (go.name == name || Path(go).EndsWith("/" + name)) && Shown(go, false)).ToList();
@@ -191,16 +195,17 @@ public static class Commands
 	static void Look()
 	{
 		Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
-		Console.WriteLine("Dialogs: " + (Dialogs.HasModals ? string.Join(", ", Dialogs.Modals.Select(d => d.name)) : "none"));
+		Console.WriteLine("Dialogs: " + (Dialogs.HasModals ? string.Join(", ", Dialogs.Modals.Where(d => d != null).Select(d => d.name)) : "none"));
 		foreach (var graphic in Object.FindObjectsOfType<Graphic>().Where(g => g.enabled && g.color.a > 0 && Shown(g.gameObject)))
-			if (graphic is TMP_Text label && label.maxVisibleCharacters > 0 && label.text != "")
+			if (graphic is TMP_Text label && label.maxVisibleCharacters > 0 && !string.IsNullOrEmpty(label.text))
 				Console.WriteLine("Label " + label.name + ": " + label.text.Substring(0, Math.Min(label.text.Length, label.maxVisibleCharacters)).Replace("\n", " / "));
 			else if (graphic is Image image && image.sprite != null)
 				Console.WriteLine("Image " + image.name + ": " + image.sprite.name);
-		var controls = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Shown(go) && Reachable(go) &&
-			(go.GetComponents<MonoBehaviour>().Any(c => c.enabled && (c is Selectable || c is IPointerDownHandler || c is IPointerClickHandler))
-			|| go.GetComponent<Collider2D>() != null && go.GetComponent<Token>() == null && go.GetComponent<BoardTab>() == null));
-		Console.WriteLine("Buttons: " + (controls.Any() ? string.Join(", ", controls.Select(Control)) : "none"));
+		var controls = Controls();
+		// A name that repeats is shown with its place among those of that name: NAME#N.
+		var names = controls.Select((go, i) => controls.Count(o => o.name == go.name) == 1 ? go.name
+			: go.name + "#" + controls.Take(i + 1).Count(o => o.name == go.name)).ToList();
+		Console.WriteLine("Buttons: " + (controls.Any() ? string.Join(", ", controls.Select((go, i) => Control(go, names[i]))) : "none"));
 		var tabs = Board.board != null ? Board.board.Tabs : null;
 		if (tabs == null)
 			return;
@@ -226,6 +231,11 @@ public static class Commands
 		}
 	}
 
+	/// <summary>What can be clicked now, in the order look lists it.</summary>
+	static List<GameObject> Controls() => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Shown(go) && Reachable(go) &&
+		(go.GetComponents<MonoBehaviour>().Any(c => c.enabled && (c is Selectable || c is IPointerDownHandler || c is IPointerClickHandler))
+		|| go.GetComponent<Collider2D>() != null && go.GetComponent<Token>() == null && go.GetComponent<BoardTab>() == null)).ToList();
+
 	static string Name(BoardTab tab) => tab.Coluna + "," + tab.Linha;
 
 	/// <summary>One line naming the cells that show this kind (`shows` gives what follows the cell's name, null for none).</summary>
@@ -246,7 +256,7 @@ public static class Commands
 		return true;
 	}
 
-	static string Control(GameObject go)
+	static string Control(GameObject go, string name)
 	{
 		var selectable = go.GetComponent<Selectable>();
 		var state = selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
@@ -254,7 +264,7 @@ public static class Commands
 			: selectable is Slider slider ? slider.value.ToString("0.0", CultureInfo.InvariantCulture)
 			: selectable != null && !selectable.interactable ? "disabled"
 			: go.GetComponent<LevelPowerUp>() is LevelPowerUp power && power.Locked.gameObject.activeInHierarchy ? "locked" : null;
-		return state == null ? go.name : go.name + " [" + state + "]";
+		return state == null ? name : name + " [" + state + "]";
 	}
 
 	/// <summary>One character a cell: ' ' off the board, '-' locked, '.' empty, a plain token's colour, else its kind.</summary>

@@ -28,6 +28,8 @@ public static class EditorSceneBuilder
 		var board = BoardParts();
 		var editor = Add<BoardEditor>("BoardEditor");
 		(editor.Board, board.Editor, board.EditorMode) = (board, editor, true);
+		// The board's size in the inspector, a new board's: every shipped level is 9×9 cells of 80.
+		(board.Info.TotalColunas, board.Info.TotalLinhas, board.Info.TabWidth, board.Info.TabHeight) = (9, 9, 80, 80);
 		for (int i = 1; i <= 8; i++)
 		{
 			var toggle = Add<Toggle>("token" + i, editor.transform);
@@ -47,10 +49,12 @@ public static class EditorSceneBuilder
 			dialog.GetComponent<Dialog>().EscapeButton = Button("btClose", dialog.transform, dialog.GetComponent<Dialog>().CloseDialog);
 
 		var objectives = Form<EditorLevelObjectives>("formObjectives", canvas);
+		// The obstacles' pictures, in BoardObjectiveType's order; the token goals take theirs from the code.
+		var obstacles = new[] { "box", "chain", "rock_01", "earth_01", "metal_01", "ice_01", "gold_nugget_big", "golden_tile" };
 		objectives.Objectives = Enum.GetValues(typeof(BoardObjectiveType)).Cast<BoardObjectiveType>().Select(type =>
 		{
 			var o = Add<EditorBoardObjective>(type.ToString(), objectives.transform);
-			o.gameObject.AddComponent<Image>();
+			o.gameObject.AddComponent<Image>().sprite = (int)type < obstacles.Length ? new Sprite { name = obstacles[(int)type] } : null;
 			o.ObjectiveType = type;
 			o.label = Add<TextMeshProUGUI>("Label", o.transform);
 			Button("btPlus", o.transform, o.Plus);

@@ -85,9 +85,9 @@ public static partial class Scenes
 	/// <summary>A label under a frame of its own (the scripts show or move the frame).</summary>
 	static T Framed<T>(string name, Transform parent) where T : Component => Add<T>(name, Node(name + "Frame", parent).transform);
 
-	static TextMeshProUGUI Animated(string name, Transform parent)
+	static TextMeshProUGUI Animated(string name, Transform parent, string term = null)
 	{
-		var label = Add<TextMeshProUGUI>(name, parent);
+		var label = Label(name, parent, term);
 		label.gameObject.AddComponent<TextAnimation>();
 		return label;
 	}
@@ -167,12 +167,12 @@ public static partial class Scenes
 	{
 		var button = Add<LevelButton>("Level" + level, map);
 		button.Level = level;
-		button.Selected = Add<Image>("Selected", button.transform);
+		button.Selected = Picture("Selected", button.transform, "selected");
 		button.labelTitle = Add<TextMeshProUGUI>("Title", button.transform);
-		button.Locked = Add<Image>("Locked", button.transform);
+		button.Locked = Picture("Locked", button.transform, "locked");
 		Node("Frame", button.transform);
 		// LevelButton.Awake takes the top mark from the fifth child.
-		Add<Image>("Top", button.transform);
+		Picture("Top", button.transform, "top");
 	}
 
 	static Goal Goal(string tag, Transform parent)
@@ -181,7 +181,7 @@ public static partial class Scenes
 		goal.Tag = tag;
 		goal.gameObject.AddComponent<CanvasGroup>();
 		goal.labelText = Label("Text", goal.transform, tag);
-		goal.Check = Add<Image>("Check", goal.transform);
+		goal.Check = Picture("Check", goal.transform, "check");
 		return goal;
 	}
 
@@ -194,13 +194,13 @@ public static partial class Scenes
 		trophy.Config.TrophyNumber = number;
 		(trophy.Config.Progress1, trophy.Config.Progress2, trophy.Config.Progress3) = (3, 10, 20);
 		(trophy.Config.Reward1, trophy.Config.Reward2, trophy.Config.Reward3) = (5, 10, 20);
-		trophy.TrophyLeft = Add<Image>("Left", t);
-		trophy.TrophyCenter = Add<Image>("Center", t);
-		trophy.TrophyRight = Add<Image>("Right", t);
+		trophy.TrophyLeft = Picture("Left", t, "trophy_tier1");
+		trophy.TrophyCenter = Picture("Center", t, "trophy_tier3");
+		trophy.TrophyRight = Picture("Right", t, "trophy_tier2");
 		trophy.labelTrophyTitle = Add<TextMeshProUGUI>("Title", t);
 		trophy.labelTrophyDesciption = Animated("Description", t);
 		trophy.labelProgress = Add<TextMeshProUGUI>("Progress", t);
-		trophy.labelCompleted = Animated("Completed", t);
+		trophy.labelCompleted = Animated("Completed", t, "trophycompleted");
 		trophy.labelRewardValue = Add<TextMeshProUGUI>("Reward", Add<CanvasGroup>("RewardFrame", t).transform);
 		trophy.ProgressBar = Add<Image>("Bar", Add<CanvasGroup>("ProgressFrame", t).transform);
 		trophy.btClaim = Add<Button>("Claim", t);

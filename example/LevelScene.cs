@@ -93,7 +93,7 @@ public static class LevelSceneBuilder
 		li.LevelStartText = Label("LevelStartText", li.LevelStartCanvasGroup.transform);
 		li.LevelStartText.gameObject.AddComponent<TextAnimation>().OnAnimationFinished = li.LevelStartCompleted;
 		li.LevelStartText.gameObject.SetActive(false);
-		li.labelNoValidMoves = Label("labelNoValidMoves", t);
+		li.labelNoValidMoves = Label("labelNoValidMoves", t, "novalidmoves");
 		li.labelNoValidMoves.gameObject.AddComponent<TextAnimation>();
 		li.labelNoValidMoves.gameObject.SetActive(false);
 		li.HintArrow = Add<HintArrow>("HintArrow", t);

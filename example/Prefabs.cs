@@ -96,6 +96,7 @@ public static partial class Scenes
 	{
 		var dialog = DialogPrefab("formQuitGame");
 		var quit = dialog.gameObject.AddComponent<formQuitGame>();
+		Label("Text", dialog.transform, "quitgame");
 		dialog.OkButton = Button("btYes", dialog.transform, quit.QuitGame);
 		dialog.EscapeButton = Button("btNo", dialog.transform, quit.CloseQuitGame);
 		return dialog;

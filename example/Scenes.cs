@@ -36,6 +36,14 @@ public static partial class Scenes
 		return label;
 	}
 
+	/// <summary>An image showing a blank placeholder sprite named for what it shows.</summary>
+	public static Image Picture(string name, Transform parent, string sprite)
+	{
+		var image = Add<Image>(name, parent);
+		image.sprite = new Sprite { name = sprite };
+		return image;
+	}
+
 	/// <summary>An animator whose Show and Hide clips scale its object to full size and to nothing.</summary>
 	public static Animator ShowHide(Animator animator)
 	{

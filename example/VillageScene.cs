@@ -54,6 +54,7 @@ public static partial class Scenes
 		Button("btQuitGame", village.formMenu.transform, village.QuitGame);
 		CloseButton(village.formMenu);
 		village.formDemoEnded = Form("formDemoEnded", t);
+		Label("Text", village.formDemoEnded.transform, "demoended");
 		village.formDemoEnded.OkButton = Button("btBuyGame", village.formDemoEnded.transform, village.BuyGame);
 		CloseButton(village.formDemoEnded);
 		village.DialogChar1 = Character("DialogChar1", t);
@@ -90,6 +91,7 @@ public static partial class Scenes
 		village.frameReward = chests.GetComponent<Dialog>();
 		chests.labelClaim = Label("Claim", chests.transform, "claim");
 		chests.labelClaimBackTomorrow = Label("BackTomorrow", chests.transform, "backtomorrow");
+		chests.labelClaimBackTomorrow.gameObject.SetActive(false);
 		chests.DailyBonusBonusList = new List<DailyBonusBonus> { DailyBonusBonus.Diamonds32, DailyBonusBonus.Diamonds14, DailyBonusBonus.Sword2,
 			DailyBonusBonus.Club2, DailyBonusBonus.Whirlwind2, DailyBonusBonus.Lightning2 };
 		var atlas = new SpriteAtlas { Sprites = new[] { "powerup_sword", "powerup_club", "powerup_whirlwind", "powerup_lightning" }.Select(n => new Sprite { name = n }).ToList() };
@@ -100,8 +102,8 @@ public static partial class Scenes
 			chest.SpriteAtlas = atlas;
 			chest.Animator = ShowHide(chest.GetComponent<Animator>());
 			chest.Image = Add<Image>("Image", chest.transform);
-			chest.Diamond14 = Add<Image>("Diamond14", chest.transform);
-			chest.Diamond32 = Add<Image>("Diamond32", chest.transform);
+			chest.Diamond14 = Picture("Diamond14", chest.transform, "diamonds_14");
+			chest.Diamond32 = Picture("Diamond32", chest.transform, "diamonds_32");
 			chests.DailyBonusChests.Add(chest);
 		}
 

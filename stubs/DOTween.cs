@@ -98,7 +98,7 @@ namespace DG.Tweening
 			if (!active)
 				return;
 			if (complete && loops != -1)
-				Complete();
+				DOTween.Safely(this, Complete);
 			active = false;
 		}
 	}
@@ -120,18 +120,24 @@ namespace DG.Tweening
 					t.active = false;
 					continue;
 				}
-				try
-				{
-					t.Advance(t.unscaled ? Time.unscaledDeltaTime : dt);
-				}
-				catch (Exception e)
-				{
-					// A tween whose getter or setter throws is logged as an error and killed; the frame goes on.
-					t.active = false;
-					Debug.LogException(e);
-				}
+				Safely(t, () => t.Advance(t.unscaled ? Time.unscaledDeltaTime : dt));
 			}
 			tweens.RemoveAll(t => !t.active);
+		}
+
+		/// <summary>Safe mode, on by default: a getter or setter that throws (its target gone while it tweens) kills
+		/// the tween with a warning; the frame goes on. A callback's exception is an error (Call).</summary>
+		internal static void Safely(Tween t, Action step)
+		{
+			try
+			{
+				step();
+			}
+			catch (Exception e)
+			{
+				t.active = false;
+				Debug.LogWarning("DOTween safe mode: a tween's target or its getter or setter failed, the tween is killed (" + e.GetType().Name + ": " + e.Message + ")");
+			}
 		}
 
 		internal static void Clear()

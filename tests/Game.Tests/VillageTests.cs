@@ -187,9 +187,11 @@ public class VillageTests : EngineTest
 		list.DailyBonusBonusList = new List<DailyBonusBonus> { DailyBonusBonus.Lightning2, DailyBonusBonus.Lightning2, DailyBonusBonus.Lightning2 };
 		Dialogs.ShowDialog(list.gameObject);
 		Host.Run(1f);
+		Assert.False(list.labelClaimBackTomorrow.gameObject.activeSelf);
 		list.DailyBonusChests[1].Click();
 		Assert.False(list.DailyBonusChests[0].GetComponent<UnityEngine.UI.Button>().interactable);
 		Host.Run(10f);
+		Assert.True(list.labelClaimBackTomorrow.gameObject.activeSelf);
 		var save = main.player.SaveData;
 		Assert.Equal(2, main.player.GetPowerUpSave(LevelPowerUps.Lightning).Qtde);
 		Assert.Equal(0, GameDate.DaysBetween(new GameDate(DateTime.Now), save.LastDailyBonusReference));
