@@ -112,10 +112,10 @@ public static class Commands
 			&& c >= 0 && r >= 0 && c < tabs.GetLength(0) && r < tabs.GetLength(1))
 			found = tabs[c, r].gameObject;
 		else if (place.Length == 2 && int.TryParse(place[1], out int n))
-			found = Controls().Where(go => go.name == place[0] || Path(go).EndsWith("/" + place[0])).ElementAtOrDefault(n - 1);
+			found = Controls().Where(go => Named(go, place[0])).ElementAtOrDefault(n - 1);
 		else
 		{
-			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => (go.name == name || Path(go).EndsWith("/" + name)) && Shown(go, false)).ToList();
+			var named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => Named(go, name) && Shown(go, false)).ToList();
 			found = named.FirstOrDefault(Reachable);
 			if (found == null && named.Count > 0)
 			{
@@ -146,6 +146,8 @@ public static class Commands
 	/// <summary>UI behind a dialog's overlay cannot be pointed at; a 2D collider in the world can (Unity's mouse
 	/// events ignore the UI), with the UI pointer then over the overlay.</summary>
 	static bool Reachable(GameObject go) => go.GetComponent<Collider2D>() != null || Overlay(go) == null;
+
+	static bool Named(GameObject go, string name) => go.name == name || Path(go).EndsWith("/" + name);
 
 	static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
 

@@ -84,8 +84,7 @@ public static class LevelSceneBuilder
 		li.labelScore.label = li.labelScore.gameObject.AddComponent<TextMeshProUGUI>();
 		li.PanelMovements = Panel("PanelMovements", t);
 		li.MovementsLeftLabel = Label("MovementsLeft", li.PanelMovements);
-		li.MovementsLeftInfinity = Add<Image>("MovementsLeftInfinity", li.PanelMovements);
-		li.MovementsLeftInfinity.sprite = new Sprite { name = "∞" };
+		li.MovementsLeftInfinity = Picture("MovementsLeftInfinity", li.PanelMovements, "∞");
 		li.TimeLeftLabel = Label("TimeLeft", Node("PanelTime", t).transform);
 		li.MovesInterface = li.PanelMovements.gameObject;
 		li.LevelStartCanvasGroup = Add<CanvasGroup>("LevelStart", t);
