@@ -175,20 +175,18 @@ public static class Commands
 		Host.PointerOver = go.GetComponent<Collider2D>() != null ? Overlay(go) : go;
 	}
 
-	/// <summary>Runs frames until the game takes input again (at most half a minute): nothing blocks the UI and,
-	/// on a board in play, for a second no token has moved, appeared, died or been held.</summary>
+	/// <summary>Runs frames until the game takes input again (at most half a minute): for 1.25 s nothing has blocked
+	/// the UI and, on a board in play, no token has moved, appeared, died or been held (a second's gap between two
+	/// blocks is not yet the end).</summary>
 	static void Settle()
 	{
 		for (int frame = 0, still = 0; frame < 30 * 60; frame++)
 		{
 			var board = Board.board != null && Board.board.isActiveAndEnabled && !Board.board.EditorMode ? Board.board : null;
-			bool free = !Main.main.IsUiBlocked && UIDisableInput.Enabled;
-			if (free && board == null)
-				return;
-			bool idle = free && board != null && board.ParadoTickCount > 0.5f
-				&& board.TokenList.All(k => !k.Morrendo && !k.Aparecendo && !k.AnimandoTween && !k.Blocked && k.EmMovimento == 0);
+			bool idle = !Main.main.IsUiBlocked && UIDisableInput.Enabled && (board == null || board.ParadoTickCount > 0.5f
+				&& board.TokenList.All(k => !k.Morrendo && !k.Aparecendo && !k.AnimandoTween && !k.Blocked && k.EmMovimento == 0));
 			still = idle ? still + 1 : 0;
-			if (still > 60)
+			if (still > 75)
 				return;
 			Host.Frame();
 		}
@@ -211,7 +209,8 @@ public static class Commands
 		var tabs = Board.board != null ? Board.board.Tabs : null;
 		if (tabs == null)
 			return;
-		var cells = tabs.Cast<BoardTab>().Where(t => t.Visible).ToList();
+		// The editor draws every cell, a hidden one as a grid square.
+		var cells = tabs.Cast<BoardTab>().Where(t => t.Visible || Board.board.EditorMode).ToList();
 		if (cells.Count == 0)
 			return;
 		int c0 = cells.Min(t => t.Coluna), c1 = cells.Max(t => t.Coluna), r0 = cells.Min(t => t.Linha), r1 = cells.Max(t => t.Linha);
@@ -261,20 +260,20 @@ public static class Commands
 	static string Control(GameObject go, string name)
 	{
 		var selectable = go.GetComponent<Selectable>();
-		var state = selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
+		var state = selectable != null && !selectable.interactable ? "disabled"
+			: selectable is Toggle toggle ? (toggle.isOn ? "on" : "off")
 			: selectable is TMP_InputField field ? "\"" + field.text + "\""
 			: selectable is Slider slider ? slider.value.ToString("0.0", CultureInfo.InvariantCulture)
-			: selectable != null && !selectable.interactable ? "disabled"
 			: go.GetComponent<LevelPowerUp>() is LevelPowerUp power && power.Locked.gameObject.activeInHierarchy ? "locked" : null;
 		return state == null ? name : name + " [" + state + "]";
 	}
 
-	/// <summary>One character a cell: ' ' off the board, '-' locked, '.' empty, a plain token's colour, else its kind.</summary>
+	/// <summary>One character a cell: ' ' off the board ('+' in the editor), '-' locked, '.' empty, a plain token's colour, else its kind.</summary>
 	static char Cell(BoardTab tab)
 	{
 		var token = tab.Token;
 		if (!tab.Visible)
-			return ' ';
+			return Board.board.EditorMode ? '+' : ' ';
 		if (tab.Locked != 0 && tab.IsInvisibleOrLocked())
 			return '-';
 		if (token == null)

@@ -112,9 +112,9 @@ public static partial class Scenes
 		info.framePlay = Panel("Play", info.transform);
 		info.frameReplay = Panel("Replay", info.transform);
 		info.frameLocked = Panel("Locked", info.transform);
-		info.labelLevel1 = Add<TextMeshProUGUI>("Level1", info.framePlay);
-		info.labelLevel2 = Add<TextMeshProUGUI>("Level2", info.frameReplay);
-		info.labelLevel3 = Add<TextMeshProUGUI>("Level3", info.frameLocked);
+		info.labelLevel1 = Add<TextMeshProUGUI>("PlayLevel", info.framePlay);
+		info.labelLevel2 = Add<TextMeshProUGUI>("ReplayLevel", info.frameReplay);
+		info.labelLevel3 = Add<TextMeshProUGUI>("LockedLevel", info.frameLocked);
 		info.labelTime = Add<TextMeshProUGUI>("Time", info.transform);
 		info.labelMoves = Add<TextMeshProUGUI>("Moves", info.transform);
 		info.labelScore = Add<TextMeshProUGUI>("Score", info.transform);
@@ -199,10 +199,10 @@ public static partial class Scenes
 		trophy.TrophyRight = Picture("Right", t, "trophy_tier2");
 		trophy.labelTrophyTitle = Add<TextMeshProUGUI>("Title", t);
 		trophy.labelTrophyDesciption = Animated("Description", t);
-		trophy.labelProgress = Add<TextMeshProUGUI>("Progress", t);
 		trophy.labelCompleted = Animated("Completed", t, "trophycompleted");
 		trophy.labelRewardValue = Add<TextMeshProUGUI>("Reward", Add<CanvasGroup>("RewardFrame", t).transform);
 		trophy.ProgressBar = Add<Image>("Bar", Add<CanvasGroup>("ProgressFrame", t).transform);
+		trophy.labelProgress = Add<TextMeshProUGUI>("Progress", trophy.ProgressBar.transform.parent);
 		trophy.btClaim = Add<Button>("Claim", t);
 		trophy.btClaim.gameObject.AddComponent<CanvasGroup>();
 		return trophy;

@@ -43,7 +43,7 @@ public static partial class Scenes
 		village.ArrowDailyBonus = Arrow("ArrowDailyBonus", t);
 		village.frameGoalCompleted = Add<frameGoalCompleted>("frameGoalCompleted", t);
 		village.frameGoalCompleted.RectTransform = (RectTransform)village.frameGoalCompleted.transform;
-		village.frameGoalCompleted.Check = Add<Image>("Check", village.frameGoalCompleted.transform);
+		village.frameGoalCompleted.Check = Picture("Check", village.frameGoalCompleted.transform, "check");
 		village.frameGoalCompleted.labelGoal = Add<TextMeshProUGUI>("Goal", village.frameGoalCompleted.transform);
 		village.frameGoalCompleted.gameObject.SetActive(false);
 
@@ -101,9 +101,14 @@ public static partial class Scenes
 			chest.GetComponent<Button>().onClick.AddPersistentListener(chest.Click);
 			chest.SpriteAtlas = atlas;
 			chest.Animator = ShowHide(chest.GetComponent<Animator>());
-			chest.Image = Add<Image>("Image", chest.transform);
-			chest.Diamond14 = Picture("Diamond14", chest.transform, "diamonds_14");
-			chest.Diamond32 = Picture("Diamond32", chest.transform, "diamonds_32");
+			// What the chest holds lies inside it until its Open (clicked) or OpenNotClicked clip opens it.
+			var contents = Node("Contents", chest.transform).transform;
+			contents.localScale = Vector3.zero;
+			chest.Animator.Scales["Open"] = chest.Animator.Scales["OpenNotClicked"] = Vector3.one;
+			chest.Animator.Targets["Open"] = chest.Animator.Targets["OpenNotClicked"] = contents;
+			chest.Image = Add<Image>("Image", contents);
+			chest.Diamond14 = Picture("Diamond14", contents, "diamonds_14");
+			chest.Diamond32 = Picture("Diamond32", contents, "diamonds_32");
 			chests.DailyBonusChests.Add(chest);
 		}
 
@@ -168,7 +173,7 @@ public static partial class Scenes
 			button.VillageItem = item;
 			button.Button = button.gameObject.AddComponent<Button>();
 			button.Button.onClick.AddPersistentListener(button.Buy);
-			button.Check = Add<Image>("Check", button.transform);
+			button.Check = Picture("Check", button.transform, "check");
 			button.ItemImage = Add<Image>("Image", button.transform);
 			button.ItemImageGlow = Add<Image>("Glow", button.transform);
 			group.StoreButtonList.Add(button);

@@ -29,7 +29,7 @@ public class BoardEditor : MonoBehaviour
 	/// <summary>A cell clicked while a palette level item is selected gets that item, as a level file's item cell loads it.</summary>
 	void Update()
 	{
-		if (Input.GetMouseButtonDown(0) && ActiveOperation == EditorOperation.LevelItem && ActiveLevelItem && BoardTab.TabFocused
+		if (Input.GetMouseButtonDown(0) && ActiveOperation == EditorOperation.LevelItem && ActiveLevelItem && BoardTab.TabFocused && BoardTab.TabFocused.CanBeEdited()
 			&& !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
 			BoardTab.TabFocused.SpawnToken(false, TipoToken.LevelItem, ActiveLevelItem);
 	}

@@ -120,10 +120,13 @@ namespace I2.Loc
 		}
 	}
 
-	/// <summary>A label's term, as a scene file sets it: the label shows the term's text in the current language.</summary>
+	/// <summary>A label's term, as a scene file sets it: the label shows the term's text in the current language,
+	/// set again each time it is enabled.</summary>
 	public class Localize : MonoBehaviour
 	{
 		public string Term;
+
+		void OnEnable() => OnLocalize();
 
 		public void OnLocalize()
 		{

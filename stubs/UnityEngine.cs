@@ -1061,10 +1061,12 @@ namespace UnityEngine
 		[NonSerialized] float stateTime;
 		/// <summary>Host side, the controller's clips: the local scale that the state a trigger leads to gives the object.</summary>
 		[NonSerialized] public readonly Dictionary<string, Vector3> Scales = new Dictionary<string, Vector3>();
+		/// <summary>Host side, the child that a trigger's clip scales instead of the object.</summary>
+		[NonSerialized] public readonly Dictionary<string, Transform> Targets = new Dictionary<string, Transform>();
 		public void SetTrigger(string name)
 		{
 			Triggers.Add(name);
-			if (Scales.TryGetValue(name, out var scale)) transform.localScale = scale;
+			if (Scales.TryGetValue(name, out var scale)) (Targets.TryGetValue(name, out var target) ? target : transform).localScale = scale;
 		}
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
