@@ -47,8 +47,8 @@ public static partial class Scenes
 	/// <summary>An animator whose Show and Hide clips scale its object to full size and to nothing.</summary>
 	public static Animator ShowHide(Animator animator)
 	{
-		animator.Scales["Show"] = Vector3.one;
-		animator.Scales["Hide"] = Vector3.zero;
+		animator.Scales["Show"] = (animator.transform, Vector3.one);
+		animator.Scales["Hide"] = (animator.transform, Vector3.zero);
 		return animator;
 	}
 

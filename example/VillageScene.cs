@@ -104,8 +104,7 @@ public static partial class Scenes
 			// What the chest holds lies inside it until its Open (clicked) or OpenNotClicked clip opens it.
 			var contents = Node("Contents", chest.transform).transform;
 			contents.localScale = Vector3.zero;
-			chest.Animator.Scales["Open"] = chest.Animator.Scales["OpenNotClicked"] = Vector3.one;
-			chest.Animator.Targets["Open"] = chest.Animator.Targets["OpenNotClicked"] = contents;
+			chest.Animator.Scales["Open"] = chest.Animator.Scales["OpenNotClicked"] = (contents, Vector3.one);
 			chest.Image = Add<Image>("Image", contents);
 			chest.Diamond14 = Picture("Diamond14", contents, "diamonds_14");
 			chest.Diamond32 = Picture("Diamond32", contents, "diamonds_32");

@@ -96,16 +96,20 @@ public class interfaceOptions : MonoBehaviour
         // The backup is taken after the controls are loaded, each time the screen opens. Cancel
         // restores it, undoing changes written to SaveData while the screen was open, such as
         // GameLanguage.
-        if (!OverOptions) Main.main.SaveData.Backup();
+        if (!Underneath) Main.main.SaveData.Backup();
     }
 
     /// <summary>
-    /// True for a dialog opened from the options (the game-mode dialog): it keeps the options'
-    /// backup, so their Cancel undoes everything changed since they opened.
+    /// The options beneath a dialog opened from them (the game-mode dialog), else null: that dialog
+    /// keeps the options' backup, so their Cancel undoes everything changed since they opened.
     /// </summary>
-    bool OverOptions
+    interfaceOptions Underneath
     {
-        get { return Dialogs.Modals.Exists(modal => modal && modal != GetComponent<Dialog>() && modal.GetComponent<interfaceOptions>()); }
+        get
+        {
+            Dialog options = Dialogs.Modals.Find(modal => modal && modal != GetComponent<Dialog>() && modal.GetComponent<interfaceOptions>());
+            return options ? options.GetComponent<interfaceOptions>() : null;
+        }
     }
     /// <summary>
     /// Matches by substring, and the first match wins. For example, "Portuguese (Brazil)" contains
@@ -260,10 +264,9 @@ public class interfaceOptions : MonoBehaviour
 
         // The options dialog that opened this game-mode dialog shows the mode saved here, so its Ok
         // saves it.
-        Dialog options = Dialogs.Modals.Find(modal => modal.GetComponent<interfaceOptions>());
-        if (options && Main.main.player != null)
+        interfaceOptions underneath = Underneath;
+        if (underneath && Main.main.player != null)
         {
-            interfaceOptions underneath = options.GetComponent<interfaceOptions>();
             underneath.cbChallenge.isOn = Main.main.player.SaveData.GameMode == GameMode.gmChallenge;
             underneath.cbTimed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmTimed;
             underneath.cbRelaxed.isOn = Main.main.player.SaveData.GameMode == GameMode.gmRelaxed;
@@ -275,7 +278,7 @@ public class interfaceOptions : MonoBehaviour
     /// </summary>
     public void Cancel()
     {
-        if (!OverOptions) Main.main.SaveData.Restore();
+        if (!Underneath) Main.main.SaveData.Restore();
         Dialogs.CloseDialog(GetComponent<Dialog>());
     }
 

@@ -1059,14 +1059,12 @@ namespace UnityEngine
 		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		[NonSerialized] public readonly List<string> Triggers = new List<string>();
 		[NonSerialized] float stateTime;
-		/// <summary>Host side, the controller's clips: the local scale that the state a trigger leads to gives the object.</summary>
-		[NonSerialized] public readonly Dictionary<string, Vector3> Scales = new Dictionary<string, Vector3>();
-		/// <summary>Host side, the child that a trigger's clip scales instead of the object.</summary>
-		[NonSerialized] public readonly Dictionary<string, Transform> Targets = new Dictionary<string, Transform>();
+		/// <summary>Host side, the controller's clips: what the state a trigger leads to scales (the object or a child) and the local scale it gives.</summary>
+		[NonSerialized] public readonly Dictionary<string, (Transform target, Vector3 scale)> Scales = new Dictionary<string, (Transform, Vector3)>();
 		public void SetTrigger(string name)
 		{
 			Triggers.Add(name);
-			if (Scales.TryGetValue(name, out var scale)) (Targets.TryGetValue(name, out var target) ? target : transform).localScale = scale;
+			if (Scales.TryGetValue(name, out var clip)) clip.target.localScale = clip.scale;
 		}
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
