@@ -192,7 +192,7 @@ public static partial class Scenes
 		var t = trophy.transform;
 		trophy.Config = ScriptableObject.CreateInstance<TrophyConfig>();
 		trophy.Config.TrophyNumber = number;
-		(trophy.Config.Progress1, trophy.Config.Progress2, trophy.Config.Progress3) = (3, 10, 20);
+		(trophy.Config.Progress1, trophy.Config.Progress2, trophy.Config.Progress3) = number == 4 ? (3, 10, 16) : (3, 10, 20); // trophy 4 counts the sixteen buildings bought
 		(trophy.Config.Reward1, trophy.Config.Reward2, trophy.Config.Reward3) = (5, 10, 20);
 		trophy.TrophyLeft = Picture("Left", t, "trophy_tier1");
 		trophy.TrophyCenter = Picture("Center", t, "trophy_tier3");

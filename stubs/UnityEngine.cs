@@ -379,15 +379,18 @@ namespace UnityEngine
 		}
 
 		/// <summary>The game quits (Application.Quit, or the window closed), at the end of the frame when called in one:
-		/// OnApplicationQuit, then OnDisable for every script, then every object is destroyed (OnDestroy).</summary>
+		/// the window loses focus (OnApplicationFocus(false)), OnApplicationQuit, then OnDisable for every script,
+		/// child before parent, then every object is destroyed, parent before child (OnDestroy).</summary>
 		public static void Quit()
 		{
 			QuitRequested = true;
 			if (inFrame || quit) return;
 			quit = true;
+			Broadcast("OnApplicationFocus");
 			Broadcast("OnApplicationQuit");
 			var all = roots.ToList();
-			all.ForEach(Deactivated);
+			foreach (var t in all.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Reverse())
+				foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList()) Disable(mb);
 			all.ForEach(DestroyNow);
 		}
 

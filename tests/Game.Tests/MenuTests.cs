@@ -280,8 +280,15 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void QuitDialogQuitsOrCloses()
 	{
-		var main = MenuScene.Start("Ann");
-		MenuScene.Menu();
+		var main = MenuScene.Start("Ann", "Bo");
+		main.SaveData.ActivePlayerIndex = 1;
+		main.Save();
+		var menu = MenuScene.Menu();
+		var players = menu.formPlayers.GetComponent<MainMenu_Players>();
+		menu.ChangePlayer();
+		players.PlayersList[0].isOn = true;
+		players.Ok();
+		Host.Run(1f);
 		Dialogs.ShowDialog(main.formQuitGame);
 		var quit = main.formQuitGame.GetComponent<formQuitGame>();
 		quit.CloseQuitGame();
@@ -290,6 +297,7 @@ public class MenuTests : EngineTest
 		Assert.False(Host.QuitRequested);
 		quit.QuitGame();
 		Assert.True(Host.QuitRequested);
+		Assert.Contains("\"ActivePlayerIndex\":0", MenuScene.SaveFile);
 		Assert.Empty(Host.Errors);
 	}
 
