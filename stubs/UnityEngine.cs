@@ -389,8 +389,7 @@ namespace UnityEngine
 			Broadcast("OnApplicationFocus");
 			Broadcast("OnApplicationQuit");
 			var all = roots.ToList();
-			foreach (var t in all.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Reverse())
-				foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList()) Disable(mb);
+			all.ForEach(go => Deactivated(go, childFirst: true));
 			all.ForEach(DestroyNow);
 		}
 
@@ -549,9 +548,12 @@ namespace UnityEngine
 				foreach (var c in t.gameObject.components.OfType<MonoBehaviour>().ToList()) Wake(c);
 		}
 
-		internal static void Deactivated(GameObject go)
+		/// <summary>OnDisable for the scripts of an object and its children: parent first, as SetActive(false) does,
+		/// or child first, as a scene torn down does.</summary>
+		internal static void Deactivated(GameObject go, bool childFirst = false)
 		{
-			foreach (var t in go.GetComponentsInChildren<Transform>(true))
+			var all = go.GetComponentsInChildren<Transform>(true);
+			foreach (var t in childFirst ? Enumerable.Reverse(all) : all)
 				foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
 					Disable(mb);
 		}
