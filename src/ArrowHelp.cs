@@ -67,6 +67,13 @@ public class ArrowHelp : MonoBehaviour
         // Clearing this flag stops OnEnable from resetting the position again after the explicit
         // Show call.
         UpdatePosition = false;
+        // An arrow already active gets no OnEnable from SetActive, so its bobbing stops and
+        // OnEnable's fade-in runs again from the zero alpha set below.
+        if (gameObject.activeSelf)
+        {
+            Arrow.Kill(false);
+            OnEnable();
+        }
         gameObject.SetActive(true);
         if (Image)
         {
@@ -87,14 +94,18 @@ public class ArrowHelp : MonoBehaviour
             transform.position = Pos;
         }
 
+        // A fade still running (an earlier fade-in, or a fade-out that would deactivate the
+        // arrow) is stopped first, so one fade-in starts one bobbing loop.
         if (Image)
         {
             // The bobbing only starts once the 0.5-second fade has finished, through MoveOffSet.
+            Image.DOKill();
             Image.DOFade(1f, 0.5f).OnComplete(MoveOffSet);
         }
 
         if (SpriteRenderer)
         {
+            SpriteRenderer.DOKill();
             SpriteRenderer.DOFade(1f, 0.5f).OnComplete(MoveOffSet);
         }
     }
@@ -108,14 +119,17 @@ public class ArrowHelp : MonoBehaviour
 
     public void Hide()
     {
-        // Only the Image fades out here, and the object is deactivated once that 0.5-second fade
-        // completes.
+        // The Image or the SpriteRenderer, whichever the arrow has, fades out here, and the object
+        // is deactivated once that 0.5-second fade completes.
         if (gameObject.activeSelf)
         {
-            Image.DOFade(0f, 0.5f).OnComplete(() => { 
-                gameObject.SetActive(false);
+            if (Image)
+                Image.DOFade(0f, 0.5f).OnComplete(() => { 
+                    gameObject.SetActive(false);
             
-            });
+                });
+            if (SpriteRenderer)
+                SpriteRenderer.DOFade(0f, 0.5f).OnComplete(() => { gameObject.SetActive(false); });
         }
     }
 }

@@ -696,17 +696,19 @@ public class Board : MonoBehaviour
 
     #region Touch
 
+    Coroutine quedasCombinacoes;
+
     /// <summary>
-    /// Starts the fall-and-match loop each time the board is enabled.
+    /// Starts the fall-and-match loop each time the board is enabled; OnDisable stops that loop.
     /// </summary>
     public void OnEnable()
     {
-        StartCoroutine(CheckQuedasCombinacoes());
+        quedasCombinacoes = StartCoroutine(CheckQuedasCombinacoes());
     }
 
     public void OnDisable()
     {
-        StopCoroutine(CheckQuedasCombinacoes());
+        StopCoroutine(quedasCombinacoes);
     }
 
     /// <summary>

@@ -69,6 +69,7 @@ public class BoardObjectives
 		this.Token4.GoldValue = 1;
 		this.Token5.GoldValue = 1;
 		this.GoldTile.GoldValue = 2;
+		this.Grass.GoldValue = 1;
 		this.Box.GoldValue = 1;
 		this.EarthGoldNugget.GoldValue = 1;
 		this.Earth.GoldValue = 1;

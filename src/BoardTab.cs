@@ -857,8 +857,8 @@ public class BoardTab : MonoBehaviour
             return false;
 
         // A portal exit whose origin is empty or holds a token that can fall is refused outright,
-        // since that origin is its source.
-        if (PortalOUT > 0)
+        // since that origin is its source. An exit not yet linked to an entry has no source.
+        if (PortalOUT > 0 && PortalOrigem)
             if (!PortalOrigem.Token || PortalOrigem.Token.PodeCair())
                 return false;
         if (Linha > Board.Info.TotalLinhas - 1)
@@ -892,7 +892,7 @@ public class BoardTab : MonoBehaviour
                 return true;
             if (Board.Tabs[Coluna, w].TemAlgo() && Board.Tabs[Coluna, w].Token.Info.PodeCair)
                 return false;
-            if (Board.Tabs[Coluna, w].Spawn || (Board.Tabs[Coluna, w].PortalOUT > 0 ) && (Board.Tabs[Coluna, w].PortalOrigem.Token == null || Board.Tabs[Coluna, w].PortalOrigem.Token.PodeCair()))
+            if (Board.Tabs[Coluna, w].Spawn || (Board.Tabs[Coluna, w].PortalOUT > 0 ) && Board.Tabs[Coluna, w].PortalOrigem && (Board.Tabs[Coluna, w].PortalOrigem.Token == null || Board.Tabs[Coluna, w].PortalOrigem.Token.PodeCair()))
                 return false;
         }
 
@@ -1317,6 +1317,7 @@ public class BoardTab : MonoBehaviour
         border1Sprite.gameObject.SetActive(false);
         border2Sprite.gameObject.SetActive(false);
         border3Sprite.gameObject.SetActive(false);
+        border4Sprite.gameObject.SetActive(false);
     }
 
     /// <summary>

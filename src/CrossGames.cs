@@ -44,7 +44,8 @@ public class CrossPromotion : MonoBehaviour
             do
             {
                 line = reader.ReadLine();
-                if (line != null)
+                // A blank line, or one without "image;link", is skipped.
+                if (line != null && line.Contains(";"))
                 {
                     string[] info = line.Split(';');
 

@@ -35,7 +35,7 @@ public class crosspromotion : MonoBehaviour
         // Fades at two alpha units per second, so a fully visible panel fades out in half a
         // second.
         if (Closing) CrossGroup.alpha -= Time.deltaTime * 2;
-        if (CrossGroup.alpha < 0) CrossGroup.gameObject.SetActive(false);
+        if (CrossGroup.alpha <= 0) CrossGroup.gameObject.SetActive(false);
     }
 
     public void SendEmail()
@@ -92,13 +92,14 @@ public class crosspromotion : MonoBehaviour
                 continue;
             }
             // Only avatars missing from the cache are downloaded, so an image changed under the
-            // same name is not fetched again.
+            // same name is not fetched again; a failed download is not cached, so it is tried again.
             if (!File.Exists(imageName))
             {
                 Debug.Log("Downloading - " + UpdateUrl + "/avatar/" + item.AvatarImageName);
                 WWW imageDownload = new WWW(UpdateUrl + "/avatar/" + item.AvatarImageName);
                 yield return imageDownload;
-                File.WriteAllBytes(imageName, imageDownload.bytes);
+                if (imageDownload.error == null)
+                    File.WriteAllBytes(imageName, imageDownload.bytes);
                 imageDownload.Dispose();
             }
         }

@@ -34,7 +34,7 @@ public class Dialog : MonoBehaviour
 
     public void OkClick()
     {
-        OkClickEvent();
+        OkClickEvent?.Invoke();
     }
 
     public void OnDisable()

@@ -148,9 +148,10 @@ public static class Dialogs
             Modals.Remove(_dialog);
         }
 
-        DOTween.ToAlpha(() => _dialog.Black.color,
-            (Color x) => _dialog.Black.color = x,
-            0f, 0.2f);
+        if (_dialog.Black)
+            DOTween.ToAlpha(() => _dialog.Black.color,
+                (Color x) => _dialog.Black.color = x,
+                0f, 0.2f);
 
         switch (_dialog.ShowEffect)
         {
@@ -197,6 +198,7 @@ public static class Dialogs
                 MasterAudio.PlaySound("sfx-frame-show", 1, delay: 0);
                 _dialog.transform
                     .DOMoveY(-1000, 0.5f)
+                    .SetRelative()
                     .SetEase(Ease.InBack)
                     .SetDelay(0.2f)
                     .OnComplete(() =>

@@ -14,15 +14,16 @@ public class Eyes : MonoBehaviour
     public float NextBlinkIn;
 
     public SpriteMeshInstance SpriteMeshInstance;
+    Coroutine blinking;
 
     public void OnEnable()
     {
-        StartCoroutine(BlinkEyes());
+        blinking = StartCoroutine(BlinkEyes());
     }
 
     public void OnDisable()
     {
-        StopCoroutine(BlinkEyes());
+        StopCoroutine(blinking);
     }
 
     void Update()

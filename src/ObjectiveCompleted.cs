@@ -47,6 +47,7 @@ public class ObjectiveCompleted : MonoBehaviour
 
     public void Hide()
     {
+        transform.DOKill();
         gameObject.transform.localScale = new Vector3(0, 0, 1);
     }
 

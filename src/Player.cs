@@ -34,13 +34,14 @@ public class Player
 	}
 
 	/// <summary>
-	/// Moves to the next level and sets UnlockedLevel to that same value, e.g. Level 4 becomes 5
-	/// and UnlockedLevel becomes 5.
+	/// Moves to the next level; UnlockedLevel only ever grows to match it, e.g. Level 4 becomes 5
+	/// and UnlockedLevel becomes 5, while a replayed level 2 leaves UnlockedLevel 5 as it is.
 	/// </summary>
 	public void NextLevel()
 	{
 		SaveData.Level ++;
-		SaveData.UnlockedLevel = SaveData.Level;
+		if (SaveData.Level > SaveData.UnlockedLevel)
+			SaveData.UnlockedLevel = SaveData.Level;
 	}
 
 	/// <summary>

@@ -66,10 +66,11 @@ public class SpriteFadeInOut : MonoBehaviour {
                     }
                     if (OnFadeIn != null)
                     {
-                        OnFadeIn();
-                        // Callbacks are cleared after running, so a later plain FadeIn does not
-                        // repeat them.
+                        // Callbacks are cleared before running, so a later plain FadeIn does not
+                        // repeat them and a fade that the callback starts keeps its own.
+                        System.Action onFadeIn = OnFadeIn;
                         OnFadeIn = null;
+                        onFadeIn();
                     }
                 }
             }
@@ -88,12 +89,14 @@ public class SpriteFadeInOut : MonoBehaviour {
                     }
                     if (OnFadeOut != null)
                     {
-                        OnFadeOut();
+                        System.Action onFadeOut = OnFadeOut;
                         OnFadeOut = null;
+                        onFadeOut();
                     }
                     // Deactivation runs OnDisable, which removes this instance from the static
-                    // list.
-                    this.gameObject.SetActive(false);
+                    // list; a fade that the callback started keeps the object active.
+                    if (status == 0)
+                        this.gameObject.SetActive(false);
                 }
             }
            

@@ -62,9 +62,8 @@ public class StoreButton : MonoBehaviour
             Main.main.player.SaveData.BoughtItems.Add(VillageItem.ItemName);
             VillageItem.Buy(this);
             Check.gameObject.SetActive(true);
-            ItemImage.color = Bought ? new Color(1.0f, 1.0f, 1.0f, 0.5f) : Color.white;
-
             Bought = true;
+            ItemImage.color = Bought ? new Color(1.0f, 1.0f, 1.0f, 0.5f) : Color.white;
         }
     }
 
@@ -78,6 +77,7 @@ public class StoreButton : MonoBehaviour
             if (//must activate the arrow only if...
                 Village.instance.StoreButtonCurrentArrow == null && //current arrow is empty
                 CanShowArrow && //and this store button can show arrow
+                !Bought && //and this item is not bought yet
                 Main.main.player.SaveData.Gold >= VillageItem.Price && //and there is coins to buy the item
                 !Main.main.player.SaveData.ReadyToBuyItems.Contains(VillageItem.ItemName) && //and this item is not yet in ReadyToBuyItems
                 !ContainsReadyToBuyWithLowerPrice(VillageItem.Price)//and there is no other unbought item with lower Price

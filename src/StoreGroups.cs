@@ -95,7 +95,7 @@ public class StoreGroups : MonoBehaviour
     {
         StoreGroupsList[Main.main.player.SaveData.ActiveStoreGroup].transform.DOLocalMoveY(-200, 2f).SetRelative().SetEase(Ease.InSine);
         StoreGroupsList[Main.main.player.SaveData.ActiveStoreGroup + 1].gameObject.SetActive(true);
-        StoreGroupsList[Main.main.player.SaveData.ActiveStoreGroup + 1].transform.Translate(0, -200, 0);
+        StoreGroupsList[Main.main.player.SaveData.ActiveStoreGroup + 1].transform.localPosition += new Vector3(0, -200, 0);
 
         yield return new WaitForSeconds(2);
         StoreGroupsList[Main.main.player.SaveData.ActiveStoreGroup].gameObject.SetActive(false);

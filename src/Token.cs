@@ -550,10 +550,10 @@ public class Token : MonoBehaviour {
 		else if (SpawnAoMorrer != "")
 		{
 			var NovoToken = Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.Token);
-			tokenSprite.sprite = Board.board.getTokenSprite(SpawnAoMorrer);
+			NovoToken.tokenSprite.sprite = Board.board.getTokenSprite(SpawnAoMorrer);
 			NovoToken.TrocaTipo(SpawnAoMorrer);
 			NovoToken.transform.localScale = new Vector3(0, 0, 1);
-			transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.InOutBounce);
+			NovoToken.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.InOutBounce);
 		}
 		// Clears the cell's Token only if it still points at this piece; otherwise only the field
 		// is dropped so another piece's claim on the cell survives.
@@ -699,11 +699,13 @@ public class Token : MonoBehaviour {
 		var TokenPresoDisponivel = new List<Token>();
 		foreach (Token T in Board.board.TokenList)
 			if (T && T.Info.TipoToken != TipoToken.Token)
+			{
 				if (!T.Aparecendo && !T.AnimandoTween && !T.Morrendo && !T.Blocked && T.BlockedMatchTickCount <= 0f && !DOTween.IsTweening(T.transform))
 					TokenDisponivel.Add(T);
-				else if (T && T.Info.TipoToken == TipoToken.Token)
-					if(T.PresoPattern != TabObstacle.None || T.Anexasdoem.GoldTile > 0)
-						TokenPresoDisponivel.Add(T);
+			}
+			else if (T && T.Info.TipoToken == TipoToken.Token)
+				if(T.PresoPattern != TabObstacle.None || T.Anexasdoem.GoldTile > 0)
+					TokenPresoDisponivel.Add(T);
 		if (TokenDisponivel.Count > 0)
 			return TokenDisponivel[Random.Range(0, TokenDisponivel.Count)];
 		else if (TokenPresoDisponivel.Count > 0)
@@ -1997,7 +1999,7 @@ public class Token : MonoBehaviour {
 		else
 			Extermina(); 
 
-		if (_token.Anexasdoem == null)
+		if (_Anexasdoem.Token == null)
 			_token.Anexasdoem = _Anexasdoem;
 		else
 			_token.Extermina();

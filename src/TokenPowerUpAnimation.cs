@@ -17,10 +17,10 @@ public class TokenPowerUpAnimation : MonoBehaviour
 		case TokenPowerUpAnimationType.Token:
 			// The scale target squashes the width to 0.9 and stretches the height to 1.15. Yoyo
 			// plays back to the starting scale, so the pulse repeats every second.
-			this.tokenSpriteTween = base.transform.DOScale(new Vector3(0.9f, 1.15f, 1f), 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetDelay((float)UnityEngine.Random.Range(0, 1));
+			this.tokenSpriteTween = base.transform.DOScale(new Vector3(0.9f, 1.15f, 1f), 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetDelay(UnityEngine.Random.Range(0f, 1f));
 			// SetRelative makes the -10 degrees an offset from the current angle, so the swing
 			// works from any starting rotation.
-			this.tokenSpriteTween2 = base.transform.DOLocalRotate(new Vector3(0f, 0f, -10f), 1f, RotateMode.Fast).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetRelative().SetDelay((float)UnityEngine.Random.Range(0, 1));
+			this.tokenSpriteTween2 = base.transform.DOLocalRotate(new Vector3(0f, 0f, -10f), 1f, RotateMode.Fast).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetRelative().SetDelay(UnityEngine.Random.Range(0f, 1f));
 			break;
 		case TokenPowerUpAnimationType.Chest:
 			// The angle is first set to -8 so the absolute 8-degree target gives a full 16-degree

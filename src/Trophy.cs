@@ -251,10 +251,10 @@ public class Trophy : MonoBehaviour
                 CanvasGroupProgress.DOFade(1, 2).SetDelay(4);
             }
         }
-        // The button returns only if a later tier's target is already met by the value, regardless
-        // of dialog counters. For example, Progress2 20, value 25 and tier 1 just claimed make it
-        // fade back in and become clickable after 4 seconds.
-        if (TrophySave.Value >= Config.Progress2 && !TrophySave.Level2Claimed || TrophySave.Value >= Config.Progress3 && !TrophySave.Level3Claimed)
+        // The button returns only if a later tier is claimable by the rule UpdateTrophies shows it
+        // by: its dialog was shown and it is not claimed. For example, tier 2's dialog shown and
+        // tier 1 just claimed make it fade back in and become clickable after 4 seconds.
+        if (TrophySave.Level2ShowedDialog > 0 && !TrophySave.Level2Claimed || TrophySave.Level3ShowedDialog > 0 && !TrophySave.Level3Claimed)
         {
             btClaim.GetComponent<CanvasGroup>().DOFade(1, 1).OnComplete(() => { btClaim.interactable = true;} ).SetDelay(4);
         }

@@ -67,12 +67,12 @@ public class VillageItem : MonoBehaviour
 	private void Update()
 	{
 		// The name frame appears only when no modal is open and it is not already visible. Hiding
-		// is requested every frame the pointer is elsewhere.
+		// is requested once, when the pointer is elsewhere while the frame is visible.
 		if (Dialogs.Modals.Count == 0 && ColliderDetectMouseover.MouseOver && !FrameNameVisible)
 		{
 			ShowItemName();
 		}
-		if (!ColliderDetectMouseover.MouseOver)
+		if (!ColliderDetectMouseover.MouseOver && FrameNameVisible)
 		{
 			HideItemName();
 		}
@@ -175,8 +175,9 @@ public class VillageItem : MonoBehaviour
 			break;
 		}
 		BougEvent.Invoke();
-		// Trophy 4 is counted once per bought building.
+		// Trophy 4 is counted once per bought building, and the bonus and the count are saved.
 		Main.main.player.SaveData.GetTrophySave(4).Value++;
+		Main.main.Save();
 	}
 
 	/// <summary>
@@ -250,11 +251,11 @@ public class VillageItem : MonoBehaviour
 	public void HideItemName()
 	{
 		CanvasGroupItemName.DOKill(true);
-		// FrameNameVisible is cleared only when the fade finishes.
+		// FrameNameVisible is cleared as the fade starts, so Update asks for it once and it plays.
+		FrameNameVisible = false;
 		CanvasGroupItemName.DOFade(0f, 0.3f).OnComplete(delegate
 		{
 			CanvasGroupItemName.gameObject.SetActive(value: false);
-			FrameNameVisible = false;
 		});
 	}
 }

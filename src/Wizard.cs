@@ -24,14 +24,16 @@ public class Wizard : MonoBehaviour
         
     }
 
+    Coroutine animating;
+
     private void OnEnable()
     {
-        StartCoroutine(AnimateWizard());
+        animating = StartCoroutine(AnimateWizard());
     }
 
     private void OnDisable()
     {
-        StopCoroutine(AnimateWizard());
+        StopCoroutine(animating);
     }
 
     public void CompletedWalking()

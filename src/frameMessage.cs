@@ -69,13 +69,13 @@ public class frameMessage : MonoBehaviour
 
     void OnEnable()
     {
+        // An auto-closing message shows without its overlay and closes itself after 2 seconds.
         if (AutoClose)
         {
-            Close();
             GetComponent<Dialog>().Black.gameObject.SetActive(false);
             DOVirtual.DelayedCall(2f, () =>
             {
-                GetComponent<Dialog>().CloseDialog();
+                Close();
             });
         }
     }

@@ -11,6 +11,7 @@ public class labelCounter : MonoBehaviour
     public string StringFormat;
     float _oldvalue;
     float _value;
+    Tweener counting;
     public TMPro.TextMeshPro label;
 
     public float Value
@@ -30,8 +31,10 @@ public class labelCounter : MonoBehaviour
             else if (_oldvalue != _value)
             {
                 // The tween counts from the old value to the new one, and each step is written
-                // into _value and shown in the label.
-                DOTween.To(()=> 
+                // into _value and shown in the label. A count still running is stopped first, so
+                // only one tween writes the label.
+                if (counting != null) counting.Kill();
+                counting = DOTween.To(()=> 
                     { return _oldvalue; }, 
                     x => { _value = x; 
                         updatelabel(_value);

@@ -43,7 +43,7 @@ public class CrossPromotionTests : EngineTest, IDisposable
 	public void CrossPromotionCachesTheListAndAvatarsAndItsButtonsWork()
 	{
 		using var server = new TestServer();
-		var list = Encoding.UTF8.GetBytes("{\"Games\":[{\"AvatarImageName\":\"a.png\"},{\"AvatarImageName\":\"b.png\"}]}");
+		var list = Encoding.UTF8.GetBytes("{\"Games\":[{\"AvatarImageName\":\"a.png\"},{\"AvatarImageName\":\"b.png\"},{\"AvatarImageName\":\"c.png\"}]}");
 		server.Files["/cp/games.txt"] = list;
 		server.Files["/cp/avatar/a.png"] = Png(64, 64);
 		server.Files["/cp/avatar/b.png"] = Png(32, 32);
@@ -53,6 +53,7 @@ public class CrossPromotionTests : EngineTest, IDisposable
 		Assert.Equal(list, File.ReadAllBytes(Cached("games.txt")));
 		Assert.Equal(Png(64, 64), File.ReadAllBytes(Cached("avatar/a.png")));
 		Assert.Equal(Png(32, 32), File.ReadAllBytes(Cached("avatar/b.png")));
+		Assert.False(File.Exists(Cached("avatar/c.png")));
 
 		screen.SendEmail();
 		screen.Facebook();

@@ -147,6 +147,19 @@ public class LevelTests : EngineTest
 	}
 
 	[Fact]
+	public void APortalExitWithNoEntryTakesASlidingPiece()
+	{
+		var s = Play();
+		s.Paint(Stuck);
+		new BoardTabSave { Coluna = 4, Linha = 5, TipoToken = TipoToken.Token, PortalOUT = 1 }.Load(s.Tab(4, 5));
+		s.Put(4, 4, TipoToken.Rock);
+		s.Tab(4, 5).Token.Despawn();
+		s.Settle();
+		Assert.NotNull(s.Tab(4, 5).Token);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void BigRockBreaksOnlyWhenItsPiecesAreGone()
 	{
 		var s = Play();

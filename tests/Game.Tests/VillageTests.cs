@@ -129,6 +129,21 @@ public class VillageTests : EngineTest
 	}
 
 	[Fact]
+	public void TheStoreArrowSkipsABuildingAlreadyBought()
+	{
+		VillageScene.Start(d =>
+		{
+			(d.Level, d.Gold) = (4, 1000);
+			d.BoughtItems.Add("stonemine");
+			d.GetGoalSave("goal1").Completed = true;
+		});
+		var group = Village.instance.Group1;
+		Host.Run(2f);
+		Assert.Same(group.StoreButtonList[1], Village.instance.StoreButtonCurrentArrow);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TooLittleGoldShowsTheShortfallAndBuysNothing()
 	{
 		var main = VillageScene.Start(d => (d.Level, d.Gold) = (4, 30));
@@ -258,6 +273,27 @@ public class VillageTests : EngineTest
 		Host.Run(1f);
 		main.formBook.Show();
 		Assert.False(trophy.btClaim.gameObject.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ALaterTierWhoseDialogShowedIsClaimableNext()
+	{
+		var main = VillageScene.Start(d =>
+		{
+			(d.Level, d.ActiveBookPageIndex) = (4, 2);
+			(d.GetTrophySave(1).Value, d.GetTrophySave(1).Level1ShowedDialog, d.GetTrophySave(1).Level2ShowedDialog) = (3, 2, 2);
+		});
+		Host.Run(2f);
+		main.formBook.Show();
+		var trophy = main.frameNewTrophy.Trophies[0];
+		trophy.btClaim.onClick.Invoke();
+		Host.Run(6f);
+		Assert.True(trophy.btClaim.gameObject.activeSelf && trophy.btClaim.interactable);
+		Assert.Equal(1f, trophy.btClaim.GetComponent<CanvasGroup>().alpha);
+		trophy.btClaim.onClick.Invoke();
+		Host.Run(5f);
+		Assert.Equal(15, main.player.SaveData.Diamonds);
 		Assert.Empty(Host.Errors);
 	}
 
