@@ -67,13 +67,10 @@ public class ArrowHelp : MonoBehaviour
         // Clearing this flag stops OnEnable from resetting the position again after the explicit
         // Show call.
         UpdatePosition = false;
-        // An arrow already active gets no OnEnable from SetActive, so its bobbing stops and
-        // OnEnable's fade-in runs again from the zero alpha set below.
+        // An arrow already active gets no OnEnable from SetActive, so OnEnable's fade-in runs here,
+        // from the zero alpha set below.
         if (gameObject.activeSelf)
-        {
-            Arrow.Kill(false);
             OnEnable();
-        }
         gameObject.SetActive(true);
         if (Image)
         {
@@ -94,8 +91,9 @@ public class ArrowHelp : MonoBehaviour
             transform.position = Pos;
         }
 
-        // A fade still running (an earlier fade-in, or a fade-out that would deactivate the
-        // arrow) is stopped first, so one fade-in starts one bobbing loop.
+        // The bobbing and a fade still running (an earlier fade-in, or a fade-out that would
+        // deactivate the arrow) are stopped first, so one fade-in starts one bobbing loop.
+        Arrow.Kill(false);
         if (Image)
         {
             // The bobbing only starts once the 0.5-second fade has finished, through MoveOffSet.
