@@ -1244,7 +1244,7 @@ public class BoardTab : MonoBehaviour
         Board.board.Objectives.GoldTile.QtdeCompleted++;
         Main.main.player.SaveData.GoldCollected.Add(Main.main.player.SaveData.Level + "_" + Coluna + "_" + Linha);
         PoolManager.Pools["BoardItems"].Spawn("GoldTokenFound", transform.position, Quaternion.identity).GetComponent<GoldTokenFound>().Animate(false);
-        Main.main.player.SaveData.GetTrophySave((int) TrophyIndex.GoldGrabber).Value++;
+        Main.main.player.SaveData.GetTrophySave(TrophyIndex.GoldGrabber).Value++;
     }
 
     /// <summary>

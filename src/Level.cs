@@ -52,9 +52,9 @@ public class Level : MonoBehaviour
 
         // The DaysInARow trophy keeps the best streak, while QuickPlayer below is overwritten with
         // the current count.
-        if (Main.main.player.SaveData.DaysInARow > Main.main.player.SaveData.GetTrophySave((int)TrophyIndex.DaysInARow).Value)
+        if (Main.main.player.SaveData.DaysInARow > Main.main.player.SaveData.GetTrophySave(TrophyIndex.DaysInARow).Value)
         {
-            Main.main.player.SaveData.GetTrophySave((int)TrophyIndex.DaysInARow).Value = Main.main.player.SaveData.DaysInARow;
+            Main.main.player.SaveData.GetTrophySave(TrophyIndex.DaysInARow).Value = Main.main.player.SaveData.DaysInARow;
         }
 
         if (Main.main.player.SaveData.Level != LastLevelPlayed)
@@ -63,7 +63,7 @@ public class Level : MonoBehaviour
             LevelsInARow++;
         }
 
-        Main.main.player.SaveData.GetTrophySave((int)TrophyIndex.QuickPlayer).Value = LevelsInARow;
+        Main.main.player.SaveData.GetTrophySave(TrophyIndex.QuickPlayer).Value = LevelsInARow;
     }
 
     public void OnDisable()

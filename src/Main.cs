@@ -117,7 +117,7 @@ public class Main : MainBase
             // A save whose ActivePlayerIndex points at no player has no player to reset; the menu
             // picks one later.
             if (player != null)
-                player.SaveData.GetTrophySave(3).Value = 0;
+                player.SaveData.GetTrophySave(TrophyIndex.QuickPlayer).Value = 0;
         }
         else
         {

@@ -442,7 +442,7 @@ public class MainBase : MonoBehaviour
 	{
 		// A configured language other than the enum's zero value overrides the player's saved
 		// choice.
-		if (this.Config.GameLanguage != 0)
+		if (this.Config.GameLanguage != GameLanguage.AutoDetect)
 		{
 			Main.main.SaveData.GameLanguage = GameUtils.AsLanguageName(this.Config.GameLanguage);
 		}

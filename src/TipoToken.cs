@@ -1,4 +1,5 @@
-// Kind of board piece, stored as an int in level files; Token.cs tests 6-13, 14-16 and 17-24 by number.
+// Kind of board piece, stored as an int in level files; Token.cs tests the ranges Key1-Lock4,
+// PowerUp_Dynamite-PowerUp_TNTBarrel and Bigrock_01-Bigrock_08.
 // PowerUpColuna_V and PowerUp_Lightning bound the power-ups set off at level end (Board.cs), so they share 14 and 16.
 public enum TipoToken
 {

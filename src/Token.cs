@@ -430,12 +430,12 @@ public class Token : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// False for level items and for type values 6 through 13, which must not be killed by this
+	/// False for level items and for keys and locks, which must not be killed by this
 	/// route.
 	/// </summary>
 	public bool PodeSerMorto()
 	{
-		return Info.TipoToken != TipoToken.LevelItem && ((int)Info.TipoToken < 6 || (int)Info.TipoToken > 13);
+		return Info.TipoToken != TipoToken.LevelItem && (Info.TipoToken < TipoToken.Key1 || Info.TipoToken > TipoToken.Lock4);
 	}
 
 	/// <summary>
@@ -650,7 +650,7 @@ public class Token : MonoBehaviour {
 	/// </summary>
 	public void ConfigureLevelItemSortingOrder()
 	{
-		if ((int)PresoPattern == 0)
+		if (PresoPattern == TabObstacle.None)
 			ItemSprite.sortingOrder = 52;
 		else
 			ItemSprite.sortingOrder = 50;
@@ -661,7 +661,7 @@ public class Token : MonoBehaviour {
 	/// </summary>
 	void ConfigureKeySortingOrder()
 	{
-		if ((int)PresoPattern == 0)
+		if (PresoPattern == TabObstacle.None)
 		{
 			Key.sortingOrder = 52;
 			Key.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 52;
@@ -743,9 +743,9 @@ public class Token : MonoBehaviour {
 			return;
 		if (EventSystem.current.IsPointerOverGameObject())
 			return;
-		// A second tap on a piece whose type value is 14 to 16, while it is still the selected
+		// A second tap on a dynamite, bomb or TNT barrel, while it is still the selected
 		// piece, sets it off.
-		if ((int)Info.TipoToken >= 14 && (int)Info.TipoToken <= 16
+		if (Info.TipoToken >= TipoToken.PowerUp_Dynamite && Info.TipoToken <= TipoToken.PowerUp_TNTBarrel
 			&& _LastTokenTouched == this)
 		{
 			ExplodePowerUp();
@@ -1035,8 +1035,8 @@ public class Token : MonoBehaviour {
 			}
 			else
 			{
-				FocoPoder.gameObject.SetActive(((int)LevelPowerUpBar.instance.ActivePowerUp.PowerUp == 0 || LevelPowerUpBar.instance.ActivePowerUp.PowerUp == LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
-				FocoPoderTop.gameObject.SetActive((int)LevelPowerUpBar.instance.ActivePowerUp.PowerUp != 0 && LevelPowerUpBar.instance.ActivePowerUp.PowerUp != LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+				FocoPoder.gameObject.SetActive((LevelPowerUpBar.instance.ActivePowerUp.PowerUp == LevelPowerUps.Sword || LevelPowerUpBar.instance.ActivePowerUp.PowerUp == LevelPowerUps.Lightning) && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
+				FocoPoderTop.gameObject.SetActive(LevelPowerUpBar.instance.ActivePowerUp.PowerUp != LevelPowerUps.Sword && LevelPowerUpBar.instance.ActivePowerUp.PowerUp != LevelPowerUps.Lightning && LevelPowerUpBar.instance.TokensAfetados.Contains(this));
 				NotValid.gameObject.SetActive(Board.board.TokenMouseOver == this && !LevelPowerUpBar.instance.TokensAfetados.Contains(this));
 			}
 		}
@@ -1181,8 +1181,8 @@ public class Token : MonoBehaviour {
     }
 
     /// <summary>
-    /// True when every visible, unlocked cell with a larger Linha in the same column holds a piece
-    /// whose type value is 10 to 13. A piece in the last row has no such cells and counts as
+    /// True when every visible, unlocked cell with a larger Linha in the same column holds a lock.
+    /// A piece in the last row has no such cells and counts as
     /// arrived; a piece with no cell never does.
     /// </summary>
     private bool ChegouNoFinalDaTela()
@@ -1195,7 +1195,7 @@ public class Token : MonoBehaviour {
 		{
 			if (!Board.board.Tabs[Anexasdoem.Coluna, i].IsInvisibleOrLocked())
 			{
-				if (!Board.board.Tabs[Anexasdoem.Coluna, i].Token || (int)Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken < 10 || (int)Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken > 13)
+				if (!Board.board.Tabs[Anexasdoem.Coluna, i].Token || Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken < TipoToken.Lock1 || Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken > TipoToken.Lock4)
 					__FinalDaTela = false;
 			}
 
@@ -1543,8 +1543,8 @@ public class Token : MonoBehaviour {
 			Board.board.TotalTokensLivres++;
         if (_tipo == TipoToken.Imp)
             Board.board.ImpList.Add(this);
-        // Type values 6 to 13 draw one step above the default token order of 5.
-        if ((int)Info.TipoToken >= 6 && (int)Info.TipoToken <= 13)
+        // Keys and locks draw one step above the default token order of 5.
+        if (Info.TipoToken >= TipoToken.Key1 && Info.TipoToken <= TipoToken.Lock4)
             tokenSprite.sortingOrder = 6;
 		AnimateEffectIfPowerUp();
 		if (Board.board.EditorMode && Info.isKey())
@@ -1747,9 +1747,9 @@ public class Token : MonoBehaviour {
 	//Checa se tem powerup
 	private bool TemPowerUp(List<Token> tokensAMatar)
 	{
-		// True when any piece in the set has a type value of 14 to 16.
+		// True when any piece in the set is a dynamite, bomb or TNT barrel.
 		foreach (Token T in tokensAMatar)
-			if ((int)T.Info.TipoToken >= 14 && (int)T.Info.TipoToken <= 16)
+			if (T.Info.TipoToken >= TipoToken.PowerUp_Dynamite && T.Info.TipoToken <= TipoToken.PowerUp_TNTBarrel)
 				return true;
 		return false;
 	}
@@ -1847,7 +1847,7 @@ public class Token : MonoBehaviour {
 	{
 		// Returns true only when the piece actually starts dying. It refuses when an obstacle took
 		// the hit (and unblocks the piece), when its cell broke something, when the piece is
-		// appearing or is both moving and tweening, or when the piece is a type-14-to-16 power-up,
+		// appearing or is both moving and tweening, or when the piece is a dynamite, bomb or TNT barrel,
 		// which explodes instead. A true result sets Morrendo, and Update then fades the piece out
 		// and exterminates it.
 		FadeOutMultiplier = _fadeOutMultiplier;
@@ -1866,7 +1866,7 @@ public class Token : MonoBehaviour {
 		}
 		if (Aparecendo || (EmMovimento > 0 && AnimandoTween) & IgnoreIfMoving)
 			return false;
-		if ((int)Info.TipoToken >= 14 && (int)Info.TipoToken <= 16)
+		if (Info.TipoToken >= TipoToken.PowerUp_Dynamite && Info.TipoToken <= TipoToken.PowerUp_TNTBarrel)
 		{
 			ExplodePowerUp();
 			return false;
@@ -1893,9 +1893,9 @@ public class Token : MonoBehaviour {
 		// An empty name draws a random sprite name from the level's AvailableTokens.
 		tokenname = (_tokenname == "") ? Board.board.Info.AvailableTokens[Random.Range(0, Board.board.Info.AvailableTokens.Count)] : _tokenname;
 		Info.TokenSprite = tokenname;
-		// Type values 17 to 24 draw through the Rock renderer, one unit further forward when the
+		// Big rock pieces draw through the Rock renderer, one unit further forward when the
 		// piece is part of a big rock.
-		if ((int)Info.TipoToken >= 17 && (int)Info.TipoToken <= 24)
+		if (Info.TipoToken >= TipoToken.Bigrock_01 && Info.TipoToken <= TipoToken.Bigrock_08)
 		{
 			Rock.gameObject.SetActive(true);
 			Rock.GetComponent<SpriteRenderer>().sprite = Board.board.getTokenSprite(tokenname);
@@ -1906,8 +1906,8 @@ public class Token : MonoBehaviour {
 		{
 			Rock.gameObject.SetActive(false);
 			tokenSprite.sprite = Board.board.getTokenSprite(tokenname);
-			// Type values 6 to 9 keep the token sprite loaded but hidden.
-			tokenSprite.enabled = (int)Info.TipoToken < 6 || (int)Info.TipoToken > 9;
+			// Keys keep the token sprite loaded but hidden.
+			tokenSprite.enabled = Info.TipoToken < TipoToken.Key1 || Info.TipoToken > TipoToken.Key4;
 		}
 		if (Info.TipoToken == TipoToken.Token)
 		{
@@ -2203,7 +2203,7 @@ public class Token : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// True for the obstacle-like types, for chained or iced pieces, and for type values 17 to 24.
+	/// True for the obstacle-like types, for chained or iced pieces, and for big rock pieces.
 	/// </summary>
 	public bool AfetadoPeloClub()
 	{
@@ -2218,7 +2218,7 @@ public class Token : MonoBehaviour {
 			|| Info.TipoToken == TipoToken.EarthTNTBarrel 
 			|| PresoPattern == TabObstacle.Chain
 			|| PresoPattern == TabObstacle.Ice 
-			|| ((int)Info.TipoToken >= 17 && (int)Info.TipoToken <= 24);
+			|| (Info.TipoToken >= TipoToken.Bigrock_01 && Info.TipoToken <= TipoToken.Bigrock_08);
 	}
 
 	/// <summary>

@@ -1,5 +1,5 @@
 // 1-based trophy numbers for PlayerSaveData.GetTrophySave. 3 is reset with LevelsInARow,
-// 17 with CanCheckComboMaster (frameNewTrophy); 2 and 10 are the numbers no literal uses.
+// 17 with CanCheckComboMaster (frameNewTrophy).
 public static class TrophyIndex
 {
 	public const int DaysInARow = 2;

@@ -161,7 +161,7 @@ public class frameNewTrophy : MonoBehaviour
                                 Board.CanCheckChainExplosion = 5f;
                             }
 
-                            if (trophy.Config.TrophyNumber == 17)
+                            if (trophy.Config.TrophyNumber == TrophyIndex.ComboMaster)
                             {
                                 trophy.TrophySave.Value = 0;
                                 Board.CanCheckComboMaster = 5f;
@@ -179,7 +179,7 @@ public class frameNewTrophy : MonoBehaviour
                                 Board.CanCheckChainExplosion = 5f;
                             }
 
-                            if (trophy.Config.TrophyNumber == 17)
+                            if (trophy.Config.TrophyNumber == TrophyIndex.ComboMaster)
                             {
                                 trophy.TrophySave.Value = 0;
                                 Board.CanCheckComboMaster = 5f;

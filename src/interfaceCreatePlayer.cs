@@ -60,7 +60,7 @@ public class interfaceCreatePlayer : MonoBehaviour
     {
         // Sets trophy entry 3 to zero, and sets LastLevelPlayed to -1 and LevelsInARow to 0 for
         // the new active player.
-        Main.main.player.SaveData.GetTrophySave(3).Value = 0;
+        Main.main.player.SaveData.GetTrophySave(TrophyIndex.QuickPlayer).Value = 0;
 
         Level.LastLevelPlayed = -1;
         Level.LevelsInARow = 0;
