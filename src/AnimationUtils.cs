@@ -34,9 +34,8 @@ public class AnimationUtils : MonoBehaviour
         }
         if (AnimatorRandomTime)
         {
-            // The integer Random.Range excludes its max, so the value is 0 to 10; RoundToInt
-            // leaves it unchanged.
-            AnimatorRandomTime.SetInteger("Random", Mathf.RoundToInt(Random.Range(0, 11)));
+            // The integer Random.Range excludes its max, so the value is 0 to 10.
+            AnimatorRandomTime.SetInteger("Random", Random.Range(0, 11));
         }
         if (PlayableDirectorRandomTime)
         {
@@ -51,7 +50,7 @@ public class AnimationUtils : MonoBehaviour
             TickCount = 0;
             if (AnimatorRandomTime)
             {
-                AnimatorRandomTime.SetInteger("Random", Mathf.RoundToInt(Random.Range(0, 11)));
+                AnimatorRandomTime.SetInteger("Random", Random.Range(0, 11));
             }
         }
     }

@@ -640,9 +640,8 @@ public class Board : MonoBehaviour
                 // Blocking the chosen token makes it fail the draw test, so later passes do not
                 // pick it again.
                 randomToken.SetBlocked("Bonus PowerUp");
-                int rand = Random.Range(0, 4);
                 TipoToken powerUpType = TipoToken.PowerUp_Dynamite;
-                switch (rand)
+                switch (Random.Range(0, 4))
                 {
                     case 0:
                     case 1:

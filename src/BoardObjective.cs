@@ -55,7 +55,7 @@ public class BoardObjective
 	public bool ExistsAndNotCompleted()
 	{
 		// False when no LevelObjective is linked or nothing is required.
-		if ((bool)this.LevelObjective && this.Qtde > 0)
+		if (this.LevelObjective && this.Qtde > 0)
 		{
 			return this.QtdeCompleted < this.Qtde;
 		}

@@ -59,7 +59,7 @@ public class BoardStatistics
 		this.LastBonusPowerUpTickCount += Time.deltaTime;
 		// With cheats on, Z, X and V set SpawnAoMorrer on TokenEmFoco to a power-up name and then
 		// call Mata on that token.
-		if (Main.main.IsCheatEnabled() && (bool)Board.board.TokenEmFoco)
+		if (Main.main.IsCheatEnabled() && Board.board.TokenEmFoco)
 		{
 			if (Input.GetKeyDown(KeyCode.Z))
 			{

@@ -584,11 +584,9 @@ public class BoardTab : MonoBehaviour
             Board.board.SpawnLevelItemMinSpawn--;
         Visible = true;
         Board.board.LastSpawnTickCount = 0;
-        var ObjeTemp = PoolManager.Pools["BoardItems"].Spawn("Token");
-        var TokenTemp = ObjeTemp.gameObject.GetComponent<Token>();
-        TokenTemp.Init(this, FadeIn, _tipo, LevelItemSprite);
-        // Returns the Token property rather than TokenTemp, so the caller gets whatever Init
-        // attached to this cell.
+        PoolManager.Pools["BoardItems"].Spawn("Token").GetComponent<Token>().Init(this, FadeIn, _tipo, LevelItemSprite);
+        // Returns the Token property rather than the spawned token, so the caller gets whatever
+        // Init attached to this cell.
         return Token;
     }
 
@@ -963,7 +961,7 @@ public class BoardTab : MonoBehaviour
     public Vector3 PositionCameraInterface()
     {
         var Pos = Board.board.BoardCamera.WorldToScreenPoint(transform.position);
-        Pos = LevelInterface.instance.CameraInterface.GetComponent<Camera>().ScreenToWorldPoint(Pos);
+        Pos = LevelInterface.instance.CameraInterface.ScreenToWorldPoint(Pos);
         return Pos;
     }
 

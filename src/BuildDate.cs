@@ -22,12 +22,11 @@ public class BuildDate : MonoBehaviour
     public static DateTime Date()
     {
         
-        var v = Version();
-        var d = new DateTime(2000, 1, 1, 0, 0, 0);
+        var version = Version();
+        var baseDate = new DateTime(2000, 1, 1, 0, 0, 0);
        
         // For example, Build 3 with Revision 50 gives 3 days plus 100 seconds after the base.
-        var c = new TimeSpan(v.Build, 0, 0, v.Revision * 2);
-        return d.Add(c);
+        return baseDate.Add(new TimeSpan(version.Build, 0, 0, version.Revision * 2));
 
     }
     public static string ToString(string format = null)

@@ -37,8 +37,7 @@ public class CrossPromotion : MonoBehaviour
         yield return www;
         transform.Translate(300,0,0);
         if (www.error != null) yield break;
-        string tempText = www.text;
-        using (StringReader reader = new StringReader(tempText))
+        using (StringReader reader = new StringReader(www.text))
         {
             string line = string.Empty;
             do

@@ -86,7 +86,7 @@ public class DailyBonusList : MonoBehaviour
             // not-clicked variant.
             if (ClickedChest != item)
             {
-                item.GetComponent<DailyBonus>().Animator.SetTrigger("OpenNotClicked");
+                item.Animator.SetTrigger("OpenNotClicked");
             }
         }
 

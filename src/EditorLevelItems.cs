@@ -40,7 +40,7 @@ public class EditorLevelItems : MonoBehaviour
 		int Y = -28;
 		foreach (var sprite in this.Sprites)
 		{
-			GameObject button = (GameObject)Instantiate(Prefab);
+			GameObject button = Instantiate(Prefab);
 			button.name = "btLevelItem";
 			button.GetComponent<RectTransform>().SetParent(Content);
 			button.GetComponent<RectTransform>().anchoredPosition = new Vector2(X, Y);

@@ -392,9 +392,8 @@ public class LevelInterface : MonoBehaviour {
                     {
                         foreach (Token e in Board.board.TokenList.Where(t => t.Info.TipoToken == TipoToken.EarthGoldNugget))
                         {
-                            Component c = (Component)e;
-                            c.gameObject.layer = LayerMask.NameToLayer("Board");
-                            foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                            e.gameObject.layer = LayerMask.NameToLayer("Board");
+                            foreach (Transform ef in e.transform.GetComponentsInChildren<Transform>())
                             {
                                 ef.gameObject.layer = LayerMask.NameToLayer("Board");
                             }
@@ -406,9 +405,8 @@ public class LevelInterface : MonoBehaviour {
                         // them back to Board.
                         foreach (Token e in Board.board.TokenList.Where(t => t.Info.TipoToken == TipoToken.EarthGoldNugget))
                         {
-                            Component c = (Component)e;
-                            c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                            foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                            e.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                            foreach (Transform ef in e.transform.GetComponentsInChildren<Transform>())
                             {
                                 ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                             }
@@ -441,9 +439,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (e.Info.TipoToken == TipoToken.Key1 || e.Info.TipoToken == TipoToken.Lock1)
                             {
-                                Component c = (Component)e;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                e.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in e.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -461,9 +458,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (e.Info.TipoToken == TipoToken.Key1 || e.Info.TipoToken == TipoToken.Lock1)
                             {
-                                Component c = (Component)e;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                e.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in e.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -516,9 +512,8 @@ public class LevelInterface : MonoBehaviour {
                     {
                         foreach (Token token in Board.board.TokenList.Where(t => t.Info.TipoToken == TipoToken.Box))
                         {
-                            Component c = (Component)token;
-                            c.gameObject.layer = LayerMask.NameToLayer("Board");
-                            foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                            token.gameObject.layer = LayerMask.NameToLayer("Board");
+                            foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                             {
                                 ef.gameObject.layer = LayerMask.NameToLayer("Board");
                             }
@@ -532,9 +527,8 @@ public class LevelInterface : MonoBehaviour {
                         ShowHelpMask(new Vector2(20, 400), new Vector2(450, 300));
                         foreach (Token token in Board.board.TokenList.Where(t => t.Info.TipoToken == TipoToken.Box))
                         {
-                            Component c = (Component)token;
-                            c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                            foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                            token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                            foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                             {
                                 ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                             }
@@ -553,8 +547,7 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Anexasdoem.GoldTile > 0)
                             {
-                                Component c = (Component)token.Anexasdoem.SpriteTokenGold;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
+                                token.Anexasdoem.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("Board");
                             }
                         }
                     }))
@@ -566,8 +559,7 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Anexasdoem.GoldTile > 0)
                             {
-                                Component c = (Component)token.Anexasdoem.SpriteTokenGold;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                token.Anexasdoem.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                             }
                         }
                         return;
@@ -582,9 +574,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.PresoPattern == TabObstacle.Chain)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -602,9 +593,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.PresoPattern == TabObstacle.Chain)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -659,9 +649,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.LevelItem)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -678,9 +667,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.LevelItem)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -701,9 +689,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.Rock)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -719,9 +706,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.Rock)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -740,9 +726,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.PresoPattern == TabObstacle.Ice && token.transform.position.y > 0)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -756,9 +741,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.PresoPattern == TabObstacle.Ice && token.transform.position.y > 0)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -803,9 +787,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.StoneLava)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("Board");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("Board");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("Board");
                                 }
@@ -817,9 +800,8 @@ public class LevelInterface : MonoBehaviour {
                         {
                             if (token.Info.TipoToken == TipoToken.StoneLava)
                             {
-                                Component c = (Component)token;
-                                c.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
-                                foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+                                token.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
                                 {
                                     ef.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                                 }
@@ -1021,9 +1003,8 @@ public class LevelInterface : MonoBehaviour {
     {
         foreach (Token token in Board.board.TokenList)
         {
-            Component c = (Component)token;
-            c.gameObject.layer = LayerMask.NameToLayer("Board");
-            foreach (Transform ef in c.transform.GetComponentsInChildren<Transform>())
+            token.gameObject.layer = LayerMask.NameToLayer("Board");
+            foreach (Transform ef in token.transform.GetComponentsInChildren<Transform>())
             {
                 ef.gameObject.layer = LayerMask.NameToLayer("Board");
             }

@@ -150,9 +150,9 @@ public class LevelObjectives : MonoBehaviour
 
                 obj.transform.SetParent(ObjectivesPanel.transform);
                 obj.transform.localPosition = Vector3.zero;
-                obj.GetComponent<LevelObjective>().Set(Board.board.getTokenSprite("bag_gold"), boardLevelItem);
+                obj.Set(Board.board.getTokenSprite("bag_gold"), boardLevelItem);
                 ChestObjective = obj;
-                Objectives.Add(obj.GetComponent<LevelObjective>());
+                Objectives.Add(obj);
                 obj.ObjectiveItem.Qtde = boardLevelItem.Qtde;
             }
             else
@@ -170,8 +170,8 @@ public class LevelObjectives : MonoBehaviour
         {
             obj = ((GameObject)Instantiate(Resources.Load("Prefabs/LevelObjective"))).GetComponent<LevelObjective>();
             obj.transform.SetParent(ObjectivesPanel.transform);
-            Objectives.Add(obj.GetComponent<LevelObjective>());
-            obj.GetComponent<LevelObjective>().Set(sprite, boardLevelItem);
+            Objectives.Add(obj);
+            obj.Set(sprite, boardLevelItem);
         }
 
                 

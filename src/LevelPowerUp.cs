@@ -387,7 +387,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                 PoolManager.Pools["BoardItems"].Spawn("Smoke", token.transform.position.Translate(10,-20),
                     Quaternion.identity);
 
-                    // Only tokens whose PresoPattern is Nenhum are shrunk to zero. The others stay
+                    // Only tokens whose PresoPattern is None are shrunk to zero. The others stay
                     // visible for Mata.
                     if (token.PresoPattern == TabObstacle.None)
                         token.transform.DOScale(new Vector3(0, 0, 1), 1.5f);
@@ -437,7 +437,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                     new Vector3(0, 0, 120), 0.3f, RotateMode.Fast)
                     .SetEase(Ease.OutBounce); 
                     
-                var kill = tokenToKill;
                 // BoardToInterfacePos maps the token's board position, offset by (20,40), into
                 // interface space for the icon.
                 ItemSpriteRect.transform.DOMove(Board.board.BoardToInterfacePos(tokenToKill.transform.position.Translate(20,40)),0.3f);
@@ -447,12 +446,12 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
                 // Resets NaoPodeChecarQuebraAgora to 0 before the break call. QuebraSeTiverAlgo
                 // runs only when CheckPreso returns false.
-                kill.Anexasdoem.NaoPodeChecarQuebraAgora = 0;
-                if (!kill.Anexasdoem.Token.CheckPreso()) kill.Anexasdoem.QuebraSeTiverAlgo();
+                tokenToKill.Anexasdoem.NaoPodeChecarQuebraAgora = 0;
+                if (!tokenToKill.Anexasdoem.Token.CheckPreso()) tokenToKill.Anexasdoem.QuebraSeTiverAlgo();
 
                 // StoneLava tokens get Mata directly on each hit.
-                if (kill.Info.TipoToken == TipoToken.StoneLava)
-                    kill.Mata(1, true, true);
+                if (tokenToKill.Info.TipoToken == TipoToken.StoneLava)
+                    tokenToKill.Mata(1, true, true);
                 MasterAudio.PlaySound("sfx_club");
                 MasterAudio.PlaySound("sfx_hammer");
 
@@ -463,16 +462,16 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
                 yield return new WaitForSeconds(0.5f);
                 // If Anexasdoem is null after the hit, the club moves on to the next token.
-                if (kill.Anexasdoem != null) {
+                if (tokenToKill.Anexasdoem != null) {
 
-                    // Hits repeat while the token started under an obstacle other than Nenhum or
+                    // Hits repeat while the token started under an obstacle other than None or
                     // Chain and still has one, or while its TipoToken is Stone or later, or Rock.
                     // A token that started Chained and is not stone-like gets exactly one hit.
                     FicaTentando = (oldPresoPattern != TabObstacle.None
                                     && oldPresoPattern != TabObstacle.Chain
-                                    && kill.PresoPattern != TabObstacle.None)
-                                   || kill.Info.TipoToken >= TipoToken.Stone
-                                   || kill.Info.TipoToken == TipoToken.Rock;
+                                    && tokenToKill.PresoPattern != TabObstacle.None)
+                                   || tokenToKill.Info.TipoToken >= TipoToken.Stone
+                                   || tokenToKill.Info.TipoToken == TipoToken.Rock;
 
                 } else FicaTentando = false;
             }
@@ -497,7 +496,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         yield return new WaitForSeconds(0.3f);
         
         foreach (var tokenToKill in ToKill) {
-            var kill = tokenToKill;
             
             ItemSpriteRect.transform.DOLocalRotate(
                     new Vector3(0, 0, 210), 0.3f, RotateMode.Fast)
@@ -518,7 +516,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             yield return new WaitForSeconds(0.1f);
             
             ItemSpriteRect.transform.DOMove(Board.board.BoardToInterfacePos(tokenToKill.transform.position.Translate(50,200)),0.3f);
-            kill.Mata(1, true, true);
+            tokenToKill.Mata(1, true, true);
             MasterAudio.PlaySound("sfx_sword");
             yield return new WaitForSeconds(0.5f);
         }

@@ -71,7 +71,7 @@ public class LevelPowerUpBar : MonoBehaviour {
                     case LevelPowerUps.Sword:
                         // Sword hits just the hovered token, and only when it is a plain Token
                         // type with PresoPattern 0.
-                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == 0) {
+                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.None) {
                             TokensAfetados.Add(TokenEmFoco);
                         }
                         break;
@@ -82,7 +82,7 @@ public class LevelPowerUpBar : MonoBehaviour {
                         }
                         break;
                     case LevelPowerUps.Lightning:
-                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == 0) {
+                        if (TokenEmFoco.Info.TipoToken == TipoToken.Token && TokenEmFoco.PresoPattern == TabObstacle.None) {
                             // Lightning gathers every plain token with the same TokenID on tabs
                             // that are neither invisible nor locked. The seed is whole seconds of
                             // Time.time, so hovers within the same second get the same order. The

@@ -38,7 +38,7 @@ public class PowerUpUnlocked : MonoBehaviour {
         // Stays hidden until the dialog's completion callback calls Arrow.Show.
         Arrow.gameObject.SetActive(false);
         Dialogs.ShowDialog(GetComponent<Dialog>(), 2, ShowDialogEffect.Fade, () => {
-            Arrow.Show(Arrow.transform.position, Arrow.GetComponent<ArrowHelp>().Offset, Vector3.zero);
+            Arrow.Show(Arrow.transform.position, Arrow.Offset, Vector3.zero);
         });
 
     }

@@ -350,7 +350,6 @@ public class Token : MonoBehaviour {
 		// outward. For a Bomb the right-hand cells (c+1,r), (c+1,r-1), (c+1,r+1), (c+2,r) get
 		// 0.015, 0.03, 0.045 and 0.06 in list order. Column difference is tested before row
 		// difference, and the last delay handed out is reused for the piece's own death animation.
-		float DelayAcao = _Delay;
 		float DelayAcaoDireita = _Delay;
 		float DelayAcaoEsquerda = _Delay;
 		float DelayAcaoBaixo = _Delay;
@@ -1898,7 +1897,7 @@ public class Token : MonoBehaviour {
 		if (Info.TipoToken >= TipoToken.Bigrock_01 && Info.TipoToken <= TipoToken.Bigrock_08)
 		{
 			Rock.gameObject.SetActive(true);
-			Rock.GetComponent<SpriteRenderer>().sprite = Board.board.getTokenSprite(tokenname);
+			Rock.sprite = Board.board.getTokenSprite(tokenname);
 			tokenSprite.enabled = false;
 			Rock.transform.localPosition = (PresoPattern == TabObstacle.BigRock ? new Vector3(0, 0, -6f) : new Vector3(0, 0, -5));
 		}

@@ -220,7 +220,7 @@ public class VillageItem : MonoBehaviour
 	{
 		foreach (GameObject model in ModelsList)
 		{
-			if ((bool)model.GetComponent<AnimationUtils>())
+			if (model.GetComponent<AnimationUtils>())
 			{
 				// RandomInvisible is cleared on the model before it is shown for the fade.
 				model.GetComponent<AnimationUtils>().RandomInvisible = false;

@@ -99,7 +99,7 @@ public class formBuy : MonoBehaviour
             // Shortfall example: a price of 500 with 320 gold shows 180.
             NeedMoreCoins.GetComponent<TextMeshProUGUI>().SetText(
                 LocalizationManager.GetTermTranslation("needmorecoins"),
-                Mathf.RoundToInt(StoreButton.VillageItem.Price - Main.main.player.SaveData.Gold));
+                StoreButton.VillageItem.Price - Main.main.player.SaveData.Gold);
             NeedMoreCoins.gameObject.SetActive(true);
             NeedMoreCoins.alpha = 0;
             // Timeline: the price fades out as the message fades in over 0.5 s. The message stays
