@@ -1548,176 +1548,176 @@ public class Board : MonoBehaviour
                 if (currentToken.PodeFocar(true))
                 {
                     // 1a linha
-                    if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha))
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 2, currentToken.Anexasdoem.Linha),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 3, currentToken.Anexasdoem.Linha)))
+                    if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha))
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 2, currentToken.AnexadoEm.Linha),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 3, currentToken.AnexadoEm.Linha)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Right));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Right));
                     }
 
                     // X--
                     // --X
                     // X--
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha + 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha + 2)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha + 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha + 2)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Right));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Right));
                     }
 
                     // X-X
                     // --X
                     // --X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha + 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha + 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Right));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Right));
                     }
 
                     // X--
                     // --X
                     // --X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 2)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha - 2)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Right));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Right));
                     }
 
 
                     //-----
                     // TROCANDO O FOCO DE TOKEN
                     // 2a Linha
-                    if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha))
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 2, currentToken.Anexasdoem.Linha),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 3, currentToken.Anexasdoem.Linha)))
+                    if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha))
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 2, currentToken.AnexadoEm.Linha),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 3, currentToken.AnexadoEm.Linha)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Left));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Left));
                     }
 
                     // --X
                     // X--
                     // --X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha + 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha + 2)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha + 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha + 2)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Left));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Left));
                     }
 
                     // --X
                     // X--
                     // X--
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 2)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha - 2)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Left));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Left));
                     }
 
                     // --X
                     // X--
                     // --X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha + 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha + 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha), HintArrowDirection.Left));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha), HintArrowDirection.Left));
                     }
 
 
                     //---
                     // 3a Linha
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 2, currentToken.Anexasdoem.Linha - 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 2, currentToken.AnexadoEm.Linha - 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1), HintArrowDirection.Up));
                     }
 
                     // --X
                     // XX-
                     // --X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha - 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha - 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1), HintArrowDirection.Up));
                     }
 
                     // --X
                     // XX-
                     // XX-
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha - 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 2, currentToken.Anexasdoem.Linha - 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha - 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 2, currentToken.AnexadoEm.Linha - 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1), HintArrowDirection.Up));
                     }
 
                     // -X-
                     // -X-
                     // -X-
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 2),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 3)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 2),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 3)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha - 1), HintArrowDirection.Up));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha - 1), HintArrowDirection.Up));
                     }
 
 
                     //------
                     // 4a Linha 
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha + 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 2, currentToken.Anexasdoem.Linha + 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha + 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 2, currentToken.AnexadoEm.Linha + 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1), HintArrowDirection.Down));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1), HintArrowDirection.Down));
                     }
 
                     // X-X
                     // -XX
                     // X-X
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha + 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna + 1, currentToken.Anexasdoem.Linha + 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha + 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna + 1, currentToken.AnexadoEm.Linha + 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1), HintArrowDirection.Down));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1), HintArrowDirection.Down));
                     }
 
                     // X-X
                     // -XX
                     // -XX
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 1, currentToken.Anexasdoem.Linha + 1),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna - 2, currentToken.Anexasdoem.Linha + 1)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 1, currentToken.AnexadoEm.Linha + 1),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna - 2, currentToken.AnexadoEm.Linha + 1)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1), HintArrowDirection.Down));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1), HintArrowDirection.Down));
                     }
 
                     // -X-
                     // -X-
                     // -X-
-                    if (BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1)
-                        && BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1).PodeFocar(true)
-                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 2),
-                                BoardTokenInColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 3)))
+                    if (BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1)
+                        && BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1).PodeFocar(true)
+                        && currentToken.CombinaCom(BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 2),
+                                BoardTokenInColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 3)))
                     {
-                        ValidMovimentList.Add(new ValidMoviment(currentToken.Anexasdoem, BoardTabinColunaLinha(currentToken.Anexasdoem.Coluna, currentToken.Anexasdoem.Linha + 1), HintArrowDirection.Down));
+                        ValidMovimentList.Add(new ValidMoviment(currentToken.AnexadoEm, BoardTabinColunaLinha(currentToken.AnexadoEm.Coluna, currentToken.AnexadoEm.Linha + 1), HintArrowDirection.Down));
                     }
                 }
             }
@@ -1884,7 +1884,7 @@ public class Board : MonoBehaviour
     private void CresceImp() {
         List<Token> clonedList = new List<Token>();
         foreach (Token imp in ImpList) {
-            if (!imp.Anexasdoem.IsInvisibleOrLocked()) {
+            if (!imp.AnexadoEm.IsInvisibleOrLocked()) {
                 clonedList.Add(imp);
             }
         }

@@ -386,7 +386,7 @@ public class BoardTab : MonoBehaviour
             Token.AnimandoTween = true;
             // Stage one moves and shrinks the token toward a point offset from this cell over 0.05
             // s. Stage two teleports it next to the exit at zero scale and grows it back over 0.05
-            // s. Only then does Anexasdoem hand it to the destination.
+            // s. Only then does AnexadoEm hand it to the destination.
             Token.transform.DOMove(transform.position.Translate(0, -50), 0.05f);
             Token.transform.DOScale(Vector3.zero, 0.05f).OnComplete(() =>
             {
@@ -395,7 +395,7 @@ public class BoardTab : MonoBehaviour
                 Token.transform.DOScale(Vector3.one, 0.05f).OnComplete(() =>
                 {
                     Token.AnimandoTween = false;
-                    Token.Anexasdoem = PortalDestino;
+                    Token.AnexadoEm = PortalDestino;
                 }).SetEase(Ease.InSine);
             });
         }
@@ -943,7 +943,7 @@ public class BoardTab : MonoBehaviour
     {
         Token.TokenForCheckHint = _token;
         _token.TokenForCheckHint = Token;
-        int _TokensCombinaveisCount = _token.CheckCombinandoComSeEstiverNessaPosicao(_token.Anexasdoem);
+        int _TokensCombinaveisCount = _token.CheckCombinandoComSeEstiverNessaPosicao(_token.AnexadoEm);
         Token.TokenForCheckHint = null;
         _token.TokenForCheckHint = null;
         return _TokensCombinaveisCount;
@@ -1163,7 +1163,7 @@ public class BoardTab : MonoBehaviour
                     ScoreEffect.Spawn(100, transform.position);
                     Token.tokenSprite.sortingOrder = 200;
                     if (Token.Info.TipoToken == TipoToken.EarthGoldNugget)
-                        GoldNuggetFound.Spawn(Token.Anexasdoem);
+                        GoldNuggetFound.Spawn(Token.AnexadoEm);
                     switch (Token.Info.TipoToken)
                     {
                         case TipoToken.EarthBomb:

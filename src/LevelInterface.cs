@@ -545,21 +545,21 @@ public class LevelInterface : MonoBehaviour {
                     {
                         foreach (Token token in Board.board.TokenList)
                         {
-                            if (token.Anexasdoem.GoldTile > 0)
+                            if (token.AnexadoEm.GoldTile > 0)
                             {
-                                token.Anexasdoem.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("Board");
+                                token.AnexadoEm.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("Board");
                             }
                         }
                     }))
                     {
                         // On this level only the SpriteTokenGold of tokens whose
-                        // Anexasdoem.GoldTile is above 0 is lifted, not the whole token, and no
+                        // AnexadoEm.GoldTile is above 0 is lifted, not the whole token, and no
                         // mask is shown.
                         foreach (Token token in Board.board.TokenList)
                         {
-                            if (token.Anexasdoem.GoldTile > 0)
+                            if (token.AnexadoEm.GoldTile > 0)
                             {
-                                token.Anexasdoem.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
+                                token.AnexadoEm.SpriteTokenGold.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                             }
                         }
                         return;

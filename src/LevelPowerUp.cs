@@ -446,8 +446,8 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
                 // Resets NaoPodeChecarQuebraAgora to 0 before the break call. QuebraSeTiverAlgo
                 // runs only when CheckPreso returns false.
-                tokenToKill.Anexasdoem.NaoPodeChecarQuebraAgora = 0;
-                if (!tokenToKill.Anexasdoem.Token.CheckPreso()) tokenToKill.Anexasdoem.QuebraSeTiverAlgo();
+                tokenToKill.AnexadoEm.NaoPodeChecarQuebraAgora = 0;
+                if (!tokenToKill.AnexadoEm.Token.CheckPreso()) tokenToKill.AnexadoEm.QuebraSeTiverAlgo();
 
                 // StoneLava tokens get Mata directly on each hit.
                 if (tokenToKill.Info.TipoToken == TipoToken.StoneLava)
@@ -461,8 +461,8 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                     .SetEase(Ease.OutSine);
 
                 yield return new WaitForSeconds(0.5f);
-                // If Anexasdoem is null after the hit, the club moves on to the next token.
-                if (tokenToKill.Anexasdoem != null) {
+                // If AnexadoEm is null after the hit, the club moves on to the next token.
+                if (tokenToKill.AnexadoEm != null) {
 
                     // Hits repeat while the token started under an obstacle other than None or
                     // Chain and still has one, or while its TipoToken is Stone or later, or Rock.

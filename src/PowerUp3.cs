@@ -38,11 +38,11 @@ public class PowerUp3 : MonoBehaviour
         // Dying tokens and level items are ignored completely.
         if (!Token.Morrendo && Token.Info.TipoToken != TipoToken.LevelItem)
         {
-            if (Token.Anexasdoem != UltimoMatou)
+            if (Token.AnexadoEm != UltimoMatou)
             {
                 if (!Token.Blocked && Token.PodeSerMorto())
                 {
-                    UltimoMatou = Token.Anexasdoem;
+                    UltimoMatou = Token.AnexadoEm;
                     // Plain tokens not held by a pattern are blocked and fade to zero alpha over 1
                     // s before Extermina. Other tokens go through QuebraSeTiverAlgo(0), and Mata
                     // runs only if that call returns false.
@@ -53,7 +53,7 @@ public class PowerUp3 : MonoBehaviour
                     }
                     else
                     {
-                        if (!Token.Anexasdoem.QuebraSeTiverAlgo(0))
+                        if (!Token.AnexadoEm.QuebraSeTiverAlgo(0))
                             Token.Mata(1, true, true);
                     }
                     // The explosion and the sound play for every accepted hit, whichever branch

@@ -6,7 +6,7 @@
  * swap, explodes power-ups or calls FazCombinacao. FazCombinacao either merges four or more free
  * pieces into one that leaves a power-up through SpawnAoMorrer, or kills each piece through
  * KillMatch and Mata. Pieces leave through Despawn into the "BoardItems" pool, whose OnDespawned
- * callback updates objectives, trophies, board lists and key and lock slots, while the Anexasdoem
+ * callback updates objectives, trophies, board lists and key and lock slots, while the AnexadoEm
  * setter keeps each cell's Token back-reference in step.
  */
 using System.Collections;
@@ -87,7 +87,7 @@ public class Token : MonoBehaviour {
 		BlockedReason = Reason;
 	}
 	/// <summary>
-	/// Frame countdown: the Anexasdoem setter sets 5, OnSpawned 2, and Update sets 1 while sliding
+	/// Frame countdown: the AnexadoEm setter sets 5, OnSpawned 2, and Update sets 1 while sliding
 	/// and subtracts one per frame, so a piece can be focused only after it has stood still for a
 	/// few frames.
 	/// </summary>
@@ -103,9 +103,9 @@ public class Token : MonoBehaviour {
 	float DesanexadoTickCount = 0f;
 
 	[SerializeField]
-	BoardTab _anexasdoem;
+	BoardTab _anexadoem;
 	[SerializeField]
-	BoardTab _lastanexasdoem;
+	BoardTab _lastanexadoem;
 	[SerializeField]
 	TabObstacle _presoPattern;
 	[SerializeField]
@@ -145,27 +145,27 @@ public class Token : MonoBehaviour {
 
 	#region auto-properties
 	/// <summary>
-	/// Assigning records the old cell in _lastanexasdoem, clears the old cell's Token only when
+	/// Assigning records the old cell in _lastanexadoem, clears the old cell's Token only when
 	/// moving to a different cell, and claims the new cell. It also sets EmMovimento to 5 and
 	/// resets a positive board LastMovementTickCount. Assigning null still records the old cell,
 	/// which is how Despawn leaves OnDespawned a position to use.
 	/// </summary>
-	public BoardTab Anexasdoem
+	public BoardTab AnexadoEm
 	{
 		get
 		{
-			return _anexasdoem;
+			return _anexadoem;
 		}
 		set
 		{
-			_lastanexasdoem = _anexasdoem;
-			if (_anexasdoem != null && _anexasdoem != value)
-				_anexasdoem.Token = null;
-			_anexasdoem = value;
-			if (_anexasdoem != null)
+			_lastanexadoem = _anexadoem;
+			if (_anexadoem != null && _anexadoem != value)
+				_anexadoem.Token = null;
+			_anexadoem = value;
+			if (_anexadoem != null)
 			{
-				_anexasdoem.Token = this;
-				_anexasdoem.OldColor = Color.black;
+				_anexadoem.Token = this;
+				_anexadoem.OldColor = Color.black;
 				EmMovimento = 5;
 				if (Board.board.LastMovementTickCount > 0f)
 					Board.board.LastMovementTickCount = 0f;
@@ -198,22 +198,22 @@ public class Token : MonoBehaviour {
 			if (_presoPattern == TabObstacle.BigRock)
 			{
 				Rock.gameObject.SetActive(true);
-				if (Anexasdoem.TopLeft)
-					Anexasdoem.TopLeft.SpawnToken(false, TipoToken.Bigrock_01);
-				if (Anexasdoem.Top)
-					Anexasdoem.Top.SpawnToken(false, TipoToken.Bigrock_02);
-				if (Anexasdoem.TopRight)
-					Anexasdoem.TopRight.SpawnToken(false, TipoToken.Bigrock_03);
-				if (Anexasdoem.Left)
-					Anexasdoem.Left.SpawnToken(false, TipoToken.Bigrock_04);
-				if (Anexasdoem.Right)
-					Anexasdoem.Right.SpawnToken(false, TipoToken.Bigrock_05);
-				if (Anexasdoem.DownLeft)
-					Anexasdoem.DownLeft.SpawnToken(false, TipoToken.Bigrock_06);
-				if (Anexasdoem.Down)
-					Anexasdoem.Down.SpawnToken(false, TipoToken.Bigrock_07);
-				if (Anexasdoem.DownRight)
-					Anexasdoem.DownRight.SpawnToken(false, TipoToken.Bigrock_08);
+				if (AnexadoEm.TopLeft)
+					AnexadoEm.TopLeft.SpawnToken(false, TipoToken.Bigrock_01);
+				if (AnexadoEm.Top)
+					AnexadoEm.Top.SpawnToken(false, TipoToken.Bigrock_02);
+				if (AnexadoEm.TopRight)
+					AnexadoEm.TopRight.SpawnToken(false, TipoToken.Bigrock_03);
+				if (AnexadoEm.Left)
+					AnexadoEm.Left.SpawnToken(false, TipoToken.Bigrock_04);
+				if (AnexadoEm.Right)
+					AnexadoEm.Right.SpawnToken(false, TipoToken.Bigrock_05);
+				if (AnexadoEm.DownLeft)
+					AnexadoEm.DownLeft.SpawnToken(false, TipoToken.Bigrock_06);
+				if (AnexadoEm.Down)
+					AnexadoEm.Down.SpawnToken(false, TipoToken.Bigrock_07);
+				if (AnexadoEm.DownRight)
+					AnexadoEm.DownRight.SpawnToken(false, TipoToken.Bigrock_08);
 			}
 			else
 			{
@@ -296,50 +296,50 @@ public class Token : MonoBehaviour {
 		switch(Info.TipoToken)
 		{
 			case TipoToken.PowerUp_Dynamite:
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 1));
 			break;
 			case TipoToken.PowerUp_Bomb:
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 2, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 2, AnexadoEm.Linha));
 			break;
 			case TipoToken.PowerUp_TNTBarrel:
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 3));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 3));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha - 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 3, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 2));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha - 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha + 1));
-				ToKillList.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 3, Anexasdoem.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha - 3));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna, AnexadoEm.Linha + 3));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha - 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 1, AnexadoEm.Linha + 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 2, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 2, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 2, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna - 3, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha - 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 1, AnexadoEm.Linha + 2));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 2, AnexadoEm.Linha));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 2, AnexadoEm.Linha - 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 2, AnexadoEm.Linha + 1));
+				ToKillList.Add(Board.board.BoardTabinColunaLinha(AnexadoEm.Coluna + 3, AnexadoEm.Linha));
 				Main.main.player.SaveData.GetTrophySave(5).Value++;
 			break;
 		}
@@ -361,22 +361,22 @@ public class Token : MonoBehaviour {
 		{
 			if (T && !T.IsInvisibleOrLocked())
 			{
-				if (Anexasdoem.Coluna < T.Coluna)
+				if (AnexadoEm.Coluna < T.Coluna)
 				{
 					Movspeed = DelayAcaoDireita;
 					DelayAcaoDireita += _Delay;
 				}
-				else if (Anexasdoem.Coluna > T.Coluna)
+				else if (AnexadoEm.Coluna > T.Coluna)
 				{
 					Movspeed = DelayAcaoEsquerda;
 					DelayAcaoEsquerda += _Delay;
 				}
-				else if (Anexasdoem.Linha > T.Linha)
+				else if (AnexadoEm.Linha > T.Linha)
 				{
 					Movspeed = DelayAcaoBaixo;
 					DelayAcaoBaixo += _Delay;
 				}
-				else if (Anexasdoem.Linha < T.Linha)
+				else if (AnexadoEm.Linha < T.Linha)
 				{
 					Movspeed = DelayAcaoCima;
 					DelayAcaoCima += _Delay;
@@ -391,7 +391,7 @@ public class Token : MonoBehaviour {
 		PathologicalGames.PoolManager.Pools["BoardItems"].Spawn("BombExplosion", transform.position, Quaternion.identity);
 
 		//EFEITO NO PROPRIO TOKEN
-		Anexasdoem.ScaleUpDownAndKillToken(Movspeed);
+		AnexadoEm.ScaleUpDownAndKillToken(Movspeed);
 
 		//SOM
 		switch (Info.TipoToken)
@@ -465,7 +465,7 @@ public class Token : MonoBehaviour {
 	public IEnumerator KillToken(float _Delay, float Speed = 1)
 	{
 		yield return new WaitForSeconds(_Delay);
-		if (!Anexasdoem.QuebraSeTiverAlgo() && Mata(1, true))
+		if (!AnexadoEm.QuebraSeTiverAlgo() && Mata(1, true))
 			transform.DOScale(new Vector3(0, 0, 1), 0.5f * Speed);
 		Blocked = false;
 	}
@@ -532,23 +532,23 @@ public class Token : MonoBehaviour {
 
 
 		TokenSpritePowerUpAnimation.enabled = false;
-		// Despawn clears Anexasdoem before handing the piece to the pool, so the setter has
-		// already moved the cell into _lastanexasdoem; Anexasdoem is only the fallback when no
+		// Despawn clears AnexadoEm before handing the piece to the pool, so the setter has
+		// already moved the cell into _lastanexadoem; AnexadoEm is only the fallback when no
 		// last cell was recorded.
-		var TempAnexasdoEm = _lastanexasdoem;
-		if (!TempAnexasdoEm)
-			TempAnexasdoEm = Anexasdoem;
+		var TempAnexadoEm = _lastanexadoem;
+		if (!TempAnexadoEm)
+			TempAnexadoEm = AnexadoEm;
 		if (SpawnAoMorrer == "PowerUp_Dynamite")
-			Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.PowerUp_Dynamite);
+			Board.board.Tabs[TempAnexadoEm.Coluna, TempAnexadoEm.Linha].SpawnToken(true, TipoToken.PowerUp_Dynamite);
 		else if (SpawnAoMorrer == "PowerUp_TNTBarrel")
-			Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.PowerUp_TNTBarrel);
+			Board.board.Tabs[TempAnexadoEm.Coluna, TempAnexadoEm.Linha].SpawnToken(true, TipoToken.PowerUp_TNTBarrel);
 		else if (SpawnAoMorrer == "PowerUp_Bomb")
-			Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.PowerUp_Bomb);
+			Board.board.Tabs[TempAnexadoEm.Coluna, TempAnexadoEm.Linha].SpawnToken(true, TipoToken.PowerUp_Bomb);
 		else if (SpawnAoMorrer == "Imp")
-			Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.Imp);
+			Board.board.Tabs[TempAnexadoEm.Coluna, TempAnexadoEm.Linha].SpawnToken(true, TipoToken.Imp);
 		else if (SpawnAoMorrer != "")
 		{
-			var NovoToken = Board.board.Tabs[TempAnexasdoEm.Coluna, TempAnexasdoEm.Linha].SpawnToken(true, TipoToken.Token);
+			var NovoToken = Board.board.Tabs[TempAnexadoEm.Coluna, TempAnexadoEm.Linha].SpawnToken(true, TipoToken.Token);
 			NovoToken.tokenSprite.sprite = Board.board.getTokenSprite(SpawnAoMorrer);
 			NovoToken.TrocaTipo(SpawnAoMorrer);
 			NovoToken.transform.localScale = new Vector3(0, 0, 1);
@@ -556,11 +556,11 @@ public class Token : MonoBehaviour {
 		}
 		// Clears the cell's Token only if it still points at this piece; otherwise only the field
 		// is dropped so another piece's claim on the cell survives.
-		if (Anexasdoem)
+		if (AnexadoEm)
 		{
-			if (Anexasdoem.Token == this)
-				Anexasdoem = null;
-			else _anexasdoem = null;
+			if (AnexadoEm.Token == this)
+				AnexadoEm = null;
+			else _anexadoem = null;
 		}
 		CombinandoCom.Clear();
 		CombinandoComColuna.Clear();
@@ -703,7 +703,7 @@ public class Token : MonoBehaviour {
 					TokenDisponivel.Add(T);
 			}
 			else if (T && T.Info.TipoToken == TipoToken.Token)
-				if(T.PresoPattern != TabObstacle.None || T.Anexasdoem.GoldTile > 0)
+				if(T.PresoPattern != TabObstacle.None || T.AnexadoEm.GoldTile > 0)
 					TokenPresoDisponivel.Add(T);
 		if (TokenDisponivel.Count > 0)
 			return TokenDisponivel[Random.Range(0, TokenDisponivel.Count)];
@@ -800,12 +800,12 @@ public class Token : MonoBehaviour {
 		trocaCom.FazendoSwapCom = this;
 		// Both are cleared before reassigning. Assigning Temp straight away would make trocaCom's
 		// setter later clear Temp.Token, which by then already points at this piece.
-		var Temp = trocaCom.Anexasdoem;
-		var Temp2 = Anexasdoem;
-		trocaCom.Anexasdoem = null;
-		this.Anexasdoem = null;
-		this.Anexasdoem = Temp;
-		trocaCom.Anexasdoem = Temp2;
+		var Temp = trocaCom.AnexadoEm;
+		var Temp2 = AnexadoEm;
+		trocaCom.AnexadoEm = null;
+		this.AnexadoEm = null;
+		this.AnexadoEm = Temp;
+		trocaCom.AnexadoEm = Temp2;
 		// Only this piece's tween ends in AcabouSwap; the partner's tween only toggles its
 		// AnimandoTween flag.
 		if (!Voltando)
@@ -893,12 +893,12 @@ public class Token : MonoBehaviour {
 	/// </summary>
 	private bool EstaDoLadinho(Token tokenSelecionado)
 	{
-		if (tokenSelecionado == null || !tokenSelecionado.Anexasdoem)
+		if (tokenSelecionado == null || !tokenSelecionado.AnexadoEm)
 			return false;
-		if ((tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha - 1)
-			|| (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna - 1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha)
-			|| (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha + 1)
-			|| (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna + 1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha))
+		if ((tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha - 1)
+			|| (tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna - 1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha)
+			|| (tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha + 1)
+			|| (tokenSelecionado.AnexadoEm.Coluna == AnexadoEm.Coluna + 1 && tokenSelecionado.AnexadoEm.Linha == AnexadoEm.Linha))
 			return true;
 		return false;
 	}
@@ -920,7 +920,7 @@ public class Token : MonoBehaviour {
 	{
 		bool __foco = EmMovimento == 0
 			&& !Morrendo
-			&& Anexasdoem != null
+			&& AnexadoEm != null
 			&& !Blocked && !Aparecendo
 			&& !AnimandoTween
 			&& !Info.NaoPodeSelecionar;
@@ -942,7 +942,7 @@ public class Token : MonoBehaviour {
 	public void FixedUpdate()
 	{
 		Combinando = false;
-		if (!Anexasdoem)
+		if (!AnexadoEm)
 		{
 			DesanexadoTickCount += Time.deltaTime;
 			if (DesanexadoTickCount > 3f)
@@ -959,7 +959,7 @@ public class Token : MonoBehaviour {
 		{
 			LabelDebug.gameObject.SetActive(TokenFixo);
 			GetComponent<Collider2D>().enabled = false;
-			if (Anexasdoem != null && Anexasdoem.Token != this)
+			if (AnexadoEm != null && AnexadoEm.Token != this)
 			{
 				if (PoolManager.Pools["BoardItems"].IsSpawned(transform))
 					PoolManager.Pools["BoardItems"].Despawn(transform);
@@ -1041,7 +1041,7 @@ public class Token : MonoBehaviour {
 		}
 
 		// The selection effect stays on while this piece is one of the board's two touched tokens.
-		_TokenSelecionadoEffect.Active = Anexasdoem != null && (Board.board.TokenTouch1 == this || Board.board.TokenTouch2 == this);
+		_TokenSelecionadoEffect.Active = AnexadoEm != null && (Board.board.TokenTouch1 == this || Board.board.TokenTouch2 == this);
         // Applies the negative of the board's Euler angles, with Rotation added to z, to the piece
         // so it counter-rotates against the board.
         _transform.localEulerAngles = -new Vector3(Board.board.cachedTrasnform.localEulerAngles.x, Board.board.cachedTrasnform.localEulerAngles.y, Board.board.cachedTrasnform.localEulerAngles.z + Rotation);
@@ -1058,14 +1058,14 @@ public class Token : MonoBehaviour {
 	private void VerificaCoisasChegaramNoFinalDaTela()
 	{
 		//Key
-		if (Info.isKey() && ChegouNoFinalDaTela() && EmMovimento == 0 && !FazendoSwapCom && Anexasdoem.PortalIN <= 0)
+		if (Info.isKey() && ChegouNoFinalDaTela() && EmMovimento == 0 && !FazendoSwapCom && AnexadoEm.PortalIN <= 0)
 		{
 			Desanexa();
 			MasterAudio.PlaySound("levelitem_found");
 			var KeyFound = PoolManager.Pools["BoardItems"].Spawn("KeyFound", transform.position, Quaternion.identity);
 			KeyFound.GetComponent<SpriteRenderer>().sprite = Board.board.getTokenSprite("key");
 			KeyFound.GetComponent<SpriteRenderer>().color = Color.white;
-			// ChegouNoFinalDaTela already returns false when there is no cell, so Anexasdoem is
+			// ChegouNoFinalDaTela already returns false when there is no cell, so AnexadoEm is
 			// attached whenever this runs.
 			var Destino = Info.TipoToken == TipoToken.Key1 ? Board.board.Lock1 : (Info.TipoToken == TipoToken.Key2 ? Board.board.Lock2 : (Info.TipoToken == TipoToken.Key3 ? Board.board.Lock3 : Board.board.Lock4));
 			KeyFound.transform.DOScale(Vector3.one * 1.2f, 1).SetEase(Ease.InOutBack);
@@ -1081,7 +1081,7 @@ public class Token : MonoBehaviour {
 				KeyFound.GetComponent<SpriteRenderer>().DOFade(0f, 0.5f);
 				Destino.LockMask.DOFade(0f, 0.5f).SetDelay(0.5f).OnComplete(()=>
 				{
-					Destino.Anexasdoem.UnlockLock();
+					Destino.AnexadoEm.UnlockLock();
 				});
 			});
 			Despawn();
@@ -1089,7 +1089,7 @@ public class Token : MonoBehaviour {
 		}
 
 		//LevelItem
-		if (Info.TipoToken == TipoToken.LevelItem && ChegouNoFinalDaTela() && EmMovimento == 0 && !FazendoSwapCom && Anexasdoem && Anexasdoem.PortalIN <= 0)
+		if (Info.TipoToken == TipoToken.LevelItem && ChegouNoFinalDaTela() && EmMovimento == 0 && !FazendoSwapCom && AnexadoEm && AnexadoEm.PortalIN <= 0)
 			LevelItemChegouNoFinalDaTela();
 	}
 
@@ -1108,7 +1108,7 @@ public class Token : MonoBehaviour {
 			LevelObjective objetive = LevelObjectives.instance.Objectives[i];
 			if (objetive.ObjectiveType == ObjectiveType.LevelItem && objetive.ObjectiveItem.Item == ItemSprite.sprite.name)
 			{
-				// While this stays negative, the resets to 0 in the Anexasdoem setter and in
+				// While this stays negative, the resets to 0 in the AnexadoEm setter and in
 				// Update do not apply, because both only act on positive values.
 				Board.board.LastMovementTickCount = -5f;
 				MasterAudio.PlaySound("levelitem_found");
@@ -1186,15 +1186,15 @@ public class Token : MonoBehaviour {
     /// </summary>
     private bool ChegouNoFinalDaTela()
 	{
-		if (!Anexasdoem)
+		if (!AnexadoEm)
 			return false;
 			
 		bool __FinalDaTela = true;
-		for (int i = Anexasdoem.Linha + 1; i <= Board.board.Info.TotalLinhas - 1; i++)
+		for (int i = AnexadoEm.Linha + 1; i <= Board.board.Info.TotalLinhas - 1; i++)
 		{
-			if (!Board.board.Tabs[Anexasdoem.Coluna, i].IsInvisibleOrLocked())
+			if (!Board.board.Tabs[AnexadoEm.Coluna, i].IsInvisibleOrLocked())
 			{
-				if (!Board.board.Tabs[Anexasdoem.Coluna, i].Token || Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken < TipoToken.Lock1 || Board.board.Tabs[Anexasdoem.Coluna, i].Token.Info.TipoToken > TipoToken.Lock4)
+				if (!Board.board.Tabs[AnexadoEm.Coluna, i].Token || Board.board.Tabs[AnexadoEm.Coluna, i].Token.Info.TipoToken < TipoToken.Lock1 || Board.board.Tabs[AnexadoEm.Coluna, i].Token.Info.TipoToken > TipoToken.Lock4)
 					__FinalDaTela = false;
 			}
 
@@ -1241,12 +1241,12 @@ public class Token : MonoBehaviour {
 	{
         JaChecouLaterais = false;
 
-		if (Anexasdoem != null)
+		if (AnexadoEm != null)
 		{
 			// The piece copies the cell sprite's alpha times Alpha to all its renderers. A
 			// hovered, focusable piece grows by 0.5 per second up to 1.1, and otherwise shrinks
 			// back to 1 unless a bounce is playing.
-			tokenSprite.color = new Color(tokenSprite.color.r, tokenSprite.color.g, tokenSprite.color.b, Anexasdoem.TabSprite.color.a * Alpha);
+			tokenSprite.color = new Color(tokenSprite.color.r, tokenSprite.color.g, tokenSprite.color.b, AnexadoEm.TabSprite.color.a * Alpha);
 			Obstacle.color = tokenSprite.color;
 			ItemSprite.color = tokenSprite.color;
 			StoneLava.color = tokenSprite.color;
@@ -1314,19 +1314,19 @@ public class Token : MonoBehaviour {
 		// transform. Downward moves go at QuedaSpeed and snap exactly onto the cell with a sound.
 		// A piece below its cell rises at 300 units per second and is capped 30 units above the
 		// cell, then comes back down through the falling branch on later frames.
-		if (_anexasdoem != null && !Blocked && !FazendoShuffleCom && !AnimandoTween && !FazendoSwapCom)
+		if (_anexadoem != null && !Blocked && !FazendoShuffleCom && !AnimandoTween && !FazendoSwapCom)
 		{
-			if (_transform.position.y != Anexasdoem.CachedTransform.position.y || _transform.position.x != Anexasdoem.CachedTransform.position.x)
+			if (_transform.position.y != AnexadoEm.CachedTransform.position.y || _transform.position.x != AnexadoEm.CachedTransform.position.x)
 			{
-				if (_transform.position.y != Anexasdoem.CachedTransform.position.y)
+				if (_transform.position.y != AnexadoEm.CachedTransform.position.y)
 				{
-					if (_transform.position.y > Anexasdoem.CachedTransform.position.y)
+					if (_transform.position.y > AnexadoEm.CachedTransform.position.y)
 					{
 						_transform.Translate(0, -Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0);
 						Board.board.ParadoTickCount = 0;
-						if (_transform.position.y < Anexasdoem.CachedTransform.position.y)
+						if (_transform.position.y < AnexadoEm.CachedTransform.position.y)
 						{
-							_transform.position = new Vector3(_transform.position.x, Anexasdoem.CachedTransform.position.y, _transform.position.z);
+							_transform.position = new Vector3(_transform.position.x, AnexadoEm.CachedTransform.position.y, _transform.position.z);
 							if (Caindo)
 								NeedCheckPrecisaQuicar = 4;
 							Caindo = false;
@@ -1342,9 +1342,9 @@ public class Token : MonoBehaviour {
 					{
 						_transform.Translate(0, Time.deltaTime * 300, 0);
 						Board.board.ParadoTickCount = 0;
-						if (_transform.position.y > Anexasdoem.CachedTransform.position.y + 30f)
+						if (_transform.position.y > AnexadoEm.CachedTransform.position.y + 30f)
 						{
-							_transform.position = new Vector3(_transform.position.x, Anexasdoem.CachedTransform.position.y + 30, _transform.position.z);
+							_transform.position = new Vector3(_transform.position.x, AnexadoEm.CachedTransform.position.y + 30, _transform.position.z);
 						}
 					}
 					if (!Blocked && !Combinando)
@@ -1354,24 +1354,24 @@ public class Token : MonoBehaviour {
 			}
 			// Horizontal moves use QuedaSpeed in both directions and snap onto the cell's x, which
 			// lets NaPosicaoAnexado compare positions exactly.
-			if (_transform.position.x != Anexasdoem.CachedTransform.position.x)
+			if (_transform.position.x != AnexadoEm.CachedTransform.position.x)
 			{
-				if (_transform.position.x < Anexasdoem.CachedTransform.position.x)
+				if (_transform.position.x < AnexadoEm.CachedTransform.position.x)
 				{
 					_transform.Translate(Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
 					Board.board.ParadoTickCount = 0;
-					if (_transform.position.x > Anexasdoem.CachedTransform.position.x)
+					if (_transform.position.x > AnexadoEm.CachedTransform.position.x)
 					{
-						_transform.position = new Vector3(Anexasdoem.CachedTransform.position.x, _transform.position.y, _transform.position.z);
+						_transform.position = new Vector3(AnexadoEm.CachedTransform.position.x, _transform.position.y, _transform.position.z);
 					}
 				}
 				else
 				{
 					_transform.Translate(-Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
 					Board.board.ParadoTickCount = 0;
-					if (_transform.position.x < Anexasdoem.CachedTransform.position.x)
+					if (_transform.position.x < AnexadoEm.CachedTransform.position.x)
 					{
-						_transform.position = new Vector3(Anexasdoem.CachedTransform.position.x, _transform.position.y, _transform.position.z);
+						_transform.position = new Vector3(AnexadoEm.CachedTransform.position.x, _transform.position.y, _transform.position.z);
 					}
 				}
 				EmMovimento = 1;
@@ -1394,10 +1394,10 @@ public class Token : MonoBehaviour {
 	{
 		SetBlocked("BeforeDespawn");
 		Board.board.HintTickCount = 0f;
-        if (Info.TipoToken == TipoToken.Token && Anexasdoem)
+        if (Info.TipoToken == TipoToken.Token && AnexadoEm)
 		{
-			if (Anexasdoem.GoldTile > 0 || Anexasdoem.Grass)
-				Anexasdoem.KillSpecialTokenIfPossible();
+			if (AnexadoEm.GoldTile > 0 || AnexadoEm.Grass)
+				AnexadoEm.KillSpecialTokenIfPossible();
 			CheckObjectiveParticle();
 			JaQuebrouCoisasEmbaixo = true;
 		}
@@ -1429,8 +1429,8 @@ public class Token : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Goes through the pool only for instances it spawned, clearing Anexasdoem first so
-	/// OnDespawned finds the cell in _lastanexasdoem. In editor mode a big rock also removes its
+	/// Goes through the pool only for instances it spawned, clearing AnexadoEm first so
+	/// OnDespawned finds the cell in _lastanexadoem. In editor mode a big rock also removes its
 	/// eight surrounding pieces.
 	/// </summary>
 	public void Despawn()
@@ -1439,7 +1439,7 @@ public class Token : MonoBehaviour {
 			RemoveBigRock();
 		if (PoolManager.Pools["BoardItems"].IsSpawned(transform))
 		{
-			Anexasdoem = null;
+			AnexadoEm = null;
 			PoolManager.Pools["BoardItems"].Despawn(transform);
 		}
 	}
@@ -1451,24 +1451,24 @@ public class Token : MonoBehaviour {
 	public void RemoveBigRock()
 	{
 		PresoPattern = TabObstacle.None;
-		if (Anexasdoem)
+		if (AnexadoEm)
 		{
-			if (Anexasdoem && Anexasdoem.TopLeft && Anexasdoem.TopLeft.Token)
-				Anexasdoem.TopLeft.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.Top && Anexasdoem.Top.Token)
-				Anexasdoem.Top.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.TopRight && Anexasdoem.TopRight.Token)
-				Anexasdoem.TopRight.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.Left && Anexasdoem.Left.Token)
-				Anexasdoem.Left.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.Right && Anexasdoem.Right.Token)
-				Anexasdoem.Right.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.DownLeft && Anexasdoem.DownLeft.Token)
-				Anexasdoem.DownLeft.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.Down && Anexasdoem.Down.Token)
-				Anexasdoem.Down.Token.Despawn();
-			if (Anexasdoem && Anexasdoem.DownRight && Anexasdoem.DownRight.Token)
-				Anexasdoem.DownRight.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.TopLeft && AnexadoEm.TopLeft.Token)
+				AnexadoEm.TopLeft.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.Top && AnexadoEm.Top.Token)
+				AnexadoEm.Top.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.TopRight && AnexadoEm.TopRight.Token)
+				AnexadoEm.TopRight.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.Left && AnexadoEm.Left.Token)
+				AnexadoEm.Left.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.Right && AnexadoEm.Right.Token)
+				AnexadoEm.Right.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.DownLeft && AnexadoEm.DownLeft.Token)
+				AnexadoEm.DownLeft.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.Down && AnexadoEm.Down.Token)
+				AnexadoEm.Down.Token.Despawn();
+			if (AnexadoEm && AnexadoEm.DownRight && AnexadoEm.DownRight.Token)
+				AnexadoEm.DownRight.Token.Despawn();
 		}
 	}
 	#endregion
@@ -1522,8 +1522,8 @@ public class Token : MonoBehaviour {
 			break;
 		}
 		gameObject.transform.localScale = Vector3.one;
-		Anexasdoem = _startat;
-		transform.position = new Vector3(Anexasdoem.transform.position.x, Anexasdoem.transform.position.y, Anexasdoem.transform.position.z - 10);
+		AnexadoEm = _startat;
+		transform.position = new Vector3(AnexadoEm.transform.position.x, AnexadoEm.transform.position.y, AnexadoEm.transform.position.z - 10);
         TrocaTipo(Info.TokenSprite);
         Alpha = 0;
         gameObject.transform.parent = Board.board.transform;
@@ -1604,13 +1604,13 @@ public class Token : MonoBehaviour {
 	
 	/// <summary>
 	/// Needs an attached cell. Clearing the cell's Token directly and then the field leaves the old
-	/// cell in _lastanexasdoem for OnDespawned.
+	/// cell in _lastanexadoem for OnDespawned.
 	/// </summary>
 	public void Desanexa()
 	{
 		LevelItemParticle.Stop();
-		Anexasdoem.Token = null;
-		Anexasdoem = null;
+		AnexadoEm.Token = null;
+		AnexadoEm = null;
 	}
 
 	//Faz combinaçao dos tokens, models aparecendo, etc e score efect
@@ -1681,7 +1681,7 @@ public class Token : MonoBehaviour {
 				for (int j = 0; j < tokensAMatar.Count; j++)
 				{
 					Token __token = tokensAMatar[j];
-					if (__token.Anexasdoem.Linha != tokenBase.Anexasdoem.Linha && __token.Anexasdoem.Coluna != tokenBase.Anexasdoem.Coluna)
+					if (__token.AnexadoEm.Linha != tokenBase.AnexadoEm.Linha && __token.AnexadoEm.Coluna != tokenBase.AnexadoEm.Coluna)
 						break;
 				}
 			}
@@ -1703,7 +1703,7 @@ public class Token : MonoBehaviour {
 			MasterAudio.PlaySound("sfx_generate_powerup");
 			// Example: a five-piece merge shows 30 + 30 × 2 = 90 points at the merge cell,
 			// multiplied by the current bonus.
-			ScoreEffect.Spawn((30 + 30 * (tokensAMatar.Count - 3)), TokenPowerUp.Anexasdoem.transform.position, Board.board.Statistics.BonusMultiplier, true);
+			ScoreEffect.Spawn((30 + 30 * (tokensAMatar.Count - 3)), TokenPowerUp.AnexadoEm.transform.position, Board.board.Statistics.BonusMultiplier, true);
 			Board.board.Statistics.AddBonusMultiplier();
 		}
 		//Caso nao faz nada e so da despawn no token 
@@ -1715,7 +1715,7 @@ public class Token : MonoBehaviour {
 				MasterAudio.PlaySound("sfx_token_match" + Board.board.Statistics.BonusMultiplier);
 			else
 				MasterAudio.PlaySound("sfx_token_match8", 1f, 1f + (Board.board.Statistics.BonusMultiplier - 4) * 0.025f);
-			ScoreEffect.Spawn((30 + 30 * (tokensAMatar.Count - 3)), TokenJaParado.Anexasdoem.transform.position, Board.board.Statistics.BonusMultiplier, true);
+			ScoreEffect.Spawn((30 + 30 * (tokensAMatar.Count - 3)), TokenJaParado.AnexadoEm.transform.position, Board.board.Statistics.BonusMultiplier, true);
 			Board.board.Statistics.AddBonusMultiplier();
 
 			foreach (Token T in tokensAMatar)
@@ -1734,12 +1734,12 @@ public class Token : MonoBehaviour {
 		// to break whatever it holds, passing this piece's BlockedID.
 		JaChecouLaterais = true;
 
-		if (Anexasdoem)
+		if (AnexadoEm)
 		{
-			if (Anexasdoem.Left) Anexasdoem.Left.QuebraSeTiverAlgo(this.BlockedID);
-			if (Anexasdoem.Right) Anexasdoem.Right.QuebraSeTiverAlgo(this.BlockedID);
-			if (Anexasdoem.Top) Anexasdoem.Top.QuebraSeTiverAlgo(this.BlockedID);
-			if (Anexasdoem.Down) Anexasdoem.Down.QuebraSeTiverAlgo(this.BlockedID);
+			if (AnexadoEm.Left) AnexadoEm.Left.QuebraSeTiverAlgo(this.BlockedID);
+			if (AnexadoEm.Right) AnexadoEm.Right.QuebraSeTiverAlgo(this.BlockedID);
+			if (AnexadoEm.Top) AnexadoEm.Top.QuebraSeTiverAlgo(this.BlockedID);
+			if (AnexadoEm.Down) AnexadoEm.Down.QuebraSeTiverAlgo(this.BlockedID);
 		}
 	}
 
@@ -1792,7 +1792,7 @@ public class Token : MonoBehaviour {
 		DOTween.ToAlpha(() => (tokenSprite.color), x => tokenSprite.color = x, 0f, 0.4f);
 		QuebraAnexadoLaterais();
 		transform.DOScale(new Vector3(0, 0, 1), 0.4f).SetEase(Ease.InBack).OnComplete(() => Mata(1f, false));
-		PoolManager.Pools["BoardItems"].Spawn("TokenMatchEffect", Anexasdoem.transform.position, Quaternion.identity).GetComponent<Renderer>().sortingOrder = 100;
+		PoolManager.Pools["BoardItems"].Spawn("TokenMatchEffect", AnexadoEm.transform.position, Quaternion.identity).GetComponent<Renderer>().sortingOrder = 100;
 	}
 
 	//Checa se tem preso e solta comandos pra desmenbrar o preso
@@ -1802,7 +1802,7 @@ public class Token : MonoBehaviour {
 		// chain pulses for 0.6 s and only then breaks and frees the piece. Ice takes two hits: the
 		// first turns ice_01 into ice_02, the second frees the piece, so a fully iced piece dies
 		// on its third hit.
-		if (!Anexasdoem)
+		if (!AnexadoEm)
 			return false;
 		if (PresoPattern != TabObstacle.None)
 		{
@@ -1855,7 +1855,7 @@ public class Token : MonoBehaviour {
 			Blocked = false;
 			return false;
 		}
-		if (Anexasdoem && Anexasdoem.QuebraSeTiverAlgo())
+		if (AnexadoEm && AnexadoEm.QuebraSeTiverAlgo())
 			return false;
 
 		// Plain tokens show a 30-point popup the first time they are killed with sound enabled.
@@ -1924,9 +1924,9 @@ public class Token : MonoBehaviour {
 	public void MovePara(int coluna, int linha)
 	{
 		// Places the piece on the cell at once, with no slide.
-		Anexasdoem = Board.board.Tabs[coluna, linha];
+		AnexadoEm = Board.board.Tabs[coluna, linha];
 		Board.board.Tabs[coluna, linha].Token = this;
-		transform.position = new Vector3(Anexasdoem.transform.position.x, Anexasdoem.transform.position.y, Anexasdoem.transform.position.z);
+		transform.position = new Vector3(AnexadoEm.transform.position.x, AnexadoEm.transform.position.y, AnexadoEm.transform.position.z);
 	}
 	/// <summary>
 	/// Attaches to the cell but leaves the position alone, so Update slides the piece there; Caindo
@@ -1934,7 +1934,7 @@ public class Token : MonoBehaviour {
 	/// </summary>
 	public void Derruba(int Col, int Row)
 	{
-		Anexasdoem = Board.board.Tabs[Col, Row];
+		AnexadoEm = Board.board.Tabs[Col, Row];
 		Board.board.Tabs[Col, Row].Token = this;
 		NeedCheckPrecisaQuicar = 0;
 		Board.board.CheckNoMoreMoves = 0f;
@@ -1949,7 +1949,7 @@ public class Token : MonoBehaviour {
 		// and follows a Catmull-Rom path through four random points at z −500 to the other's
 		// position over 2 s. Only this piece's path calls EndShuffle; with token2 equal to this,
 		// the second set of tweens is skipped.
-		if (!Anexasdoem || !token2.Anexasdoem)
+		if (!AnexadoEm || !token2.AnexadoEm)
 			return;
                         
 		tokenSprite.sortingOrder = 1000;
@@ -1959,7 +1959,7 @@ public class Token : MonoBehaviour {
                         
 		FazendoShuffleCom = token2;
 		token2.FazendoShuffleCom = this; 
-		float delay = 1 + Anexasdoem.Coluna/25;
+		float delay = 1 + AnexadoEm.Coluna/25;
 		transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(delay);
 		if (token2 != this)
 			token2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(delay);
@@ -1982,24 +1982,24 @@ public class Token : MonoBehaviour {
 		FazendoShuffleCom = null;
 	}
 
-	//Comando para trocar a posicao Anexasdoem e caso para no outro
+	//Comando para trocar a posicao AnexadoEm e caso para no outro
 	public void TrocaPosicaoCom(Token _token)
 	{
 		// Detaches both pieces first. Each then takes the other's old cell if that cell is empty,
 		// and is exterminated if something else has claimed it meanwhile.
-		var _Anexasdoem = Anexasdoem;
-		var _Tokenanexasdoem = _token.Anexasdoem;
+		var _AnexadoEm = AnexadoEm;
+		var _Tokenanexadoem = _token.AnexadoEm;
                         
 		Desanexa();
 		FazendoShuffleCom.Desanexa();
 
-		if (_Tokenanexasdoem.Token == null)
-			this.Anexasdoem = _Tokenanexasdoem; 
+		if (_Tokenanexadoem.Token == null)
+			this.AnexadoEm = _Tokenanexadoem; 
 		else
 			Extermina(); 
 
-		if (_Anexasdoem.Token == null)
-			_token.Anexasdoem = _Anexasdoem;
+		if (_AnexadoEm.Token == null)
+			_token.AnexadoEm = _AnexadoEm;
 		else
 			_token.Extermina();
 	}
@@ -2032,7 +2032,7 @@ public class Token : MonoBehaviour {
 	{
 		// Exact float equality works because Update snaps the position onto the cell's coordinates
 		// when a slide ends.
-		return _transform.position.x == Anexasdoem.CachedTransform.position.x && _transform.position.y == Anexasdoem.CachedTransform.position.y;
+		return _transform.position.x == AnexadoEm.CachedTransform.position.x && _transform.position.y == AnexadoEm.CachedTransform.position.y;
 	}
 
 
@@ -2046,22 +2046,22 @@ public class Token : MonoBehaviour {
 		CombinandoCom.Clear();
 		CombinandoComColuna.Clear();
 		CombinandoComLinha.Clear();
-		if (!Anexasdoem)
+		if (!AnexadoEm)
 			return;
 		BoardTab _Checking;
 		//Checa em Linha, olhar nas coluna ao redor
-		for (int i = Anexasdoem.Coluna - 1; i > 0; i--)
+		for (int i = AnexadoEm.Coluna - 1; i > 0; i--)
 		{
-			_Checking = Board.board.Tabs[i, Anexasdoem.Linha];
+			_Checking = Board.board.Tabs[i, AnexadoEm.Linha];
 			if (!_Checking.TemAlgo() || !_Checking.Token.PodeCombinar()
 				|| _Checking.Token.TokenID != TokenID)
 				break;
 			CombinandoComColuna.Add(_Checking.Token);
 			if (_Checking.Token.Aparecendo) _Checking.Token.Aparecendo = false;
 		}
-		for (int i = Anexasdoem.Coluna + 1; i < Board.board.Info.TotalColunas - 1; i++)
+		for (int i = AnexadoEm.Coluna + 1; i < Board.board.Info.TotalColunas - 1; i++)
 		{
-			_Checking = Board.board.Tabs[i, Anexasdoem.Linha];
+			_Checking = Board.board.Tabs[i, AnexadoEm.Linha];
 			if (!_Checking.TemAlgo() || !_Checking.Token.PodeCombinar() || _Checking.Token.TokenID != TokenID)
 				break;
 			CombinandoComColuna.Add(_Checking.Token);
@@ -2074,17 +2074,17 @@ public class Token : MonoBehaviour {
 		if (CombinandoComColuna.Count < 2)
 			CombinandoComColuna.Clear();
 		//Checa em Coluna, olhanda nas linha ao redor
-		for (int j = Anexasdoem.Linha - 1; j > 0; j--)
+		for (int j = AnexadoEm.Linha - 1; j > 0; j--)
 		{
-			_Checking = Board.board.Tabs[Anexasdoem.Coluna, j];
+			_Checking = Board.board.Tabs[AnexadoEm.Coluna, j];
 			if (!_Checking.TemAlgo() || !_Checking.Token.PodeCombinar() || _Checking.Token.TokenID != TokenID)
 				break;
 			CombinandoComLinha.Add(_Checking.Token);
 			if (_Checking.Token.Aparecendo) _Checking.Token.Aparecendo = false;
 		}
-		for (int j = Anexasdoem.Linha + 1; j < Board.board.Info.TotalLinhas - 1; j++)
+		for (int j = AnexadoEm.Linha + 1; j < Board.board.Info.TotalLinhas - 1; j++)
 		{
-			_Checking = Board.board.Tabs[Anexasdoem.Coluna, j];
+			_Checking = Board.board.Tabs[AnexadoEm.Coluna, j];
 			if (!_Checking.TemAlgo() || !_Checking.Token.PodeCombinar() || _Checking.Token.TokenID != TokenID)
 				break;
 			CombinandoComLinha.Add(_Checking.Token);
@@ -2119,15 +2119,15 @@ public class Token : MonoBehaviour {
 			return false;
 		if (DOTween.IsTweening(transform))
             return false;
-        if (Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna, Anexasdoem.Linha - 1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna, Anexasdoem.Linha + 1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna - 1, Anexasdoem.Linha)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna + 1, Anexasdoem.Linha)
+        if (Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna, AnexadoEm.Linha - 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna, AnexadoEm.Linha + 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna - 1, AnexadoEm.Linha)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna + 1, AnexadoEm.Linha)
 
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna - 1, Anexasdoem.Linha - 1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1)
-			|| Board.board.BoardTokenInColunaLinhaGrowImp(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna - 1, AnexadoEm.Linha - 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna - 1, AnexadoEm.Linha + 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna + 1, AnexadoEm.Linha - 1)
+			|| Board.board.BoardTokenInColunaLinhaGrowImp(AnexadoEm.Coluna + 1, AnexadoEm.Linha + 1)
 		)
 			return true;
 		return false;
@@ -2138,7 +2138,7 @@ public class Token : MonoBehaviour {
 	{
 		// Only a focusable plain token on a visible, unlocked cell turns into an Imp, by
 		// despawning with SpawnAoMorrer set so OnDespawned spawns the Imp in its place.
-		if (Anexasdoem.IsInvisibleOrLocked())
+		if (AnexadoEm.IsInvisibleOrLocked())
 			return false;
 		if (this == null)
 			return false;
@@ -2162,8 +2162,8 @@ public class Token : MonoBehaviour {
 	{
 		// Stops the cell from checking for breaks for at least 0.6 s, the length of the two 0.3 s
 		// scale tweens below.
-		if (Anexasdoem.NaoPodeChecarQuebraAgora < 0.6f)
-			Anexasdoem.NaoPodeChecarQuebraAgora = 0.6f;
+		if (AnexadoEm.NaoPodeChecarQuebraAgora < 0.6f)
+			AnexadoEm.NaoPodeChecarQuebraAgora = 0.6f;
 
 		tokenSprite.transform.DOScale(Vector3.one*1.2f, 0.3f).SetEase(Ease.OutBounce).OnComplete(() =>
 		{
@@ -2221,14 +2221,14 @@ public class Token : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stores the given cell in _lastanexasdoem and keeps anything from falling into it for 1 s
+	/// Stores the given cell in _lastanexadoem and keeps anything from falling into it for 1 s
 	/// plus Delay. After a 0.3 s sprite fade the piece is marked dying and unblocked, and that cell
 	/// then clears its special tile and breaks its contents.
 	/// </summary>
 	public void ScaleUpAndDownAndThenDie(float Delay, BoardTab AnexadoEm)
 	{
-		_lastanexasdoem = AnexadoEm;
-		_lastanexasdoem.FallBlockedTickCount = 1f + Delay;
+		_lastanexadoem = AnexadoEm;
+		_lastanexadoem.FallBlockedTickCount = 1f + Delay;
 		DOTweenModuleSprite.DOFade(tokenSprite, 0f, 0.3f).OnComplete(()=>
 		{
 			Morrendo = true;

@@ -157,7 +157,7 @@ public class EditorTests : EngineTest
 		EditorScene.Click(s.Save.Buttons, "5");
 		Show(s.Load);
 		EditorScene.Click(s.Load.Buttons, "005");
-		Assert.Equal(new[] { "2,2,chest_closed", "4,5,chest_closed" }, s.Board.LevelItemsList.Select(t => $"{t.Anexasdoem.Coluna},{t.Anexasdoem.Linha},{t.ItemSprite.sprite.name}"));
+		Assert.Equal(new[] { "2,2,chest_closed", "4,5,chest_closed" }, s.Board.LevelItemsList.Select(t => $"{t.AnexadoEm.Coluna},{t.AnexadoEm.Linha},{t.ItemSprite.sprite.name}"));
 		Assert.Empty(Host.Errors);
 	}
 

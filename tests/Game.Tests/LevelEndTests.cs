@@ -141,12 +141,12 @@ public class LevelEndTests : EngineTest
 		bar[1].OnPointerDown(ev);
 		Assert.True(DG.Tweening.DOTween.IsTweening(bar[1].Locked.transform));
 		Assert.Equal(1, bar[1].PowerUpSave.Qtde);
-		var before = s.Board.TokenList.Select(t => t.Anexasdoem).ToArray();
+		var before = s.Board.TokenList.Select(t => t.AnexadoEm).ToArray();
 		bar[2].OnPointerDown(ev);
 		s.Settle();
 		Assert.Equal(0, bar[2].PowerUpSave.Qtde);
 		Assert.Equal("+", bar[2].labelQtde.text);
-		Assert.Contains(s.Board.TokenList, t => t.Anexasdoem != before[s.Board.TokenList.IndexOf(t)]);
+		Assert.Contains(s.Board.TokenList, t => t.AnexadoEm != before[s.Board.TokenList.IndexOf(t)]);
 		bar[2].OnPointerDown(ev);
 		s.Settle();
 		Assert.Single(Host.Sounds, "sfx_power_tornado");

@@ -116,7 +116,7 @@ public class LevelTests : EngineTest
 		s.Settle();
 		var powerUp = s.Board.TokenList.Single(t => t.Info.IsOnboardPowerUp());
 		Assert.Equal(kind, powerUp.Info.TipoToken);
-		var at = powerUp.Anexasdoem;
+		var at = powerUp.AnexadoEm;
 		int cells = s.Board.Tabs.Cast<BoardTab>().Count(t => t.Visible && t != at && Math.Abs(t.Coluna - at.Coluna) + Math.Abs(t.Linha - at.Linha) <= reach);
 		int score = s.Board.Statistics.Score;
 		LevelScene.Tap(powerUp);
