@@ -266,12 +266,12 @@ public class Board : MonoBehaviour
 
         // Resources.Load returns null for a missing prefab and Instantiate then throws, so
         // Info.Background must name an existing bk prefab.
-        GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Backgrounds/bk" + Info.Background));
+        GameObject background = Instantiate(Resources.Load<GameObject>("Prefabs/Backgrounds/bk" + Info.Background));
 
         // Parenting to the camera and zeroing localPosition keeps the background centred on that
         // camera.
-        temp.transform.parent = CameraBackground.transform;
-        temp.transform.localPosition = Vector3.zero;
+        background.transform.parent = CameraBackground.transform;
+        background.transform.localPosition = Vector3.zero;
     }
 
     /// <summary>
@@ -736,12 +736,12 @@ public class Board : MonoBehaviour
         // Touch fingers 0 and 1 each keep their own selection, TokenTouch1 and TokenTouch2,
         // through CheckTouch. The mouse path below runs only when there are no touches.
         Input.simulateMouseWithTouches = true;
-        Vector3 a = Vector3.zero;
+        Vector3 offset = Vector3.zero;
         // An active power-up shifts every pick point by its CheckOffSet, so the raycast picks the
         // token at that offset from the pointer rather than the one under it.
         if (LevelPowerUpBar.instance && LevelPowerUpBar.instance.ActivePowerUp != null)
         {
-            a = LevelPowerUpBar.instance.ActivePowerUp.CheckOffSet;
+            offset = LevelPowerUpBar.instance.ActivePowerUp.CheckOffSet;
         }
         if (Input.touchCount > 0)
         {
@@ -758,7 +758,7 @@ public class Board : MonoBehaviour
             // press that selected a different token keeps that selection on release.
             if (Input.GetMouseButtonUp(0))
             {
-                ray = BoardCamera.ScreenPointToRay(Input.mousePosition + a);
+                ray = BoardCamera.ScreenPointToRay(Input.mousePosition + offset);
                 hit = Physics2D.GetRayIntersection(ray);
                 if (hit && (hit.transform.CompareTag("Token")))
                 {
@@ -777,7 +777,7 @@ public class Board : MonoBehaviour
                 // On press, touching a token other than the current selection selects it and sets
                 // AcabouSelectionarToken so the matching release keeps it; pressing the token
                 // already selected does nothing until release.
-                ray = BoardCamera.ScreenPointToRay(Input.mousePosition + a);
+                ray = BoardCamera.ScreenPointToRay(Input.mousePosition + offset);
                 hit = Physics2D.GetRayIntersection(ray);
                 if (hit)
                 {
@@ -793,7 +793,7 @@ public class Board : MonoBehaviour
                             TouchedToken.OnTokenTouch(ref TokenTouch1); //Seleciona ou desseleciona token pela primeira vez.
                         }
                         TokenMouseOver = TouchedToken;
-                        LastMousePosition = Input.mousePosition + a;
+                        LastMousePosition = Input.mousePosition + offset;
                     }
                     else
                     {
@@ -806,9 +806,9 @@ public class Board : MonoBehaviour
                 // While the button is held or idle, a new raycast runs only when the pointer has
                 // moved from LastMousePosition. Entering a different token with the button held
                 // passes the current selection to that token's OnTokenTouchEnter.
-                if (LastMousePosition != (Input.mousePosition + a))
+                if (LastMousePosition != (Input.mousePosition + offset))
                 {
-                    ray = BoardCamera.ScreenPointToRay(Input.mousePosition + a);
+                    ray = BoardCamera.ScreenPointToRay(Input.mousePosition + offset);
                     hit = Physics2D.GetRayIntersection(ray);
                     if (hit)
                     {
@@ -845,18 +845,18 @@ public class Board : MonoBehaviour
     public void CheckTouch(int _Finger, ref Token _TokenTouch)
     {
         // Quando um PowerUp está na mão, existe um OffsetScale para o toque responder mais além do token em si
-        Vector2 a = Vector2.zero;
+        Vector2 offset = Vector2.zero;
         // Unlike CheckFingers, this reads LevelPowerUpBar.instance without a null test, so a
         // power-up bar must exist while touches are processed. Began touches select or deselect
         // through OnTokenTouch, Moved touches over another token call OnTokenTouchEnter with this
         // finger's selection, and the other touch phases are ignored.
         if (LevelPowerUpBar.instance.ActivePowerUp != null)
         {
-            a = LevelPowerUpBar.instance.ActivePowerUp.CheckOffSet;
+            offset = LevelPowerUpBar.instance.ActivePowerUp.CheckOffSet;
         }
         if (Input.GetTouch(_Finger).phase == TouchPhase.Began)
         {
-            ray = BoardCamera.ScreenPointToRay(Input.GetTouch(_Finger).position + a);
+            ray = BoardCamera.ScreenPointToRay(Input.GetTouch(_Finger).position + offset);
             hit = Physics2D.GetRayIntersection(ray);
             if (hit && (hit.transform.CompareTag("Token")))
             {
@@ -867,7 +867,7 @@ public class Board : MonoBehaviour
 
         if (Input.GetTouch(_Finger).phase == TouchPhase.Moved)
         {
-            ray = BoardCamera.ScreenPointToRay(Input.GetTouch(_Finger).position + a);
+            ray = BoardCamera.ScreenPointToRay(Input.GetTouch(_Finger).position + offset);
             hit = Physics2D.GetRayIntersection(ray);
             if (hit && (hit.transform.CompareTag("Token")))
             {
@@ -908,29 +908,29 @@ public class Board : MonoBehaviour
             string conteudoFinalArquivo = "";
             if (File.Exists(caminhoArquivo))
             {
-                StreamReader op = new StreamReader(caminhoArquivo);
-                conteudoFinalArquivo = op.ReadToEnd();
-                op.Close();
+                StreamReader reader = new StreamReader(caminhoArquivo);
+                conteudoFinalArquivo = reader.ReadToEnd();
+                reader.Close();
             }
             else
             {
                 conteudoFinalArquivo = string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}\r\n", "Level", "Time", "Movements", "Movements Left", "Score", "Coins", "Game Mode", "Casual", "Remaining Time");
             }
             conteudoFinalArquivo += Statistics.ToExcel();
-            StreamWriter op2 = new StreamWriter(caminhoArquivo);
-            op2.WriteLine(conteudoFinalArquivo);
-            op2.Close();
+            StreamWriter writer = new StreamWriter(caminhoArquivo);
+            writer.WriteLine(conteudoFinalArquivo);
+            writer.Close();
         }
         // The event name carries the level number, so level 12 sends "LevelCompleted - 12" with
         // game mode, moves used and score as parameters.
-        string leaderboardScoreId = $"LevelCompleted - {Main.main.player.SaveData.Level}";
+        string eventName = $"LevelCompleted - {Main.main.player.SaveData.Level}";
         Dictionary<string, object> analyticsDictionary = new Dictionary<string, object>()
         {
             { "GameMode", Main.main.player.SaveData.GameMode.ToString() },
             { "Movements", Statistics.MovementsOnLevelCompleted },
             { "Score", Statistics.Score }
         };
-        Analytics.CustomEvent(leaderboardScoreId, analyticsDictionary);
+        Analytics.CustomEvent(eventName, analyticsDictionary);
     }
 
     /// <summary>
@@ -1784,15 +1784,15 @@ public class Board : MonoBehaviour
         BoardCamera.enabled = true;
 
         float TotalTime = 0;
-        float Time = 0;
+        float Delay = 0;
         foreach (BoardTab tab in Tabs)
         {
-            Time = Vector2.Distance(new Vector2(tab.Coluna, tab.Linha), new Vector2(1, 7)) / 10;
-            if (TotalTime < Time)
+            Delay = Vector2.Distance(new Vector2(tab.Coluna, tab.Linha), new Vector2(1, 7)) / 10;
+            if (TotalTime < Delay)
             {
-                TotalTime = Time;
+                TotalTime = Delay;
             }
-            tab.FadeIn(Time, 0.3f);
+            tab.FadeIn(Delay, 0.3f);
         }
 
         DOVirtual.DelayedCall(TotalTime, () => { OnComplete.Invoke(); });
@@ -1896,10 +1896,10 @@ public class Board : MonoBehaviour
         }
     }
 
-    public Sprite LevelItemSprite(string token)
+    public Sprite LevelItemSprite(string spriteId)
     {
         // Linear search by name; returns null when no atlas sprite has that name.
-        return Sprites.FirstOrDefault(sprite => sprite.name == token);
+        return Sprites.FirstOrDefault(sprite => sprite.name == spriteId);
     }
 
     public Sprite getTokenSprite(string spriteId)

@@ -141,24 +141,24 @@ public class BoardSaveLoad
 		this.LevelItems = _board.LevelItems;
 		this.BoardTabs = new List<BoardTabSave>();
 		BoardTab[,] tabs = _board.Tabs;
-		int upperBound1 = tabs.GetUpperBound(0);
-		int upperBound2 = tabs.GetUpperBound(1);
-		int lowerBound = tabs.GetLowerBound(0);
-		while (lowerBound <= upperBound1)
+		int lastColumn = tabs.GetUpperBound(0);
+		int lastRow = tabs.GetUpperBound(1);
+		int column = tabs.GetLowerBound(0);
+		while (column <= lastColumn)
 		{
-			int lowerBound2 = tabs.GetLowerBound(1);
+			int row = tabs.GetLowerBound(1);
 
-			while (lowerBound2 <= upperBound2)
+			while (row <= lastRow)
 			{
-				BoardTab item = tabs[lowerBound, lowerBound2];
+				BoardTab item = tabs[column, row];
 				if (item.Visible)
 				{
 					this.BoardTabs.Add(new BoardTabSave(item));
 				}
-				lowerBound2++;
+				row++;
 			}
 
-			lowerBound++;
+			column++;
 		}
 	}
 
@@ -192,7 +192,7 @@ public class BoardSaveLoad
 		}
 
 		Main.main.player.SaveData.Level = _level;
-		byte[] array;
+		byte[] bytes;
 
         if (Main.main.Config.LevelEditor)
         {
@@ -200,20 +200,20 @@ public class BoardSaveLoad
 			{
 				return false;
 			}
-			array = File.ReadAllBytes(path);
+			bytes = File.ReadAllBytes(path);
 		}
 		else
         {
 			TextAsset textAsset = Resources.Load(path, typeof(TextAsset)) as TextAsset;
-			array = textAsset != null ? textAsset.bytes : null;
+			bytes = textAsset != null ? textAsset.bytes : null;
 		}
 
-		if (array != null)
+		if (bytes != null)
 		{
 			BoardSaveLoad boardSaveLoad = new BoardSaveLoad();
 			// Overwrites a fresh instance whose fields start null, so a section missing from the
 			// JSON stays null; this is why LevelItems is replaced below.
-			JsonUtility.FromJsonOverwrite(Encoding.UTF8.GetString(array, 0, array.Length), boardSaveLoad);
+			JsonUtility.FromJsonOverwrite(Encoding.UTF8.GetString(bytes, 0, bytes.Length), boardSaveLoad);
 			Board.board.Info = boardSaveLoad.Info;
 			Board.board.Configuration = boardSaveLoad.Configuration;
 			Board.board.Objectives = boardSaveLoad.Objetives;
@@ -259,10 +259,10 @@ public class BoardSaveLoad
 				Board.board.Tabs[i, j] = tab;
 			}
 		}
-		foreach (BoardTabSave boardTab in this.BoardTabs)
+		foreach (BoardTabSave savedTab in this.BoardTabs)
 		{
-			BoardTab tab = Board.board.Tabs[boardTab.Coluna, boardTab.Linha];
-			boardTab.Load(tab);
+			BoardTab tab = Board.board.Tabs[savedTab.Coluna, savedTab.Linha];
+			savedTab.Load(tab);
 		}
 		// Borders and background are built last, once every tab has its final state.
 		Board.board.CreateBorders();

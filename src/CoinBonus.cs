@@ -36,9 +36,9 @@ public class CoinBonus : MonoBehaviour
 
     public static void Spawn(float _coin, Vector3 _position, float Delay = 0, GameObject  getPositionFrom = null)
     {
-        var _this = PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>();
+        var coin = PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>();
 
-        Main.main.StartCoroutine(_this.Animate(_coin, Delay, getPositionFrom));
+        Main.main.StartCoroutine(coin.Animate(_coin, Delay, getPositionFrom));
 
         Main.main.player.SaveData.Gold += (int)_coin;
         Board.board.Statistics.Coins += (int)_coin;

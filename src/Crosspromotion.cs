@@ -83,23 +83,23 @@ public class crosspromotion : MonoBehaviour
         var avatarFolder = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "crosspromotion/avatar"));
         foreach (var item in Games.Games)
         {
-            var imageName = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "crosspromotion/avatar/" + item.AvatarImageName));
+            var imagePath = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "crosspromotion/avatar/" + item.AvatarImageName));
             // Skips any avatar name whose full resolved path does not lie inside the avatar
             // folder, such as a name containing "..".
-            if (!imageName.StartsWith(avatarFolder + Path.DirectorySeparatorChar, System.StringComparison.Ordinal))
+            if (!imagePath.StartsWith(avatarFolder + Path.DirectorySeparatorChar, System.StringComparison.Ordinal))
             {
                 Debug.Log("CrossPromotion - Skipping avatar - " + item.AvatarImageName);
                 continue;
             }
             // Only avatars missing from the cache are downloaded, so an image changed under the
             // same name is not fetched again; a failed download is not cached, so it is tried again.
-            if (!File.Exists(imageName))
+            if (!File.Exists(imagePath))
             {
                 Debug.Log("Downloading - " + UpdateUrl + "/avatar/" + item.AvatarImageName);
                 WWW imageDownload = new WWW(UpdateUrl + "/avatar/" + item.AvatarImageName);
                 yield return imageDownload;
                 if (imageDownload.error == null)
-                    File.WriteAllBytes(imageName, imageDownload.bytes);
+                    File.WriteAllBytes(imagePath, imageDownload.bytes);
                 imageDownload.Dispose();
             }
         }

@@ -2,8 +2,8 @@
  * Tosses a gold or metal token sprite with random sideways drift and spin, fades it out over five
  * seconds and then despawns it. Animate must be called after spawning: it caches the
  * SpriteRenderer that Update uses, resets the motion state and picks the random drift, spin and
- * height limit. Update moves the sprite by the current Accel, then adjusts Accel, and sets
- * PullDown once the sprite passes YMax.
+ * height limit. Update moves the sprite by the current VerticalSpeed and Drift, then adjusts
+ * VerticalSpeed, and sets PullDown once the sprite passes YMax.
  */
 using DG.Tweening;
 using PathologicalGames;
@@ -11,12 +11,12 @@ using UnityEngine;
 
 public class GoldTokenFound : MonoBehaviour
 {
-    private float Accel;
+    private float VerticalSpeed;
     public LevelObjective Destino;
     public float Lerp;
     public Vector3 OriginalPosition;
     private bool PullDown;
-    private float RandomPosition;
+    private float Drift;
     private float XRot;
     private float YRot;
     private SpriteRenderer sprite;
@@ -42,19 +42,19 @@ public class GoldTokenFound : MonoBehaviour
         {
             Completed();
         }
-        this.transform.position = new Vector3(this.transform.position.x + (RandomPosition * Time.deltaTime * 5), this.transform.position.y + (Accel * Time.deltaTime), this.transform.position.z);
+        this.transform.position = new Vector3(this.transform.position.x + (Drift * Time.deltaTime * 5), this.transform.position.y + (VerticalSpeed * Time.deltaTime), this.transform.position.z);
         this.transform.Rotate(XRot * Time.deltaTime, YRot *  Time.deltaTime, 0);
         if (!PullDown)
         {
             // Until PullDown is set, the net change per second is 2200 - 2720 = -520; after it is
             // set, the change is -2720.
-            Accel += (550 * Time.deltaTime)*4;
+            VerticalSpeed += (550 * Time.deltaTime)*4;
         }
         if(transform.position.y > YMax)
         {
             PullDown = true;
         }
-        Accel -= (680 * Time.deltaTime)*4;
+        VerticalSpeed -= (680 * Time.deltaTime)*4;
     }
     public void Awake()
     {
@@ -69,13 +69,13 @@ public class GoldTokenFound : MonoBehaviour
         Lerp = 0;
         // The int overload of Range excludes the maximum, so drift is -40 to 39, applied at 5
         // times per second.
-        RandomPosition = UnityEngine.Random.Range(-40, 40);
+        Drift = UnityEngine.Random.Range(-40, 40);
         XRot = UnityEngine.Random.Range(-150, 150);
         YRot = UnityEngine.Random.Range(-150, 150);
         PullDown = false;
         // YMax lies 50 to 149 units above the start.
         YMax = transform.position.y + UnityEngine.Random.Range(50,150);
-        Accel = 0;
+        VerticalSpeed = 0;
         // Calls Update once at once, so the first colour and position are applied in the same
         // frame.
         this.Update();       

@@ -41,26 +41,26 @@ public class LevelObjective : MonoBehaviour, IPointerDownHandler
     /// </summary>
     void FixedUpdate()
     {
-        int Qtde;
+        int Remaining;
         
             if (ObjectiveType == ObjectiveType.Objetive)
             {
-                Qtde = Objective.Qtde - Objective.QtdeCompleted;
+                Remaining = Objective.Qtde - Objective.QtdeCompleted;
             }
             else
             {
-                Qtde = ObjectiveItem.Qtde- ObjectiveItem.QtdeCompleted;
+                Remaining = ObjectiveItem.Qtde- ObjectiveItem.QtdeCompleted;
             }
 
 
-        if (Value > Qtde)
+        if (Value > Remaining)
         {
-            Value = Mathf.Clamp(Value - (Time.fixedDeltaTime * 20), Qtde, Value);
+            Value = Mathf.Clamp(Value - (Time.fixedDeltaTime * 20), Remaining, Value);
         }
 
-        if (Value < Qtde)
+        if (Value < Remaining)
         {
-            Value = Mathf.Clamp(Value + (Time.fixedDeltaTime * 20), Value, Qtde);
+            Value = Mathf.Clamp(Value + (Time.fixedDeltaTime * 20), Value, Remaining);
         }
 
         if (Value < 0)

@@ -153,9 +153,9 @@ public class MainBase : MonoBehaviour
 		}
 		if (this.ShowBuildVersion)
 		{
-			float num = this.deltaTime * 1000f;
-			float num2 = 1f / this.deltaTime;
-			this.BuildFPS.text = $" {num:0.0} ms ({num2:0.} fps)";
+			float msec = this.deltaTime * 1000f;
+			float fps = 1f / this.deltaTime;
+			this.BuildFPS.text = $" {msec:0.0} ms ({fps:0.} fps)";
 		}
 		// Ctrl+Alt+B or Ctrl+Alt+V toggles the panel and the flag together, so the FPS text is
 		// updated only while the panel is visible.
@@ -431,8 +431,8 @@ public class MainBase : MonoBehaviour
 		// Reads a tab-separated file from StreamingAssets named after the configured language
 		// code. It replaces the terms of the first localization source, then switches to that
 		// source's second language and refreshes every localized component.
-		string mTerms_AppName = LocalizationReader.ReadCSVfile(Application.streamingAssetsPath + "/" + GameUtils.AsLanguageCode(Config.GameLanguage) + ".txt", Encoding.UTF8);
-		LocalizationManager.Sources[0].Import_CSV(string.Empty, mTerms_AppName, eSpreadsheetUpdateMode.Replace, '\t');
+		string csvText = LocalizationReader.ReadCSVfile(Application.streamingAssetsPath + "/" + GameUtils.AsLanguageCode(Config.GameLanguage) + ".txt", Encoding.UTF8);
+		LocalizationManager.Sources[0].Import_CSV(string.Empty, csvText, eSpreadsheetUpdateMode.Replace, '\t');
 		LocalizationManager.CurrentLanguage = LocalizationManager.Sources[0].mLanguages[1].Name;
 		LocalizationManager.LocalizeAll(false);
 		return true;

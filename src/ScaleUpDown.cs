@@ -1,7 +1,7 @@
 /*
  * Pulses the scale between MinValue and MaxValue at Speed units per second on the enabled axes;
  * disabled axes stay at 1. UpDown holds the direction (0 grows, anything else shrinks) and flips
- * when the value passes a bound, where it is clamped. getScale sets the start: MinValue when
+ * when the value passes a bound, where it is clamped. SetStartScale sets the start: MinValue when
  * PadraoMin is set, otherwise MaxValue.
  */
 using UnityEngine;
@@ -23,7 +23,7 @@ public class ScaleUpDown : MonoBehaviour
     public float ScaleAnim;
     private void Awake()
     {
-        getScale();
+        SetStartScale();
     }
     void Update()
     {
@@ -31,7 +31,7 @@ public class ScaleUpDown : MonoBehaviour
         // stays within one frame's change of it.
         if (!Active)
         {
-            getScale();
+            SetStartScale();
         }
         if (UpDown == 0)
         {
@@ -57,7 +57,7 @@ public class ScaleUpDown : MonoBehaviour
         }
         transform.localScale = Scale;
     }
-    private void getScale()
+    private void SetStartScale()
     {
         if (PadraoMin)
         {

@@ -36,7 +36,7 @@ public class ScoreEffect : MonoBehaviour
     /// e.g. a score of 100 with Multiplier 2 shows "+200" and "x 2", and adds 200 to both the save
     /// and the statistics.
     /// </summary>
-    static public void Spawn(float _score, Vector3 _position, float Multiplier = 1, bool NoBoard = true)
+    static public void Spawn(float _score, Vector3 _position, float Multiplier = 1, bool OnBoard = true)
     {
         Transform effect = PoolManager.Pools["BoardItems"].Spawn("prefab_score", _position, Quaternion.identity);
         ScoreEffect ScoreEffect = effect.GetComponent<ScoreEffect>();
@@ -48,13 +48,13 @@ public class ScoreEffect : MonoBehaviour
         ScoreEffect.labelMultiplier.text = "x "+Multiplier.ToString();
         ScoreEffect.labelMultiplier.gameObject.GetComponent<Renderer>().sortingOrder = 10;
         ScoreEffect.labelMultiplier.gameObject.SetActive(Multiplier > 1);
-        // NoBoard true puts the effect on the "Board" layer and false puts it on "UIGlobal". The
+        // OnBoard true puts the effect on the "Board" layer and false puts it on "UIGlobal". The
         // loop applies the same layer to every RectTransform under the object, so all parts draw
         // on one layer.
-        ScoreEffect.gameObject.layer = NoBoard?LayerMask.NameToLayer("Board"):LayerMask.NameToLayer("UIGlobal");
+        ScoreEffect.gameObject.layer = OnBoard?LayerMask.NameToLayer("Board"):LayerMask.NameToLayer("UIGlobal");
         foreach (RectTransform RT in ScoreEffect.gameObject.GetComponentsInChildren<RectTransform>())
         {
-            RT.gameObject.layer = NoBoard ? LayerMask.NameToLayer("Board") : LayerMask.NameToLayer("UIGlobal");
+            RT.gameObject.layer = OnBoard ? LayerMask.NameToLayer("Board") : LayerMask.NameToLayer("UIGlobal");
         }
     }
 

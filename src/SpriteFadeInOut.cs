@@ -133,15 +133,15 @@ public class SpriteFadeInOut : MonoBehaviour {
             spriteFadeInOut.FadeOut();
         }
     }
-    public void FadeIn(System.Action exitNow)
+    public void FadeIn(System.Action onComplete)
     {
         // The callback is stored before the fade starts and replaces any pending one.
-        OnFadeIn = exitNow;
+        OnFadeIn = onComplete;
         FadeIn();
     }
-    public void FadeOut(System.Action exitNow)
+    public void FadeOut(System.Action onComplete)
     {
-        OnFadeOut = exitNow;
+        OnFadeOut = onComplete;
         FadeOut();
     }
 }

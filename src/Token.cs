@@ -354,7 +354,7 @@ public class Token : MonoBehaviour {
 		float DelayAcaoEsquerda = _Delay;
 		float DelayAcaoBaixo = _Delay;
 		float DelayAcaoCima = _Delay;
-		float Movspeed = 0f;
+		float Delay = 0f;
 		Random.Range(1, 2000);
 		// Missing, invisible or locked cells get no particle and use up no delay step.
 		foreach (BoardTab T in ToKillList)
@@ -363,27 +363,27 @@ public class Token : MonoBehaviour {
 			{
 				if (AnexadoEm.Coluna < T.Coluna)
 				{
-					Movspeed = DelayAcaoDireita;
+					Delay = DelayAcaoDireita;
 					DelayAcaoDireita += _Delay;
 				}
 				else if (AnexadoEm.Coluna > T.Coluna)
 				{
-					Movspeed = DelayAcaoEsquerda;
+					Delay = DelayAcaoEsquerda;
 					DelayAcaoEsquerda += _Delay;
 				}
 				else if (AnexadoEm.Linha > T.Linha)
 				{
-					Movspeed = DelayAcaoBaixo;
+					Delay = DelayAcaoBaixo;
 					DelayAcaoBaixo += _Delay;
 				}
 				else if (AnexadoEm.Linha < T.Linha)
 				{
-					Movspeed = DelayAcaoCima;
+					Delay = DelayAcaoCima;
 					DelayAcaoCima += _Delay;
 				}
 				// Hands the cell, its delay and the blast origin to BombParticle, which carries
 				// out the effect on that cell.
-				BombParticle.Spawn(T, Movspeed, transform.position);
+				BombParticle.Spawn(T, Delay, transform.position);
 			}
 		}
 
@@ -391,7 +391,7 @@ public class Token : MonoBehaviour {
 		PathologicalGames.PoolManager.Pools["BoardItems"].Spawn("BombExplosion", transform.position, Quaternion.identity);
 
 		//EFEITO NO PROPRIO TOKEN
-		AnexadoEm.ScaleUpDownAndKillToken(Movspeed);
+		AnexadoEm.ScaleUpDownAndKillToken(Delay);
 
 		//SOM
 		switch (Info.TipoToken)
