@@ -1307,8 +1307,6 @@ public class BoardTab : MonoBehaviour
         PortalOUT = -1;
         GetComponent<Collider2D>().enabled = Board.board.EditorMode;
         spriteFocused.gameObject.SetActive(false);
-        PortalINSprite.gameObject.SetActive(false);
-        PortalOUTSprite.gameObject.SetActive(false);
         TabSprite.sprite = Board.board.EditorMode ? Board.board.getTokenSprite("tab_grid") : TabSprite1;
         border1Sprite.GetComponent<Renderer>().enabled = true;
         border2Sprite.GetComponent<Renderer>().enabled = true;

@@ -69,7 +69,7 @@ public class EditorLevelItems : MonoBehaviour
 		// otherwise shift the panel another 500 units.
 		if (this.Visible == false)
 		{
-			transform.DOLocalMoveX(500, 0.5f).SetRelative().SetEase(Ease.OutBack); ;
+			transform.DOLocalMoveX(500, 0.5f).SetRelative().SetEase(Ease.OutBack);
 			this.Visible = true;
 		}
 	}

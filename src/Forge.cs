@@ -71,7 +71,7 @@ public class Forge : MonoBehaviour
             ForgeAnimator.SetTrigger("Idle");
             // Runs until Idle drops to zero or below; Action is held at -1 each tick so no work
             // action shows while idling.
-            while (Idle > -0)
+            while (Idle > 0)
             {
                 BlackSmith.SetInteger("Action", -1);
                 Idle -= 0.1f;

@@ -60,7 +60,6 @@ public class LoadingScreen : MonoBehaviour {
         // A 100 s block keeps input off for the whole transition; ExitNow lowers it again.
         Main.main.SetBlockedUiTickCount(100);
         Dialogs.Modals.Clear();
-        LevelToLoad = _Level;
         Main.main.FadeInBlack(() => SceneManager.LoadScene("loading"));
     }
 

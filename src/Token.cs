@@ -496,7 +496,7 @@ public class Token : MonoBehaviour {
 		tokenSprite.color = Color.white;
 		BlockedID = 0;
 		ItemSprite.transform.localEulerAngles = Vector3.zero;
-		ItemSprite.transform.transform.localScale = Vector3.one;
+		ItemSprite.transform.localScale = Vector3.one;
 		ItemSprite.gameObject.SetActive(false);
 		Info.PodeCair = true;
 		transform.eulerAngles = Vector3.zero;

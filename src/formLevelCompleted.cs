@@ -165,7 +165,6 @@ public class formLevelCompleted : MonoBehaviour
         btContinue.GetComponent<CanvasGroup>().alpha = 0f;
         btContinue.GetComponent<Button>().interactable = false;
 
-        lbRemainingMovements.transform.parent.gameObject.SetActive(Main.main.player.SaveData.GameMode == GameMode.gmChallenge);
         // Saving happens before the first wait, so the stored progress never depends on the
         // animations finishing.
         Main.main.Save();

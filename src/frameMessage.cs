@@ -3,8 +3,7 @@
  * arrows. Show stores the callbacks and runs ShowMessage on Main.main, so the coroutine does not
  * depend on this object being active. ShowMessage waits until the village allows dialogs, then
  * opens this dialog and calls OnShow. Every disable fires OnClose and saves. With AutoClose set,
- * enabling runs Close at once, hides the dark backdrop and closes the dialog again after 2
- * seconds.
+ * enabling hides the dark backdrop and closes the dialog after 2 seconds.
  */
 using System;
 using System.Collections;

@@ -50,7 +50,7 @@ public class labelCounter : MonoBehaviour
         if (StringFormat != "")
             label.text = string.Format(StringFormat, _value);
         else
-            label.text = Mathf.CeilToInt(_value).ToString();;
+            label.text = Mathf.CeilToInt(_value).ToString();
     }
 
 
