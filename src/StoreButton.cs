@@ -63,7 +63,7 @@ public class StoreButton : MonoBehaviour
             VillageItem.Buy(this);
             Check.gameObject.SetActive(true);
             Bought = true;
-            ItemImage.color = Bought ? new Color(1.0f, 1.0f, 1.0f, 0.5f) : Color.white;
+            ItemImage.color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
         }
     }
 
